@@ -1,0 +1,24 @@
+using App.Customers;
+
+/// <summary>
+/// Entity that carries a single text Content value on top of EntityBase.
+/// </summary>
+internal sealed class ContentEntity : EntityBase
+{
+    private string impl;
+    public ContentEntity()
+    {
+    }
+
+    public string Content
+    {
+        get
+        {
+            return impl;
+        }
+        set
+        {
+            impl = value;
+        }
+    }
+}

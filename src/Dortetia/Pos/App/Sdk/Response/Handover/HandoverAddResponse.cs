@@ -1,0 +1,16 @@
+using System;
+using Dortetia.Pos.App.Sdk.Response;
+
+namespace Dortetia.Pos.App.Sdk.Response.Handover
+{
+    /// <summary>
+    /// Status and message only, set through the inherited properties.
+    /// </summary>
+    [Serializable]
+    public class HandoverAddResponse : ApiResponse
+    {
+        public HandoverAddResponse()
+        {
+        }
+    }
+}

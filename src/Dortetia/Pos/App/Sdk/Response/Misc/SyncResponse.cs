@@ -1,0 +1,32 @@
+using System;
+using Dortetia.Pos.App.Sdk.Response;
+
+namespace Dortetia.Pos.App.Sdk.Response.Misc
+{
+    [Serializable]
+    public class SyncResponse : ApiResponse
+    {
+        public SyncResponse()
+        {
+        }
+
+        /// <summary>
+        /// Chains with string.Empty, so Msg is empty rather than null, unlike ApiResponse(bool).
+        /// </summary>
+        public SyncResponse(bool successed) : this(successed, string.Empty)
+        {
+        }
+
+        public SyncResponse(bool successed, string msg)
+            : base(successed, msg)
+        {
+        }
+
+        /// <summary>
+        /// A string, so its format is not enforced here.
+        /// </summary>
+        public string Datetime { get; set; }
+        public Sdk.Vo.SdkFirstSync SdkFirstSync { get; set; }
+    }
+
+}

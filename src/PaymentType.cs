@@ -1,0 +1,104 @@
+using System;
+using App.Customers;
+
+/// <summary>
+/// A payment-type entity. The fields are plain storage with no validation, so the values hold
+/// whatever the caller sets.
+/// </summary>
+internal sealed class PaymentType : EntityBase
+{
+    #region 變數欄位設定
+    private int cdj;
+    private string cdk;
+    private bool cdl;
+    private bool cdm;
+    /// <summary>
+    /// Surcharge is stored as given. No range or sign is enforced.
+    /// </summary>
+    private decimal cdn;
+    /// <summary>
+    /// Reorder is a sort key, and nothing here keeps it unique.
+    /// </summary>
+    private int cdo;
+    private bool cdp;
+
+
+    #endregion
+    #region 建構子
+
+    /// <summary>
+    /// 初始建構子
+    /// </summary>   
+    public PaymentType()
+        : this(ID_NONE)
+    {
+
+    }
+
+    /// <summary>
+    /// 指定Id建構子
+    /// </summary>    
+    public PaymentType(Int64 e)
+        : base(e)
+    {
+    }
+    #endregion
+    #region 欄位設定
+    /// <summary>
+    /// 方案代號
+    /// </summary>
+    public int Code
+    {
+        get { return cdj; }
+        set { cdj = value; }
+    }
+    /// <summary>
+    /// 方案名稱
+    /// </summary>
+    public String Name
+    {
+        get { return cdk; }
+        set { cdk = value; }
+    }
+    /// <summary>
+    /// 是否顯示於前台
+    /// </summary>
+    public bool ShowInClient
+    {
+        get { return cdl; }
+        set { cdl = value; }
+    }
+    /// <summary>
+    /// 是否用於儲值
+    /// </summary>
+    public bool UseForRecharge
+    {
+        get { return cdm; }
+        set { cdm = value; }
+    }
+    /// <summary>
+    /// 附加費
+    /// </summary>
+    public decimal Surcharge
+    {
+        get { return cdn; }
+        set { cdn = value; }
+    }
+    /// <summary>
+    /// 順序
+    /// </summary>
+    public int Reorder
+    {
+        get { return cdo; }
+        set { cdo = value; }
+    }
+    /// <summary>
+    /// 是否為系統預設
+    /// </summary>
+    public bool IsSystem
+    {
+        get { return cdp; }
+        set { cdp = value; }
+    }
+    #endregion
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// No members and no behaviour.
+/// </summary>
+internal sealed class PlaceholderType
+{
+    public PlaceholderType()
+    {
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed partial class QuotaTracker
+{
+	/// <summary>
+	/// Bundles added for the current sale; the same key may appear several times.
+	/// </summary>
+	private List<ProductBundle> _CachePassPlanGroupByCardTypeIdData = new List<ProductBundle>();
+
+	/// <summary>
+	/// Quota per key; a key is present only while its count is above zero.
+	/// </summary>
+	private Dictionary<long, int> _CacheChargeItemIdDic = new Dictionary<long, int>();
+
+	public QuotaTracker() { }
+
+	/// <summary>
+	/// Adds delta to the key's count, starting from zero for a new key. The key is removed once the
+	/// count drops to zero or below, e.g. 2 then -3 removes it rather than storing -1.
+	/// </summary>
+	public void AdjustQuota(long key, int delta)
+	{
+		if (!_CacheChargeItemIdDic.ContainsKey(key))
+		{
+			_CacheChargeItemIdDic.Add(key, 0);
+		}
+		_CacheChargeItemIdDic[key] = _CacheChargeItemIdDic[key] + delta;
+		if (_CacheChargeItemIdDic[key] <= 0)
+		{
+			_CacheChargeItemIdDic.Remove(key);
+		}
+	}
+
+	public void AddBundle(long key, List<PricedItem> items)
+	{
+		ProductBundle fac = new ProductBundle
+		{
+			eat = items,
+			eau = key
+		};
+		_CachePassPlanGroupByCardTypeIdData.Add(fac);
+	}
+
+	public void Clear()
+	{
+		_CacheChargeItemIdDic.Clear();
+		_CachePassPlanGroupByCardTypeIdData.Clear();
+	}
+
+	public List<long> GetQuotaKeys()
+	{
+		// Returns a copy, so callers may change quotas while walking the keys.
+		return new List<long>(_CacheChargeItemIdDic.Keys);
+	}
+
+	public int GetQuota(long key)
+	{
+		if (!_CacheChargeItemIdDic.ContainsKey(key))
+		{
+			return 0;
+		}
+		return _CacheChargeItemIdDic[key];
+	}
+
+	public Dictionary<long, int> GetQuotaMap()
+	{
+		// Returns the live dictionary, not a copy; changes made through it bypass the removal at
+		// zero in AdjustQuota.
+		return _CacheChargeItemIdDic;
+	}
+
+	public bool HasQuota(long key)
+	{
+		return _CacheChargeItemIdDic.ContainsKey(key);
+	}
+
+	/// <summary>
+	/// Returns the first stored bundle that BundleFilter.exl accepts for this key, item list and
+	/// bundle list, or null if none does.
+	/// </summary>
+	public ProductBundle FindBundle(long key, List<PricedItem> items, List<ProductBundle> bundles)
+	{
+		BundleFilter filter = new BundleFilter();
+		filter.BundleId = key;
+		filter.Bundles = bundles;
+		filter.Items = items;
+		return _CachePassPlanGroupByCardTypeIdData.FirstOrDefault(new Func<ProductBundle, bool>(filter.exl));
+	}
+
+	public void RemoveBundles(long key)
+	{
+		// Walks backwards so RemoveAt does not shift entries that have not yet been checked.
+		for (int i = _CachePassPlanGroupByCardTypeIdData.Count - 1; i >= 0; i--)
+		{
+			if (_CachePassPlanGroupByCardTypeIdData[i].eau == key)
+			{
+				_CachePassPlanGroupByCardTypeIdData.RemoveAt(i);
+			}
+		}
+	}
+
+	private sealed partial class BundleFilter
+	{
+		public long BundleId;
+
+		public List<ProductBundle> Bundles;
+
+		public List<PricedItem> Items;
+
+		public BundleFilter() { }
+	}
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Data.SQLite;
+using App.Customers;
+
+/// <summary>
+/// Singleton store for rule items; every public method is synchronized on the instance, and the
+/// static accessor on the type.
+/// </summary>
+internal sealed class StockFlowDataAccess : ServiceBase
+{
+    private RuleRepository r;
+    private static StockFlowDataAccess _instance = null;
+    private StockFlowDataAccess()
+    {
+        r = RuleRepository.GetInstance();
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public static StockFlowDataAccess GetInstance()
+    {
+        if (_instance == null)
+        {
+            _instance = new StockFlowDataAccess();
+        }
+
+        return _instance;
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public ShoppingCardRuleItem GetById(long id)
+    {
+        ShoppingCardRuleItem model = null;
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            conn.Open();
+            model = r.FindById(id, conn);
+        }
+
+        return model;
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public List<ShoppingCardRuleItem> GetListByKey(long ruleId)
+    {
+        return this.GetListByType(1, ruleId);
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public List<ShoppingCardRuleItem> GetListByType(int status, long ruleId)
+    {
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            conn.Open();
+            return r.FindByStatusAndRuleId(status, ruleId, conn);
+        }
+    }
+
+    /// <summary>
+    /// Despite its name, this only reports whether the id exists and deletes nothing.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public bool DeleteById(long id)
+    {
+        bool successed = true;
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            conn.Open();
+            successed = r.Exists(id, conn);
+        }
+
+        return successed;
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void Save(ShoppingCardRuleItem model)
+    {
+        // Models without a real Id are ignored, so nothing is inserted for new records.
+        if (model == null || model.Id <= EntityBase.ID_NONE) return;
+
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            SQLiteTransaction transaction = null;
+            try
+            {
+                conn.Open();
+                transaction = conn.BeginTransaction();
+                // Upserts inside one transaction; any failure rolls back and is rethrown as
+                // DataAccessException.
+                if (r.Exists(model.Id, conn))
+                {
+                    r.Update(model, conn);
+                }
+                else
+                {
+                    r.Insert(model, conn);
+                }
+
+                transaction.Commit();
+            }
+            catch (Exception ex)
+            {
+                if (transaction != null)
+                {
+                    transaction.Rollback();
+                }
+
+                Logger.Error(ex);
+                throw new DataAccessException(ex.Message, ex);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Upserts each model without a transaction; a failing item is logged, the rest still run, and
+    /// false is returned.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public bool RemoveAll(List<ShoppingCardRuleItem> models)
+    {
+        bool successed = true;
+        if (models == null || models.Count == 0) return successed;
+
+        SQLiteConnection conn = DatabaseSetup.OpenConnection(false);
+        try
+        {
+            conn.Open();
+            foreach (ShoppingCardRuleItem item in models)
+            {
+                try
+                {
+                    if (r.Exists(item.Id, conn))
+                    {
+                        r.Update(item, conn);
+                    }
+                    else
+                    {
+                        r.Insert(item, conn);
+                    }
+                }
+                catch (Exception ex1)
+                {
+                    successed = false;
+                    Logger.Error(ex1);
+                }
+            }
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Dispose();
+            }
+        }
+
+        return successed;
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void RemoveAll(List<long> ids)
+    {
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            SQLiteTransaction transaction = null;
+            try
+            {
+                conn.Open();
+                transaction = conn.BeginTransaction();
+                r.DeleteAll(ids, conn);
+                transaction.Commit();
+            }
+            catch (Exception ex)
+            {
+                if (transaction != null)
+                {
+                    transaction.Rollback();
+                }
+
+                Logger.Error(ex);
+                throw new DataAccessException(ex.Message, ex);
+            }
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void Reset()
+    {
+        using (var conn = DatabaseSetup.OpenConnection(false))
+        {
+            SQLiteTransaction transaction = null;
+            try
+            {
+                conn.Open();
+                transaction = conn.BeginTransaction();
+                // Drops the tables in a transaction; a failure rolls back and is rethrown.
+                r.DropTables(conn);
+                transaction.Commit();
+            }
+            catch (Exception ex)
+            {
+                if (transaction != null)
+                {
+                    transaction.Rollback();
+                }
+
+                Logger.Error(ex);
+                throw new DataAccessException(ex.Message, ex);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Saves through the upsert overload.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public bool Persist(List<ShoppingCardRuleItem> models)
+    {
+        return this.RemoveAll(models);
+    }
+}
