@@ -1,3 +1,4 @@
+using qs = StringTable;
 using System.Collections.Generic;
 using System.Text;
 using System.Data.SQLite;

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 using System;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 using System;
 using System.Globalization;
 using System.Windows.Data;

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 using GalaSoft.MvvmLight.Command;
 using System.Collections.ObjectModel;
 

@@ -1,3 +1,4 @@
+using Localizer = StringTable;
 namespace App.Customers
 {
     using GalaSoft.MvvmLight.Command;

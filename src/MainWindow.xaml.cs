@@ -1,0 +1,12 @@
+using MahApps.Metro.Controls;
+
+/// <summary>
+/// 主窗口
+/// </summary>
+public partial class MainWindow : MetroWindow
+{
+    public MainWindow()
+    {
+        InitializeComponent();
+    }
+}
