@@ -6,9 +6,12 @@ internal sealed class AppConfigHelper
     {
     }
 
-    public static string ReadSetting(string path)
+    /// <summary>
+    /// Reads a key of the program's appSettings; an unknown key gives null.
+    /// </summary>
+    public static string ReadSetting(string key)
     {
-        return "E:/TORMETO/PFWLCD.EXE";
+        return ConfigurationManager.AppSettings[key];
     }
 
     /// <summary>
