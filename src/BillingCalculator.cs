@@ -45,7 +45,7 @@ internal sealed partial class BillingCalculator
             {
                 OrderDraft item = (OrderDraft)nGood.Clone();
                 decimal last = var.Weight;
-                if (IsSingleRecord(var, nGood.GetHeader().kfp()))
+                if (IsSingleRecord(var, nGood.GetHeader().GetCouponOrder().chargeInfo))
                 {
                     // For a single-record line, whole units are peeled off one at a time. For
                     // example, weight 2.5 yields drafts of 1 and 1, then 0.5.
@@ -105,7 +105,7 @@ internal sealed partial class BillingCalculator
         {
             var sitem = llist.items[i];
             var last = sitem.Weight;
-            if (IsSingleRecord(sitem, llist.GetHeader().kfp()))
+            if (IsSingleRecord(sitem, llist.GetHeader().GetCouponOrder().chargeInfo))
             {
                 // A single-record line lighter than amount is skipped entirely, not partly taken.
                 if (last >= amount)
@@ -260,7 +260,7 @@ internal sealed partial class BillingCalculator
         {
             return;
         }
-        glist.Sort(new ItemOrderComparer(glist[0].GetHeader().kfp().Items));
+        glist.Sort(new ItemOrderComparer(glist[0].GetHeader().GetCouponOrder().chargeInfo.Items));
     }
     public sealed partial class ItemOrderComparer : IComparer<OrderDraft>
     {
@@ -276,6 +276,18 @@ internal sealed partial class BillingCalculator
         public int Compare(OrderDraft x, OrderDraft y)
         {
             return gfh(x) - gfh(y);
+        }
+
+        /// <summary>
+        /// A draft ranks by where its first line stands among the order's lines.
+        /// </summary>
+        private int gfh(OrderDraft draft)
+        {
+            if (!slist.ContainsKey(draft))
+            {
+                slist.Add(draft, draft.items.Count == 0 ? -1 : svlist.FindIndex(line => line.Id == draft.items[0].Id));
+            }
+            return slist[draft];
         }
     }
 }

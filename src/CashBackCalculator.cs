@@ -51,27 +51,27 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
         for (; index < tickets.Count; index++)
         {
             TicketSummary ticket = tickets[index];
-            List<AreaInfo> areas = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(ticket.ticketId, context.eii.cae);
+            List<AreaInfo> areas = OrderPipeline.GetInstance().GetCalculator().FindRules(ticket.ticketId, context.OrderBuilder.orderId);
             List<PricedItem> lines = ItemFilter.ApplyRules(session.GetItems(), areas);
             List<OrderDraft> discounted = new List<OrderDraft>();
             decimal threshold = 0;
             // In this branch the threshold comes from the session value and not from the line
             // totals.
-            if (context.eii.bzv != null && context.eii.caf() <= 0)
+            if (context.OrderBuilder.payAmount != null && context.OrderBuilder.GetFirstCouponId() <= 0)
             {
                 //低消估算处理
-                threshold = session.GetSession().kfn().bzv.gro();
+                threshold = session.GetSession().GetCouponOrder().payAmount.Value;
             }
             else
             {
                 threshold = LineItemHelper.GetTotalWithTax(lines);
                 //顺序打折处理
                 List<OrderDraft> orders = new List<OrderDraft>();//顺序类打折和会员打折处理
-                orders.AddRange(session.GetSession().grl(DiscountType.TYPE_PROMOTION_ENTIRE_ORDER_DISCOUNT));
+                orders.AddRange(session.GetSession().GetDrafts(DiscountType.TYPE_PROMOTION_ENTIRE_ORDER_DISCOUNT));
                 if (ticket.isRefund)
                 {
                     //会员类优惠包括会员打折等
-                    orders.AddRange(session.GetSession().grk(DiscountType.PROMOTION_ENTIRE_ORDER_MEMBER_DISCOUNT));
+                    orders.AddRange(session.GetSession().GetDrafts(DiscountType.PROMOTION_ENTIRE_ORDER_MEMBER_DISCOUNT));
                 }
                 if (orders.Count > 0)
                 {
@@ -126,7 +126,7 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
             return;
         }
 
-        sort.ScopeIds = context.eii.bzu.jvv();
+        sort.ScopeIds = context.OrderBuilder.orderInfo.GetQuotaKeys();
         // With no scope ids the tickets keep their original order.
         if (sort.ScopeIds == null || sort.ScopeIds.Count <= 0)
         {
@@ -139,12 +139,12 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
     private List<TicketSummary> GetTickets(OrderContext context, SessionContext session)
     {
         long linkedId = 0, memberId = 0;
-        if (context.eii.bzp != null)
+        if (context.OrderBuilder.customerInfo != null)
         {
-            memberId = context.eii.bzp.Id;
-            linkedId = context.eii.bzp.gni();
+            memberId = context.OrderBuilder.customerInfo.Id;
+            linkedId = context.OrderBuilder.customerInfo.GetParentId();
         }
-        List<TicketSummary> tickets = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(context.eii.bzq, context.eii.jgn(), memberId, context.eii.cae);
+        List<TicketSummary> tickets = OrderPipeline.GetInstance().GetCalculator().FindCashBacks(context.OrderBuilder.createdAt, context.OrderBuilder.GetCouponIds(), memberId, context.OrderBuilder.orderId);
         if (tickets == null || tickets.Count <= 0)
         {
             return tickets;
@@ -196,11 +196,11 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
             // The remaining amount is clamped to the floor value or to zero, so the reduction
             // never exceeds what can be taken off.
             decimal remaining = total - ticket.discount;
-            if (context.eii.bzv != null && context.eii.caf() <= 0)
+            if (context.OrderBuilder.payAmount != null && context.OrderBuilder.GetFirstCouponId() <= 0)
             {
-                if (remaining.CompareTo(session.GetSession().kfn().bzv.gro()) < 0)
+                if (remaining.CompareTo(session.GetSession().GetCouponOrder().payAmount.Value) < 0)
                 {
-                    remaining = session.GetSession().kfn().bzv.gro();
+                    remaining = session.GetSession().GetCouponOrder().payAmount.Value;
                 }
             }
             else
@@ -220,12 +220,12 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
             if (lines.Count > 0)
             {
                 List<PricedItem> clones = LineItemHelper.CloneLines(lines);
-                decimal rate = BillingCalculator.CalculateMarginPercent(clones, lineTotal - lineReduction, session.GetSession().grb);
+                decimal rate = BillingCalculator.CalculateMarginPercent(clones, lineTotal - lineReduction, session.GetSession().Rate);
                 OrderDraft draft;
                 foreach (PricedItem line in clones)
                 {
                     draft = CreateDraft(session, ticket, line, rate);
-                    session.GetSession().grf.djx(draft);
+                    session.GetSession().Entries.MergeEntry(draft);
                     // The discounted line leaves the session items, so a later pass cannot match
                     // it again.
                     LineItemHelper.RemoveLine(session.GetItems(), line);
@@ -249,17 +249,25 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
                     }
                 }
             }
-            session.GetSession().gre.Add(ticket.storeId);
+            session.GetSession().AppliedRuleIds.Add(ticket.storeId);
             // The next search starts after the ticket just applied, so each ticket is used at most
             // once per call.
             index++;
         }
-        session.GetSession().kfq();
+        session.GetSession().Recalculate();
     }
 
     private sealed partial class SortContext
     {
         public List<TicketSummary> Rules;
         public List<long> ScopeIds;
+
+        /// <summary>
+        /// Tickets whose rule stands later in the scope ids come first.
+        /// </summary>
+        public int drq(TicketSummary x, TicketSummary y)
+        {
+            return ScopeIds.IndexOf(y.orderId) - ScopeIds.IndexOf(x.orderId);
+        }
     }
 }

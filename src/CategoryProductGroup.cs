@@ -14,7 +14,7 @@ CartGrouper
   void AddItemEntries(EntryCollection collection)
   {
     int discount = 100;
-    foreach (PricedItem item in context.GetPricedItems())
+    foreach (PricedItem item in context.GetItems())
     {
       OrderDraft draft = new OrderDraft(context, item.Id);
       draft.discountPercent = discount;
@@ -33,7 +33,7 @@ CartGrouper
   private
   List<OrderDraft> CollectDrafts()
   {
-    if (context.GetPricedItems().Count <= 0)
+    if (context.GetItems().Count <= 0)
     {
       return context.Entries.entries;
     }
@@ -79,9 +79,9 @@ CartGrouper
         key = referenceId.Value.ToString() + "_";
       }
 
-      if (draft.GetTerms().TermCode != null)
+      if (draft.GetTerms().Suffix != null)
       {
-        key = key + draft.GetTerms().TermCode;
+        key = key + draft.GetTerms().Suffix;
       }
 
       if (!groupsByKey.ContainsKey(key))
@@ -97,7 +97,7 @@ CartGrouper
 
       // minimumAmount counts distinct term ids within a group, not drafts; three drafts sharing
       // one term id add only 1.
-      string termKey = key + "_" + draft.GetTerms().TermId;
+      string termKey = key + "_" + draft.GetTerms().TemplateId;
       if (!countedKeys.Contains(termKey))
       {
         groupsByKey[key].minimumAmount += decimal.One;

@@ -16,9 +16,9 @@ internal sealed class DiscountAllocator : IProcessStep
         return draft;
     }
 
-    public void AllocateSplitLines(CouponOrderBuilder builder, PromotionContext context)
+    public void Apply(CouponOrderBuilder builder, PromotionContext context)
     {
-        List<PricedItem> lines = context.grk();
+        List<PricedItem> lines = context.GetItems();
         for (int i = lines.Count - 1; i >= 0; i--)
         {
             PricedItem line = lines[i];
@@ -29,8 +29,8 @@ internal sealed class DiscountAllocator : IProcessStep
                     OrderDraft draft = BuildSplitDraft(context, line);
                     if (draft != null)
                     {
-                        context.gqr.Add(draft);
-                        context.grf.djx(draft);
+                        context.GetOrderDrafts().Add(draft);
+                        context.Entries.MergeEntry(draft);
                         lines.RemoveAt(i);
                     }
                 }

@@ -19,7 +19,7 @@ internal sealed class DiscountCalculator
 	private decimal CalculateItemDiscount(DiscountCalculator.IItemAmountCalculator calculator)
 	{
 		int percentageDepositMode = 2;
-		List<DiscountRule> rules = OrderPipeline.GetInstance().GetCalculator().GetDiscountRules(this.context.GetOrder().ShopId);
+		List<DiscountRule> rules = OrderPipeline.GetInstance().GetCalculator().GetDiscountRules(this.context.GetCouponOrder().orderId);
 		Dictionary<long, DiscountRule> rulesById = new Dictionary<long, DiscountRule>();
 		if (rules != null)
 		{
@@ -219,14 +219,14 @@ internal sealed class DiscountCalculator
 	{
 		if (this.salesRule == null)
 		{
-			this.salesRule = OrderPipeline.GetInstance().GetCalculator().GetSalesRule(this.context.GetOrder().ShopId);
+			this.salesRule = OrderPipeline.GetInstance().GetCalculator().GetSalesRule(this.context.GetCouponOrder().orderId);
 		}
 		// Only rules with Quantity exactly 1 give a discount; an empty order gives zero.
 		if (this.salesRule == null || this.salesRule.Quantity != 1)
 		{
 			return decimal.Zero;
 		}
-		if (this.context.GetOrder().Items == null || this.context.GetOrder().Items.GetCount() == 0)
+		if (this.context.GetCouponOrder().chargeInfo == null || this.context.GetCouponOrder().chargeInfo.Items.Count == 0)
 		{
 			return decimal.Zero;
 		}
@@ -257,7 +257,7 @@ internal sealed class DiscountCalculator
 		}
 		// In price mode 0 the discount is passed through PriceRateCalculator before being
 		// returned.
-		if (this.context.GetOrder().PriceMode == 0)
+		if (this.context.GetCouponOrder().PriceMode == 0)
 		{
 			return new PriceRateCalculator(this.context).ApplyRate(discount);
 		}

@@ -26,7 +26,7 @@ internal sealed class EntryCollection
                     {
                         continue;
                     }
-                    if (item.GetTerms().SameAs(sales.GetTerms()))
+                    if (item.GetTerms().IsSameAs(sales.GetTerms()))
                     {
                         // Reference and owner ids must be equal whenever either side has a value.
                         if (item.GetReferenceId().HasValue && item.GetReferenceId() != sales.GetReferenceId()) continue;

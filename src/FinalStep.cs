@@ -26,7 +26,7 @@ sealed class FinalStep : IProcessStep
         return order;
     }
 
-    public void ApplyDiscount(CouponOrderBuilder builder, PromotionContext context)
+    public void Apply(CouponOrderBuilder builder, PromotionContext context)
     {
         // A missing coupon value, or a value of 100 (no reduction), leaves every order unchanged.
         if (!builder.discountAmount.HasValue || builder.discountAmount.Value.CompareTo(100m) == 0)
@@ -34,7 +34,7 @@ sealed class FinalStep : IProcessStep
             return;
         }
 
-        foreach (OrderDraft draft in context.Summary.Orders)
+        foreach (OrderDraft draft in context.GetOrderDrafts())
         {
             // Only orders whose first item is not discountable and that carry no manual discount
             // get the coupon. discountPercent must have a value here, or .Value throws.
@@ -49,7 +49,7 @@ sealed class FinalStep : IProcessStep
             }
         }
 
-        List<PricedItem> items = context.GetRemainingItems();
+        List<PricedItem> items = context.GetItems();
         // The loop walks backwards so that RemoveAt does not shift items that have not been
         // visited yet.
         for (int i = items.Count - 1; i >= 0; i--)
@@ -60,7 +60,7 @@ sealed class FinalStep : IProcessStep
                 OrderDraft order = CreateDiscountOrder(context, item, builder.discountAmount.Value);
                 if (order != null)
                 {
-                    context.Summary.AddOrder(order);
+                    context.Entries.MergeEntry(order);
                     items.RemoveAt(i);
                 }
             }

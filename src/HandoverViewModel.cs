@@ -333,19 +333,6 @@ internal sealed class TicketDraft
         }
     }
 }
-internal sealed class HandoverSummaryData
-{
-    public long startTicks;
-    public long endTicks;
-    public string label;
-    public decimal total;
-    public long count;
-    public List<RangeFilter> items = new List<RangeFilter>();
-    public List<ExportBundle> payments = new List<ExportBundle>();
-    public HandoverSummaryData()
-    {
-    }
-}
 internal sealed class StockFlowService : ServiceBase2
 {
     private static StockFlowService instance = null;

@@ -34,7 +34,7 @@ internal sealed class ItemFilter
         foreach (AreaInfo searchable in searchables)
         {
             // Mode 2 marks an exclusion rule; every other mode value counts as an inclusion rule.
-            if (searchable.FilterMode == 2)
+            if (searchable.Status == 2)
             {
                 unIncludelist.Add(searchable);
             }
@@ -50,9 +50,9 @@ internal sealed class ItemFilter
         {
             // Three relation kinds are told apart by comparing against string constants; a rule
             // whose RelationType matches none of them is ignored.
-            if (StringTable.Get(-922858821).Equals(searchable.RelationType))
+            if (StringTable.Get(-922858821).Equals(searchable.Label))
             {
-                long categoryId = searchable.RelationId;
+                long categoryId = searchable.Identifier;
                 // Iterating backwards keeps the indices still to visit valid after RemoveAt.
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
@@ -64,9 +64,9 @@ internal sealed class ItemFilter
                     }
                 }
             }
-            else if (StringTable.Get(-922842408).Equals(searchable.RelationType))
+            else if (StringTable.Get(-922842408).Equals(searchable.Label))
             {
-                long brandId = searchable.RelationId;
+                long brandId = searchable.Identifier;
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
                     // The same type-sensitive Equals is used on Code.
@@ -76,9 +76,9 @@ internal sealed class ItemFilter
                     }
                 }
             }
-            else if (StringTable.Get(-922858843).Equals(searchable.RelationType))
+            else if (StringTable.Get(-922858843).Equals(searchable.Label))
             {
-                long productTagId = searchable.RelationId;
+                long productTagId = searchable.Identifier;
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
                     PricedItem product = products[index];
@@ -106,9 +106,9 @@ internal sealed class ItemFilter
         List<PricedItem> newList = new List<PricedItem>();
         foreach (AreaInfo searchable in includelist)
         {
-            if (StringTable.Get(-922858821).Equals(searchable.RelationType))
+            if (StringTable.Get(-922858821).Equals(searchable.Label))
             {
-                long categoryId = searchable.RelationId;
+                long categoryId = searchable.Identifier;
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
                     if (products[index].Id.Equals(categoryId))
@@ -122,9 +122,9 @@ internal sealed class ItemFilter
                     }
                 }
             }
-            else if (StringTable.Get(-922842408).Equals(searchable.RelationType))
+            else if (StringTable.Get(-922842408).Equals(searchable.Label))
             {
-                long brandId = searchable.RelationId;
+                long brandId = searchable.Identifier;
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
                     if (products[index].Code.Equals(brandId))
@@ -134,9 +134,9 @@ internal sealed class ItemFilter
                     }
                 }
             }
-            else if (StringTable.Get(-922858843).Equals(searchable.RelationType))
+            else if (StringTable.Get(-922858843).Equals(searchable.Label))
             {
-                long productTagId = searchable.RelationId;
+                long productTagId = searchable.Identifier;
                 for (int index = products.Count - 1; index >= 0; --index)
                 {
                     for (int tagindex = products[index].ProductIds.Count - 1; tagindex >= 0; --tagindex)

@@ -373,26 +373,26 @@ internal sealed class LineItemHelper
         // value and an empty string count as the same.
         if (!item.Options.Equals(other.Options))
         {
-            if (item.Options.jay().Count != other.Options.jay().Count)
+            if (item.Options.AsDictionary().Count != other.Options.AsDictionary().Count)
             {
                 return false;
             }
-            foreach (string key in item.Options.jay().Keys)
+            foreach (string key in item.Options.AsDictionary().Keys)
             {
-                if (!other.Options.jay().Keys.Contains(key))
+                if (!other.Options.AsDictionary().Keys.Contains(key))
                 {
                     return false;
                 }
 
                 string value = string.Empty;
-                if (item.Options.bcl(key) != null)
+                if (item.Options.GetValue(key) != null)
                 {
-                    value = item.Options.bcl(key).ToString();
+                    value = item.Options.GetValue(key).ToString();
                 }
                 string otherValue = string.Empty;
-                if (other.Options.bcl(key) != null)
+                if (other.Options.GetValue(key) != null)
                 {
-                    otherValue = other.Options.bcl(key).ToString();
+                    otherValue = other.Options.GetValue(key).ToString();
                 }
                 if (!value.Equals(otherValue))
                 {

@@ -42,6 +42,20 @@ internal sealed class OrderDraft : ICloneable
 
     #endregion
 
+    /// <summary>
+    /// Starts with one Default payment, which the first real payment replaces (see AddPayment).
+    /// </summary>
+    public OrderDraft(PromotionContext header, Int64 customerId)
+    {
+        _Header = header;
+        _CustomerId = customerId;
+        items = new List<PricedItem>();
+        _Payments = new List<FundingSettings>();
+        _PaymentMethods = new List<DiscountType>();
+        _Terms = new CouponKey();
+        AddPayment(DiscountType.Default, 100m, Decimal.Zero);
+    }
+
     #region Properties
 
     public PromotionContext GetHeader()

@@ -74,7 +74,7 @@ internal sealed partial class OrderPipeline
         {
             return;
         }
-        if (context.Order.chargeInfo.flp.Count == 0)
+        if (context.Order.chargeInfo.Items.Count == 0)
         {
             return;
         }
@@ -85,7 +85,7 @@ internal sealed partial class OrderPipeline
             return;
         }
         // Spreads the coupon amount across every priced item through the context.
-        context.Order.chargeInfo.flp.ForEach(new Action<PricedItem>(context.beq));
+        context.Order.chargeInfo.Items.ForEach(new Action<PricedItem>(context.beq));
         context.Order.isRefund = true;
     }
 
@@ -154,7 +154,7 @@ internal sealed partial class OrderPipeline
         PromotionContext context = new PromotionContext(order);
         // Set even when the order has no items, so callers always receive a flagged context.
         context.grc = true;
-        if (order.chargeInfo == null || order.chargeInfo.flp == null || order.chargeInfo.flp.Count <= 0)
+        if (order.chargeInfo == null || order.chargeInfo.Items == null || order.chargeInfo.Items.Count <= 0)
         {
             return context;
         }
@@ -174,6 +174,25 @@ internal sealed partial class OrderPipeline
 
         public OrderContext()
         {
+        }
+
+        /// <summary>
+        /// Gives the item its share of the coupon as a percent kept, in proportion to its amount:
+        /// a coupon of 10 on an order of 40 keeps 75 percent of every line.
+        /// </summary>
+        public void beq(PricedItem item)
+        {
+            decimal total = LineItemHelper.GetTotalWithTax(Order.chargeInfo.Items);
+            if (total <= decimal.Zero)
+            {
+                return;
+            }
+            decimal rate = (total - Order.couponAmount.Value) / total * 100m;
+            if (rate < decimal.Zero)
+            {
+                rate = decimal.Zero;
+            }
+            item.MaxPrice = (item.MaxPrice ?? 100m) * rate / 100m;
         }
     }
 }

@@ -115,16 +115,16 @@ internal sealed partial class OrderRepository3 : DataAccessBase
                             var item = new Bill
                             {
                                 Id = billId,
-                                TypeId = typeId,
+                                TicketId = typeId,
                                 Amount = amount,
                                 Discount = discount,
-                                UsedCount = 0L,
-                                IsEnabled = enabled.HasValue && (enabled.Value == 1),
-                                OwnerId = ownerId.HasValue ? ownerId.Value : 0L
+                                ProductId = 0L,
+                                IsActive = enabled.HasValue && (enabled.Value == 1),
+                                SupplierId = ownerId.HasValue ? ownerId.Value : 0L
                             };
                             // Bundles are read on the same open connection while the outer reader
                             // is still active.
-                            item.Bundles = this.LoadBundles(connection2, item.Id, item.TypeId);
+                            item.Lines = this.LoadBundles(connection2, item.Id, item.TicketId);
                             bills.Add(item);
                         }
                     }
@@ -143,7 +143,7 @@ internal sealed partial class OrderRepository3 : DataAccessBase
         };
         bills.ForEach(new Action<Bill>(locals.CollectGroupId));
         // GroupIdMap keys are the distinct group ids gathered from every bill.
-        locals.Groups = OrderPipeline.GetInstance().GetCalculator().FindBundles(locals.GroupIdMap.Keys.ToList<long>(), 0L);
+        locals.Groups = OrderPipeline.GetInstance().GetCalculator().GetPromotionStocks(locals.GroupIdMap.Keys.ToList<long>(), 0L);
         bills.ForEach(new Action<Bill>(locals.AttachGroups));
         return bills;
     }
@@ -213,6 +213,29 @@ internal sealed partial class OrderRepository3 : DataAccessBase
         public List<ExportBundle> Groups;
         public Action<ExportBundle> GroupLoader;
         public Action<ExportBundle> GroupFinisher;
+
+        public void CollectGroupId(Bill bill)
+        {
+            foreach (ExportBundle bundle in bill.Lines)
+            {
+                GroupIdMap[bundle.bundleId] = bill.Id;
+            }
+        }
+
+        /// <summary>
+        /// Each bundle takes the unit count of its group setting; a bundle without one keeps 0.
+        /// </summary>
+        public void AttachGroups(Bill bill)
+        {
+            foreach (ExportBundle bundle in bill.Lines)
+            {
+                ExportBundle group = Groups == null ? null : Groups.Find(g => g.bundleId == bundle.bundleId);
+                if (group != null)
+                {
+                    bundle.version = group.version;
+                }
+            }
+        }
     }
 
     private sealed class GroupHolder

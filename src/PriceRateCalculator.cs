@@ -25,7 +25,7 @@ internal sealed class PriceRateCalculator
     /// </summary>
     private CustomerInfo GetCustomerInfo()
     {
-        return _dc.kfn().bzp;
+        return _dc.GetCouponOrder().customerInfo;
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ internal sealed class PriceRateCalculator
         var currencyCode = _pr.GetNote() == null ? string.Empty : _pr.GetNote().ToString();
         if (currencyCode == string.Empty) return decimal.One;
         var result = decimal.One;
-        var currentCurrencyCode = DateTimeHelper.FormatDateTime(_dc.kfn().bzq).Substring(5);
+        var currentCurrencyCode = DateTimeHelper.FormatDateTime(_dc.GetCouponOrder().createdAt).Substring(5);
         // The note and the current date are compared from the 6th character onward. Both strings
         // must be at least 5 characters long, or Substring throws.
         if (currencyCode.Substring(5).Equals(currentCurrencyCode))
@@ -47,7 +47,7 @@ internal sealed class PriceRateCalculator
             var exchangeRateId = _pr.GetParentId();
             if (exchangeRateId > 0)
             {
-                var model = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(_dc.kfn().cae, exchangeRateId);
+                var model = OrderPipeline.GetInstance().GetCalculator().GetPriceSnapshot(_dc.GetCouponOrder().orderId, exchangeRateId);
                 if (model != null)
                 {
                     result = model.cost;
@@ -63,11 +63,11 @@ internal sealed class PriceRateCalculator
     private decimal GetWeekdayRate()
     {
         // The weekday rule is loaded once per calculator instance and cached.
-        if (weekday == null) { weekday = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(_dc.kfn().cae); }
+        if (weekday == null) { weekday = OrderPipeline.GetInstance().GetCalculator().GetWeekdayRule(_dc.GetCouponOrder().orderId); }
         if (weekday == null || weekday.Sequence == 0) { return decimal.One; }
 
         var triggerType = weekday.Sequence;
-        var date = _dc.kfn().bzq;
+        var date = _dc.GetCouponOrder().createdAt;
         int triggerValue;
 
         if (weekday.HasCodeOne())
@@ -100,7 +100,7 @@ internal sealed class PriceRateCalculator
     /// </summary>
     private decimal GetPriceRate()
     {
-        var model = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(_dc.kfn().cae, GetCustomerInfo().GetParentId());
+        var model = OrderPipeline.GetInstance().GetCalculator().GetPriceSnapshot(_dc.GetCouponOrder().orderId, GetCustomerInfo().GetParentId());
         if (model == null)
         {
             return decimal.One;
@@ -115,7 +115,7 @@ internal sealed class PriceRateCalculator
         var result = decimal.One;
         if (GetCustomerInfo() == null || GetCustomerInfo().Id == 0) { return result; }
 
-        if (roomPromotionPlans == null) { roomPromotionPlans = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(_dc.kfn().cae); }
+        if (roomPromotionPlans == null) { roomPromotionPlans = OrderPipeline.GetInstance().GetCalculator().GetPromotionPlans(_dc.GetCouponOrder().orderId); }
         // The plan list is cached once, so changes after the first call are not seen.
         if (roomPromotionPlans.Count <= 0) { return result; }
 
@@ -124,7 +124,7 @@ internal sealed class PriceRateCalculator
         if (rpId <= 0) { return result; }
 
         //目前Long模式
-        var currentTickets = _dc.kfn().bzq.Ticks;
+        var currentTickets = _dc.GetCouponOrder().createdAt.Ticks;
 
         decimal data;
         long bergin;

@@ -101,7 +101,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
             {
                 draft = CreateDraft(context, criteria, line);
                 drafts.Add(draft);
-                context.grf.djx(draft);
+                context.Entries.MergeEntry(draft);
             }
             // taxRate is used as a per-draft unit counter, starting from zero in CreateDraft.
             draft.taxRate = draft.taxRate + decimal.One;
@@ -166,7 +166,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
     /// Spends a member's points on coupon orders. It does nothing unless the promotion flag is set,
     /// the member has a positive Id and positive points, and the record has Sequence 1 and Rank 2.
     /// </summary>
-    public void ApplyPromotion(CouponOrderBuilder builder, PromotionContext context)
+    public void Apply(CouponOrderBuilder builder, PromotionContext context)
     {
         if (!builder.isPromotionApplied)
             return;
@@ -177,18 +177,18 @@ internal sealed partial class PromotionCalculator : IProcessStep
         if (remainPoint == null || remainPoint.Value.CompareTo(decimal.Zero) <= 0)
             return;
 
-        SalesRecord2 record = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(builder.orderId);
+        SalesRecord2 record = OrderPipeline.GetInstance().GetCalculator().GetSalesRule(builder.orderId);
         if (record == null)
             return;
         if (record.Sequence != 1 || record.Rank != 2)
             return;
 
-        List<AmountCriteria> criteriaList = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(record.ReferenceId, CollectProductIds(context), builder.orderId);
+        List<AmountCriteria> criteriaList = OrderPipeline.GetInstance().GetCalculator().FindRedemptions(record.ReferenceId, CollectProductIds(context), builder.orderId);
         if (criteriaList == null || criteriaList.Count <= 0)
             return;
 
         FillMissingAmounts(criteriaList, record.TotalAmount);
-        List<PricedItem> items = context.grk();
+        List<PricedItem> items = context.GetItems();
         // Each pass drops criteria that are no longer affordable, applies the best match and
         // subtracts its cost. The loop ends when no criteria or no match is left.
         while (true)
@@ -208,7 +208,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
 
     public List<long> CollectProductIds(PromotionContext context)
     {
-        return LineItemHelper.GetIds(context.grk());
+        return LineItemHelper.GetIds(context.GetItems());
     }
 
     [Serializable]
@@ -219,6 +219,14 @@ internal sealed partial class PromotionCalculator : IProcessStep
 
         public ComparerHolder()
         {
+        }
+
+        /// <summary>
+        /// The match that redeems the most goods value comes first.
+        /// </summary>
+        public int fax(CashierTotals x, CashierTotals y)
+        {
+            return y.CashAmount.CompareTo(x.CashAmount);
         }
     }
 }

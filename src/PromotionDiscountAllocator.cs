@@ -8,8 +8,8 @@ using System.Linq;
 internal sealed class PromotionDiscountAllocator : RuleMatcherBase
 {
     /// <summary>
-    /// Orders the rules using the id list from order.eii.bzu.jvv(). For the first list id that
-    /// either rule contains in elw, the rule containing it comes first. If neither rule contains
+    /// Orders the rules using the id list from order.OrderBuilder.orderInfo.GetQuotaKeys(). For the first list id that
+    /// either rule contains among its item ids, the rule containing it comes first. If neither rule contains
     /// any of the ids, the pair compares as equal.
     /// </summary>
     private void SortRules(OrderContext order, System.Collections.Generic.List<LazyItemCatalog> rules)
@@ -18,7 +18,7 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
 
         // order is dereferenced here before the null check on the next line, so that check never
         // protects this call.
-        System.Collections.Generic.List<long> totals = order.eii.bzu.jvv();
+        System.Collections.Generic.List<long> totals = order.OrderBuilder.orderInfo.GetQuotaKeys();
         if (order != null && totals.Count > 0)
         {
             rules.Sort(
@@ -28,34 +28,34 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
                 int index = 0;
                 while (!decided && index < totals.Count)
                 {
-                    // When both rules contain the same id, a rule with null eml sorts after the
-                    // other rule. When eml is set on both, the rules are ordered ascending by elt.
-                    if (left.elw.Contains(totals[index]))
+                    // When both rules contain the same id, a rule with null MinimumAmount sorts after the
+                    // other rule. When it is set on both, the rules are ordered ascending by Id.
+                    if (left.ItemsById().Keys.Contains(totals[index]))
                     {
-                        if (right.elw.Contains(totals[index]))
+                        if (right.ItemsById().Keys.Contains(totals[index]))
                         {
-                            if (left.eml == null)
+                            if (left.MinimumAmount == null)
                             {
                                 decided = true;
                                 return 1;
                             }
-                            else if (right.eml == null)
+                            else if (right.MinimumAmount == null)
                             {
                                 decided = true;
                                 return -1;
                             }
-                            else if (left.elt >= 0x186A0L && right.elt >= 0x186A0L) decided = true;
+                            else if (left.Id >= 0x186A0L && right.Id >= 0x186A0L) decided = true;
 
                             // The return value ends the comparison, so the decided flag has no
                             // effect from here on.
-                            return left.elt.CompareTo(right.elt);
+                            return left.Id.CompareTo(right.Id);
                         }
 
                         decided = true;
                         return -1;
                     }
 
-                    if (right.elw.Contains(totals[index]))
+                    if (right.ItemsById().Keys.Contains(totals[index]))
                     {
                         decided = true;
                         return 1;
@@ -118,7 +118,7 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
                     toMarkDiscountOrderItem.Weight = discountQuantity;
                     promoRecord.items.Add(toMarkDiscountOrderItem);
 
-                    session.GetSession().grf.djx(promoRecord);
+                    session.GetSession().Entries.MergeEntry(promoRecord);
 
                     // The consumed quantity is subtracted from the shared line. ApplyRule later
                     // removes lines whose weight has reached zero.
@@ -126,7 +126,7 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
 
                     // rule.ParentId is added once per consumed slice, so the same id can be added
                     // more than once.
-                    session.GetSession().gre.Add(rule.ParentId);
+                    session.GetSession().AppliedRuleIds.Add(rule.ParentId);
                 }
             }
         }
@@ -193,15 +193,15 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
                     toMarkDiscountOrderItem.Weight = markDiscountQuantity;
                     promoRecord.items.Add(toMarkDiscountOrderItem);
 
-                    // For an active rule only the cloned line is recorded in kfn().bzw. Otherwise
-                    // the whole record is submitted through grk.
+                    // For an active rule only the cloned line is recorded in the order's productItems. Otherwise
+                    // the whole record is merged into the context entries.
                     if (rule.IsActive)
                     {
-                        session.GetSession().kfn().bzw.Add(toMarkDiscountOrderItem);
+                        session.GetSession().GetCouponOrder().productItems.Add(toMarkDiscountOrderItem);
                     }
                     else
                     {
-                        session.GetSession().grk(promoRecord);
+                        session.GetSession().Entries.MergeEntry(promoRecord);
                     }
 
                     orderItem.Weight -= markDiscountQuantity;
@@ -340,14 +340,14 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
     {
         long customerId = 0;
         long parentId = 0;
-        CustomerInfo customer = order.eii.bzp;
+        CustomerInfo customer = order.OrderBuilder.customerInfo;
         if (customer != null)
         {
-            customerId = order.eii.bzp.Id;
-            parentId = order.eii.bzp.GetParentId();
+            customerId = order.OrderBuilder.customerInfo.Id;
+            parentId = order.OrderBuilder.customerInfo.GetParentId();
         }
 
-        System.Collections.Generic.List<LazyItemCatalog> list = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(order.eii.bzq, order.eii.jgn(), customerId, order.eii.cae);
+        System.Collections.Generic.List<LazyItemCatalog> list = OrderPipeline.GetInstance().GetCalculator().FindGiftRules(order.OrderBuilder.createdAt, order.OrderBuilder.GetCouponIds(), customerId, order.OrderBuilder.orderId);
         if (list == null || list.Count <= 0) return list;
         for (int i = list.Count() - 1; i >= 0; i--)
         {

@@ -31,7 +31,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
         {
             return;
         }
-        List<long> ruleIds = context.State.RuleOrder.GetIds();
+        List<long> ruleIds = context.OrderBuilder.orderInfo.GetQuotaKeys();
         if (ruleIds != null && ruleIds.Count > 0)
         {
             // Null rules sort first. Others are ordered by their position in the configured order
@@ -51,8 +51,8 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                     return 1;
                 }
                 // Ids not in the list get index -1.
-                int leftIndex = ruleIds.IndexOf(left.PromotionId);
-                int rightIndex = ruleIds.IndexOf(right.PromotionId);
+                int leftIndex = ruleIds.IndexOf(left.Id);
+                int rightIndex = ruleIds.IndexOf(right.Id);
                 return rightIndex - leftIndex;
             });
         }
@@ -73,15 +73,15 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
         for (int index = items.Count() - 1; index >= 0; index--)
         {
             item = items[index];
-            if (total.CompareTo(rule.Threshold) >= 0)
+            if (total.CompareTo(rule.Amount) >= 0)
             {
                 break;
             }
-            decimal lineTotal = LineItemHelper.GetLineTotal(item, session.GetSession().DiscountRate, 100m);
+            decimal lineTotal = LineItemHelper.GetLineTotal(item, session.GetSession().Rate, 100m);
             decimal quantity = item.Weight;
             if (item.Quantity == 0)
             {
-                decimal needed = rule.Threshold - total / lineTotal + decimal.One;
+                decimal needed = rule.Amount - total / lineTotal + decimal.One;
                 if (needed.CompareTo(quantity) < 0)
                 {
                     quantity = needed;
@@ -99,7 +99,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                 draft.items.Add(gift);
                 draft.AddPayment(DiscountType.Gift, 100m, decimal.Zero, rule.Id);
                 draft.SetTermsId(rule.Id);
-                session.GetSession().AddDraft(draft);
+                session.GetSession().Entries.MergeEntry(draft);
                 // ConsumeLine may take the line out of the list. If the count did not change, the
                 // line is still there, so index++ stays on the same position for the next pass.
                 int countBefore = items.Count();
@@ -124,11 +124,11 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
         List<PageQuery> matched = new List<PageQuery>();
         // Discounts apply only when every group matches and the threshold is met. Matched gets one
         // entry per unit taken.
-        if (!MatchGroups(order, rule.Groups, 0, matched) || !MeetsThreshold(order, rule, matched))
+        if (!MatchGroups(order, rule.Lines, 0, matched) || !MeetsThreshold(order, rule, matched))
         {
             return false;
         }
-        percent = CalculateDiscountPercent(order, rule.DiscountAmount, matched);
+        percent = CalculateDiscountPercent(order, rule.Discount, matched);
         foreach (PageQuery query in matched)
         {
             long itemId = query.end;
@@ -150,7 +150,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                     draft.items.Add(line);
                     // For an item with no draft yet, a one-unit draft is made at the rule percent
                     // and the order amount for that item is set to 1.
-                    session.GetSession().DraftStore.Save(draft);
+                    session.GetSession().Entries.MergeEntry(draft);
                     order.SetAmount(itemId, line.Weight);
                 }
                 else
@@ -165,11 +165,11 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                         allocated.discountPercent = allocated.discountPercent * percent / percentBase;
                         decimal? unitGross = allocated.CalculateTotalGross() / allocated.taxRate;
                         allocated.AddPayment(DiscountType.Percentage, percent, grossBefore - unitGross, rule.Id);
-                        session.GetSession().DraftStore.Save(allocated);
+                        session.GetSession().Entries.MergeEntry(allocated);
                         if (draft.taxRate.Value.CompareTo(decimal.Zero) == 0)
                         {
                             order.RemoveEntry(draft);
-                            session.GetSession().DraftStore.Remove(draft);
+                            session.GetSession().Entries.RemoveEntry(draft);
                         }
                     }
                 }
@@ -198,7 +198,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                 }
             }
         }
-        return order.GetTotal() - used >= rule.Threshold;
+        return order.GetTotal() - used >= rule.Amount;
     }
     private bool MatchGroups(SalesOrder order, List<ExportBundle> bundles, int index, List<PageQuery> matched)
     {
@@ -264,7 +264,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
         }
         foreach (Bill rule in rules)
         {
-            foreach (ExportBundle bundle in rule.Groups)
+            foreach (ExportBundle bundle in rule.Lines)
             {
                 // Sorts each group's items against the current items so that matching takes them
                 // in the same order.
@@ -276,12 +276,12 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
     {
         long levelId = 0L;
         long memberId = 0L;
-        if (context.State.Member != null)
+        if (context.OrderBuilder.customerInfo != null)
         {
-            memberId = context.State.Member.Id;
-            levelId = context.State.Member.GetLevelId();
+            memberId = context.OrderBuilder.customerInfo.Id;
+            levelId = context.OrderBuilder.customerInfo.GetParentId();
         }
-        List<Bill> rules = OrderPipeline.GetInstance().GetCalculator().QueryRules(context.State.StoreId, context.State.GetBusinessTime(), memberId, context.State.CompanyId);
+        List<Bill> rules = OrderPipeline.GetInstance().GetCalculator().QueryRules(context.OrderBuilder.createdAt, context.OrderBuilder.GetCouponIds(), memberId, context.OrderBuilder.orderId);
         if (rules == null)
         {
             return rules;
@@ -318,7 +318,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
         SortGroupItems(items, rules);
         foreach (Bill rule in rules)
         {
-            if (rule.IncludeExisting)
+            if (rule.IsActive)
             {
                 order.entries = existing;
             }
@@ -326,12 +326,12 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
             {
                 order.entries = new List<OrderDraft>();
             }
-            order.discounts = OrderPipeline.GetInstance().GetCalculator().QueryRules(rule.RangeIds, context.State.CompanyId);
+            order.discounts = OrderPipeline.GetInstance().GetCalculator().FindRules(rule.TicketId, context.OrderBuilder.orderId);
             if (ApplyDiscount(order, rule, session))
             {
                 session.SetActive(true);
                 AddGiftItems(session, rule);
-                session.GetSession().AppliedRuleIds.Add(rule.ActivityId);
+                session.GetSession().AppliedRuleIds.Add(rule.Id);
             }
         }
         session.GetSession().Recalculate();
@@ -342,6 +342,22 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
     public bool CanApply(OrderContext context, SessionContext session)
     {
         return !session.IsActive();
+    }
+
+    /// <summary>
+    /// A group's items follow the order of the current items.
+    /// </summary>
+    private static int CompareQueries(List<PricedItem> items, PageQuery x, PageQuery y)
+    {
+        return items.FindIndex(item => item.Id == x.end) - items.FindIndex(item => item.Id == y.end);
+    }
+
+    /// <summary>
+    /// Line total scaled by 1000, so the cheaper line ranks first.
+    /// </summary>
+    private static int GetRank(PricedItem item)
+    {
+        return decimal.ToInt32(LineItemHelper.GetLineTotal(item, 100m, 100m) * 1000m);
     }
 
     private sealed class ItemPriceComparer : IComparer<PricedItem>

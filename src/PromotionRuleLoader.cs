@@ -76,11 +76,11 @@ sealed class PromotionRuleLoader : DataAccessBase
 						Int32 IsMember = Int32.Parse(reader["IsCustomerDiscount"].ToString());
 						
 						AreaInfo clsCustomerProduct = new AreaInfo();
-						clsCustomerProduct.GdsId = GdsId;
-						clsCustomerProduct.PromotionRuleId = PromotionRuleId;
-						clsCustomerProduct.GdsName = GdsName;
-						clsCustomerProduct.BarCode = Barcode;
-						clsCustomerProduct.IsCustomerDiscount = IsMember;
+						clsCustomerProduct.Identifier = GdsId;
+						clsCustomerProduct.Timestamp = PromotionRuleId;
+						clsCustomerProduct.Label = GdsName;
+						clsCustomerProduct.Sequence = Barcode;
+						clsCustomerProduct.Status = IsMember;
 						clsNetMedias.Add(clsCustomerProduct);
 					}
 				}

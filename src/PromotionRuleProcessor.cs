@@ -54,7 +54,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         }
         // Rules are ordered by where their ProductId sits in this list; a null or empty list
         // leaves the rules in their incoming order.
-        List<long> ids = context.eii.bzu.jvv();
+        List<long> ids = context.OrderBuilder.orderInfo.GetQuotaKeys();
         if(ids == null || ids.Count == 0)
         {
             return;
@@ -104,7 +104,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
             draft.SetTermsId(ruleId);
             draft.SetDiscount(price);
             session.GetSession().gqm.Add(productId, draft);
-            session.GetSession().grf.djx(draft);
+            session.GetSession().Entries.MergeEntry(draft);
         }
 
         // taxRate counts the discounted units in this draft; IsLimitReached adds these counts to
@@ -141,7 +141,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         draft.items.Add(line);
         draft.AddPayment(DiscountType.Normal, (decimal)100, decimal.Zero, rule.ProductId);
         draft.SetTermsId(rule.ProductId);
-        session.GetSession().grk(draft);
+        session.GetSession().Entries.MergeEntry(draft);
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
             return false;
         }
         long ruleId = rule.ProductId;
-        List<OrderDraft> drafts = BillingCalculator.FilterById(session.GetSession().kft(), ruleId);
+        List<OrderDraft> drafts = BillingCalculator.FilterById(session.GetSession().GetOrderDrafts(), ruleId);
         decimal count = decimal.Zero;
         foreach (OrderDraft draft in drafts)
         {
@@ -200,7 +200,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
                     // i does not move pair.
                     RemoveOne(items, i);
                     RemoveOne(items, pair);
-                    session.GetSession().gre.Add(rule.WarehouseId);
+                    session.GetSession().AppliedRuleIds.Add(rule.WarehouseId);
                     return true;
                 }
 
@@ -220,7 +220,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
                         {
                             AddDiscountedItem(items[i], rule.ProductId, rule.MaxPrice, session);
                             AddFreeItem(items[pair], session, rule);
-                            session.GetSession().gre.Add(rule.WarehouseId);
+                            session.GetSession().AppliedRuleIds.Add(rule.WarehouseId);
                             RemoveOne(items, i);
                             RemoveOne(items, pair);
                         }
@@ -348,13 +348,13 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         long linkId = 0L;
         long memberId = 0L;
 
-        if (context.eii.bzp != null)
+        if (context.OrderBuilder.customerInfo != null)
         {
-            memberId = context.eii.bzp.Id;
-            linkId = context.eii.bzp.gni();
+            memberId = context.OrderBuilder.customerInfo.Id;
+            linkId = context.OrderBuilder.customerInfo.GetParentId();
         }
 
-        var rules = OrderPipeline.GetInstance().GetCalculator().__n9e4dc19f0bf8e1275c93c526(context.eii.bzq, GetCandidateIds(session), context.eii.jgn(), memberId, context.eii.cae);
+        var rules = OrderPipeline.GetInstance().GetCalculator().FindSecondItemRules(context.OrderBuilder.createdAt, GetCandidateIds(session), context.OrderBuilder.GetCouponIds(), memberId, context.OrderBuilder.orderId);
 
         if (rules == null || rules.Count() <= 0)
         {

@@ -110,5 +110,25 @@ internal sealed partial class QuotaTracker
 		public List<PricedItem> Items;
 
 		public BundleFilter() { }
+
+		/// <summary>
+		/// A stored bundle fits when it has this key, is not taken yet, and every one of its
+		/// lines is still among the items.
+		/// </summary>
+		public bool exl(ProductBundle bundle)
+		{
+			if (bundle.eau != BundleId || (Bundles != null && Bundles.Contains(bundle)))
+			{
+				return false;
+			}
+			foreach (PricedItem line in bundle.eat)
+			{
+				if (LineItemHelper.FindLine(Items, line.Id) == null)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
 	}
 }

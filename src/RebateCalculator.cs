@@ -100,17 +100,17 @@ internal sealed class RebateCalculator : IProcessStep {
         draft.discountPercent = percent;
         draft.AddPayment(DiscountType.DISCOUNT, rate.Value, discountAmount);
     }
-    public void ApplyRebates(CouponOrderBuilder builder, PromotionContext context) {
+    public void Apply(CouponOrderBuilder builder, PromotionContext context) {
         // Only a customer with a positive id receives member rebates.
         if (builder.customerInfo == null || builder.customerInfo.Id <= 0) {
             return;
         }
         // Recalculating first keeps the pending items current before rates are read.
-        if (context.GetPendingItems().Count > 0 || builder.productItems.Count > 0) {
+        if (context.GetItems().Count > 0 || builder.productItems.Count > 0) {
             context.Recalculate();
         }
 
-        var pendingItems = context.GetPendingItems();
+        var pendingItems = context.GetItems();
         var i = 0;
         // Walks backwards so that RemoveAt does not shift items not yet visited.
         for (i = pendingItems.Count - 1; i >= 0; i--) {
@@ -133,15 +133,15 @@ internal sealed class RebateCalculator : IProcessStep {
                 context.DiscountDrafts[item.Id] = draft;
             } else {
                 draft = CreateFullPriceDraft(context, item);
-                context.OrderGroup.Add(draft);
+                context.Entries.MergeEntry(draft);
             }
         }
         builder.productItems.Clear();
         // Discount drafts are added only after both loops, so each holds all of its merged lines.
         // The later recalculation must run before the customer discount is compounded.
-        context.OrderGroup.Add(context.DiscountDrafts.Values.ToList());
+        context.Entries.MergeEntries(context.DiscountDrafts.Values.ToList());
         context.Recalculate();
-        foreach (var draft in context.OrderGroup.Drafts) {
+        foreach (var draft in context.GetOrderDrafts()) {
             ApplyCustomerDiscount(draft);
         }
     }

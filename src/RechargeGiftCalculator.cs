@@ -42,7 +42,7 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
         {
             return;
         }
-        sortContext.itemIds = sortContext.input.Order.Cart.GetItemIds();
+        sortContext.itemIds = sortContext.input.OrderBuilder.orderInfo.GetQuotaKeys();
         rules.Sort(new Comparison<SearchFilter>(sortContext.CompareRules));
     }
 
@@ -62,7 +62,7 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
             else
             {
                 decimal ticketCount = 0m;
-                foreach (long ticketId in context.Order.GetTicketIds())
+                foreach (long ticketId in context.OrderBuilder.GetCouponIds())
                 {
                     if (ticketId == rule.ticketId)
                     {
@@ -97,12 +97,12 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
     {
         long categoryId = 0L;
         long customerId = 0L;
-        if (context.Order.Customer != null)
+        if (context.OrderBuilder.customerInfo != null)
         {
-            customerId = context.Order.Customer.Id;
-            categoryId = context.Order.Customer.GetCategoryId();
+            customerId = context.OrderBuilder.customerInfo.Id;
+            categoryId = context.OrderBuilder.customerInfo.GetParentId();
         }
-        List<SearchFilter> rules = OrderPipeline.GetInstance().GetCalculator().FindRules(context.Order.StoreId, GetCandidateIds(session), context.Order.GetTicketIds(), customerId, context.Order.Channel);
+        List<SearchFilter> rules = OrderPipeline.GetInstance().GetCalculator().FindRules(context.OrderBuilder.createdAt, GetCandidateIds(session), context.OrderBuilder.GetCouponIds(), customerId, context.OrderBuilder.orderId);
         if (rules == null || rules.Count <= 0)
         {
             return rules;
@@ -134,7 +134,7 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
             }
             else if (rule.ruleId.HasValue)
             {
-                items.AddRange(ItemFilter.ApplyRules(allItems, OrderPipeline.GetInstance().GetCalculator().FindRules(rule.ruleId.Value, context.Order.Channel)));
+                items.AddRange(ItemFilter.ApplyRules(allItems, OrderPipeline.GetInstance().GetCalculator().FindRules(rule.ruleId.Value, context.OrderBuilder.orderId)));
             }
             if (items.Count == 0)
             {
@@ -148,10 +148,10 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
                 while (item.Weight > 0m && (!remaining.HasValue || remaining.Value > 0m))
                 {
                     OrderDraft draft = BuildDraft(session, item, rule, remaining);
-                    session.GetSession().Drafts.AddDraft(draft);
+                    session.GetSession().Entries.MergeEntry(draft);
                     total += draft.taxRate.Value;
                     LineItemHelper.ConsumeLine(allItems, item, draft.taxRate.Value, true);
-                    session.GetSession().UsedTicketIds.Add(rule.ticketId);
+                    session.GetSession().AppliedRuleIds.Add(rule.ticketId);
                     if (remaining.HasValue)
                     {
                         remaining = remaining - draft.taxRate.Value;
@@ -166,7 +166,7 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
                 {
                     while (count < total / rule.maxAmount)
                     {
-                        session.GetSession().UsedTicketIds.Add(rule.ticketId);
+                        session.GetSession().AppliedRuleIds.Add(rule.ticketId);
                         count++;
                     }
                 }
@@ -183,10 +183,26 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
     {
         public List<long> itemIds;
         public OrderContext input;
+
+        /// <summary>
+        /// Rules whose id stands later in the order's id list come first.
+        /// </summary>
+        public int CompareRules(SearchFilter x, SearchFilter y)
+        {
+            return itemIds.IndexOf(y.fromId) - itemIds.IndexOf(x.fromId);
+        }
     }
 
     private sealed partial class RuleSortContext
     {
         public int? maxUses;
+
+        /// <summary>
+        /// The dearest items take the discount first.
+        /// </summary>
+        public int CompareItems(PricedItem x, PricedItem y)
+        {
+            return GetPriceKey(y) - GetPriceKey(x);
+        }
     }
 }

@@ -54,7 +54,7 @@ internal sealed class RuleLoader : DataAccessBase
 						Quantity = id,
 						Sequence = cost_point,
 						UnitPrice = value,
-						end = wx_cash_withdrawal_charge,
+						MinimumCap = wx_cash_withdrawal_charge,
 						Status = gift_point_exchange_rate,
 						TaxAmount = wx_exchange_point_rate,
 						TotalAmount = 0m,

@@ -32,12 +32,12 @@ internal abstract class RuleMatcherBase
         Dictionary<long, List<RecordStamp>> eventBaseDic;
         if (session.GetSession().CacheData.ContainsKey(EventCacheKey))
         {
-            eventBaseDic = (Dictionary<long, List<RecordStamp>>)session.GetSession().CacheData.Get(EventCacheKey);
+            eventBaseDic = (Dictionary<long, List<RecordStamp>>)session.GetSession().CacheData.GetValue(EventCacheKey);
         }
         else
         {
             eventBaseDic = new Dictionary<long, List<RecordStamp>>();
-            foreach (RecordStamp ruleEvent in session.GetSession().GetSnapshot().PromotionRuleEvents)
+            foreach (RecordStamp ruleEvent in session.GetSession().GetCouponOrder().serviceItems)
             {
                 // Events are grouped by Timestamp, and the lookup below uses productId as the key
                 // into that grouping.
@@ -48,7 +48,7 @@ internal abstract class RuleMatcherBase
                 eventBaseDic[ruleEvent.Timestamp].Add(ruleEvent);
             }
 
-            session.GetSession().CacheData.Put(EventCacheKey, eventBaseDic);
+            session.GetSession().CacheData.Add(EventCacheKey, eventBaseDic);
         }
 
         if (!eventBaseDic.ContainsKey(productId))

@@ -19,13 +19,13 @@ sealed partial class PromotionEngine : RuleMatcherBase {
         Dictionary<SalesRecord, int> dic;
         // The lookup runs once per session key. Later calls reuse the cached dictionary, so
         // records fetched on the first call stay in use until ClearUserData removes the key.
-        if (!ctx.GetSession().UserData.Contains(KEY))
+        if (!ctx.GetSession().CacheData.ContainsKey(KEY))
         {
             dic = new Dictionary<SalesRecord, int>();
-            // The dictionary goes into UserData before the lookup runs. If Find returns nothing,
+            // The dictionary goes into CacheData before the lookup runs. If Find returns nothing,
             // the empty dictionary stays cached, and every later call in the session finds no
             // match instead of running the query again.
-            ctx.GetSession().UserData.Add(KEY, dic);
+            ctx.GetSession().CacheData.Add(KEY, dic);
 
             List<SalesRecord> p_list = OrderPipeline.GetInstance().GetCalculator().Find(order.customerInfo.Id, order.couponIds, order.orderId);
             if (p_list != null && p_list.Count > 0)
@@ -48,7 +48,7 @@ sealed partial class PromotionEngine : RuleMatcherBase {
         }
 
         product = null;
-        dic = (Dictionary<SalesRecord, int>)ctx.GetSession().UserData.Get(KEY);
+        dic = (Dictionary<SalesRecord, int>)ctx.GetSession().CacheData.GetValue(KEY);
         foreach (SalesRecord id in dic.Keys)
         {
             if (id.SortOrder == rule.startTicks && dic[id] > 0)
@@ -71,7 +71,7 @@ sealed partial class PromotionEngine : RuleMatcherBase {
         foreach (RangeFilter sd in sdList) {
             // The base price comes from the session catalog, not from the cart line, so the
             // percentage is measured against catalog prices.
-            productAmount += LineItemHelper.FindLine(ctx.GetSession().GetCatalog().Products, sd.startId).BasePrice * sd.amount;
+            productAmount += LineItemHelper.FindLine(ctx.GetSession().GetCouponOrder().chargeInfo.Items, sd.startId).BasePrice * sd.amount;
             if (sd.minimumAmount != null)
                 discount += sd.minimumAmount.Value;
         }
@@ -91,14 +91,14 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     /// an empty list returns the input list itself, not a copy.
     /// </summary>
     private List<RangeFilter> _FilterWithWithoutSetting(List<RangeFilter> plist, ProductBundle querySetting) {
-        if (null == querySetting || querySetting.Without.Count == 0) {
+        if (null == querySetting || querySetting.eat.Count == 0) {
             return plist;
         }
 
         List<RangeFilter> nplist = new List<RangeFilter>();
 
         foreach (RangeFilter p in plist) {
-            foreach (PricedItem wp in querySetting.Without) {
+            foreach (PricedItem wp in querySetting.eat) {
                 if (wp.Id == p.startId) {
                     nplist.Add(p);
                     break;
@@ -188,11 +188,11 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     }
 
     private void ClearUserData(SessionContext ctx) {
-        foreach (string key in ctx.GetSession().UserData.GetKeys()) {
+        foreach (string key in ctx.GetSession().CacheData.GetKeys()) {
             // Removes every session key with this prefix, so the cache built in OrderedList does
             // not carry over into the next ApplyRule call.
             if (key.StartsWith(StringTable.Get(-922858985))) {
-                ctx.GetSession().UserData.Remove(key);
+                ctx.GetSession().CacheData.Remove(key);
             }
         }
     }
@@ -223,7 +223,7 @@ sealed partial class PromotionEngine : RuleMatcherBase {
         if (context.Rules == null) {
             return;
         }
-        context.RuleIds = curSaleTickTemp.CouponOrder.orderInfo.GetRuleIds();
+        context.RuleIds = curSaleTickTemp.OrderBuilder.orderInfo.GetQuotaKeys();
         if (context.RuleIds == null
         || context.RuleIds.Count <= 0) {
             return;
@@ -237,14 +237,14 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     private List<HandoverSummaryData> GetPromotionRules(OrderContext curSaleTickTemp, SessionContext ctx) {
         long orgId = 0;
         long companyId = 0;
-        if (curSaleTickTemp.CouponOrder.customerInfo != null)
+        if (curSaleTickTemp.OrderBuilder.customerInfo != null)
         {
-            companyId = curSaleTickTemp.CouponOrder.customerInfo.Id;
-            orgId = curSaleTickTemp.CouponOrder.customerInfo.GetOrgId();
+            companyId = curSaleTickTemp.OrderBuilder.customerInfo.Id;
+            orgId = curSaleTickTemp.OrderBuilder.customerInfo.GetParentId();
         }
 
-        List<HandoverSummaryData> plist = OrderPipeline.GetInstance().GetCalculator().Find(curSaleTickTemp.CouponOrder.createdAt, GetCandidateIds(ctx), curSaleTickTemp.CouponOrder.GetCouponIds(),
-            companyId, curSaleTickTemp.CouponOrder.orderId);
+        List<HandoverSummaryData> plist = OrderPipeline.GetInstance().GetCalculator().Find(curSaleTickTemp.OrderBuilder.createdAt, GetCandidateIds(ctx), curSaleTickTemp.OrderBuilder.GetCouponIds(),
+            companyId, curSaleTickTemp.OrderBuilder.orderId);
 
         if (plist == null)
         {
@@ -371,7 +371,7 @@ sealed partial class PromotionEngine : RuleMatcherBase {
                     remaining -= taken;
                     LineItemHelper.ConsumeLine(rdrs, source, taken, true);
                 } while (remaining.CompareTo(decimal.Zero) > 0);
-                ctx.GetSession().Drafts.AddDraft(draft);
+                ctx.GetSession().Entries.MergeEntry(draft);
                 ctx.GetSession().AppliedRuleIds.Add(rule.count);
             }
         }
@@ -381,10 +381,24 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     private sealed partial class RuleSortContext {
         public List<HandoverSummaryData> Rules;
         public List<long> RuleIds;
+
+        /// <summary>
+        /// Rules later in the order's rule id list come first.
+        /// </summary>
+        public int CompareRules(HandoverSummaryData x, HandoverSummaryData y) {
+            return RuleIds.IndexOf(y.startTicks) - RuleIds.IndexOf(x.startTicks);
+        }
     }
 
     private sealed partial class ItemSortContext {
         public List<PricedItem> Items;
+
+        /// <summary>
+        /// Products follow the order of the cart lines; products not in the cart come first.
+        /// </summary>
+        public int CompareItems(RangeFilter x, RangeFilter y) {
+            return Items.FindIndex(line => line.Id == x.startId) - Items.FindIndex(line => line.Id == y.startId);
+        }
     }
 }
 internal sealed class PromotionDiscountSettings : EntityBase {

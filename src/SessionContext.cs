@@ -15,7 +15,7 @@ internal sealed class SessionContext {
     /// </summary>
     public SessionContext(PromotionContext context) {
         SetSession(context);
-        SetCart(new PromotionCart(GetSession().GetSale().Lines));
+        SetCart(new PromotionCart(GetSession().GetCouponOrder().chargeInfo.Items));
     }
 
     public PromotionContext GetSession() {
@@ -38,7 +38,7 @@ internal sealed class SessionContext {
         // Lines are cloned lazily on first call and cached; later changes to the session lines are
         // not seen.
         if (items == null) {
-            items = LineItemHelper.CloneLines(GetSession().GetLines());
+            items = LineItemHelper.CloneLines(GetSession().GetItems());
         }
         return items;
     }

@@ -1,0 +1,1 @@
+internal sealed class AmountCriteria{public decimal? Amount;public long Sequence;public AmountCriteria() {}}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 排序方式
+/// </summary>
+internal enum SortMode
+{
+    DEFAULT
+}
