@@ -13,7 +13,7 @@ namespace App.Customers
     /// Dialog that records one cash income or expense entry, confirms it with the user, saves it
     /// locally and can print a receipt.
     /// </summary>
-    internal sealed class IncomeExpensesViewModel : DialogViewModelBase
+    internal sealed class IncomeExpensesViewModel : SettingsViewModelBase
     {
         /// <summary>
         /// Static list shared across instances; Initialize clears it and puts the placeholder

@@ -18,7 +18,7 @@ namespace App.Customers
     /// Dialog view model listing the customer's stored-value card usages. IsExpire switches between
     /// cards that are still valid and cards that have expired.
     /// </summary>
-    internal sealed class PassProductExpiryViewModel : DialogViewModelBase
+    internal sealed class PassProductExpiryViewModel : SettingsViewModelBase
     {
         // Fields
         private TicketPaymentService ticketPaymentService;

@@ -23,7 +23,7 @@ namespace App.Customers
     /// Dialog view model that fetches the customer's pass product history from the server and fills
     /// the shared HistoryItems list while a progress dialog is shown.
     /// </summary>
-    internal sealed class PassProductHistoryViewModel : DialogViewModelBase
+    internal sealed class PassProductHistoryViewModel : SettingsViewModelBase
     {
         // Fields
         private PassProductService passProductService;

@@ -14,7 +14,7 @@ using Dortetia.Pos.App.Control;
 using Dortetia.Pos.App.Sdk.Response.PassProduct;
 using ToastNotifications.Messages;
 namespace App.Customers {
-    internal sealed class PassProductViewModel : DialogViewModelBase {
+    internal sealed class PassProductViewModel : SettingsViewModelBase {
         private readonly CashBackService     cashBackService;
         private readonly ExpiryRuleService   expiryRuleService;
         private readonly HistoryRepository   historyRepository;

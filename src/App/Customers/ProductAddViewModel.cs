@@ -13,7 +13,7 @@ namespace App.Customers
     /// Dialog that builds a new product locally and submits it to the cloud service; closes itself
     /// on success and sets Successed so the caller can react.
     /// </summary>
-    internal sealed class ProductAddViewModel : DialogViewModelBase
+    internal sealed class ProductAddViewModel : SettingsViewModelBase
     {
         public ProductAddViewModel(IDialogCoordinator instance) : base(instance)
         {

@@ -19,7 +19,7 @@ namespace App.Customers
     /// supplier lists, and submits it. Successed tells the caller whether the dialog ended with a
     /// loaded or saved product.
     /// </summary>
-    internal sealed class ProductEditViewModel : DialogViewModelBase
+    internal sealed class ProductEditViewModel : SettingsViewModelBase
     {
         private ProductRepository3 productRepository;
         private CategoryService categoryService;
