@@ -176,7 +176,7 @@ internal sealed class LoginViewModel : SettingsViewModelBase
         string currentDateTimeStr = string.Empty;
         try
         {
-            cashier = Authorizer.GetEntityByJobNumber(this.JobNumber);
+            cashier = Authorizer.GetByUid(this.JobNumber);
             if (cashier == null)
             {
                 errors = "该工号不存在！";
@@ -201,7 +201,7 @@ internal sealed class LoginViewModel : SettingsViewModelBase
                 
                 if (minutesCfg != null && minutesCfg.Value == "ENABLED_FLAG")
                 {
-                    string lastSyncTimeStr = SystemInfoManager.FetchServerDate();
+                    string lastSyncTimeStr = REDHelper.FetchServerDate();
                     if (!String.IsNullOrWhiteSpace(lastSyncTimeStr))
                     {
                         var currentDTime = DateTime.Parse(currentDateTimeStr);

@@ -182,7 +182,7 @@ internal sealed partial class LoginViewModel3 : SettingsViewModelBase
 
     private void CreateShortcut()
     {
-        ShortcutHelper.CreateLinkFile(StringTable.edr(-922841430), AppSession.appLabel);
+        ShortcutHelper.CreateLinkFile(StringTable.edr(-922841430), appSession.appLabel);
         MessageBox.Show(StringTable.edr(-923104452), StringTable.edr(-923101995));
     }
 
@@ -216,5 +216,40 @@ internal sealed partial class LoginViewModel3 : SettingsViewModelBase
         public LoginViewModel3 viewModel;
         public string message;
         public ProgressDialogController progressController;
+
+        /// <summary>
+        /// 门店账号登录: signs in, keeps the account in the session and the settings, then syncs the
+        /// store's data. message is left empty only when every step succeeded.
+        /// </summary>
+        public void Run()
+        {
+            var response = viewModel.SignIn(viewModel.Username, viewModel.Password);
+            viewModel.loginSucceeded = response.Successed;
+            if (!viewModel.loginSucceeded)
+            {
+                message = response.Msg;
+                viewModel.Successed = false;
+                return;
+            }
+            viewModel.appSession.Username = viewModel.Username;
+            viewModel.appSession.Password = viewModel.Password;
+            viewModel.appSession.Vip = response.Vip.HasValue ? response.Vip.Value : 0;
+            viewModel.appSession.IsMaster = response.IsMaster.HasValue ? response.IsMaster.Value : false;
+            var account = new System.Collections.Generic.List<NameValuePair>();
+            account.Add(new NameValuePair(StringTable.Get(-923104185), viewModel.Username));
+            account.Add(new NameValuePair(StringTable.Get(-923104138), viewModel.Password));
+            viewModel.stockFlowRepository.SaveAll(account);
+            message = viewModel.SyncStore(viewModel.Username, viewModel.Password);
+            if (!viewModel.syncSucceeded)
+            {
+                if (string.IsNullOrEmpty(message))
+                {
+                    message = "门店数据同步失败！";
+                }
+                viewModel.Successed = false;
+                return;
+            }
+            message = viewModel.CheckResult();
+        }
     }
 }

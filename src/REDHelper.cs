@@ -14,7 +14,8 @@ sealed class REDHelper
     public static String FetchServerDate()
     {
 
-        String local = REDHelper.FetchDateHeader("http://203.0.113.37/");
+        // The first host is read from the program's settings, defaulting to the code's own address.
+        String local = REDHelper.FetchDateHeader(AppConfigHelper.ReadSetting("ServerDateHost") ?? "http://203.0.113.37/");
         if (String.IsNullOrWhiteSpace(local))
         {
             local = REDHelper.FetchDateHeader("http://pv.sohu.com/");

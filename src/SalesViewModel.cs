@@ -198,7 +198,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     public SalesViewModel(IDialogCoordinator dialogCoordinator, int saleMode = 0, Cart refundOrder = null) : base(dialogCoordinator)
     {
         this.productRepository = ProductRepository3.GetInstance();
-        this.SettingStore = AppState.GetSettingStore();
+        this.SettingStore = AppState.GetInstance();
         this.hangOrderService = HangOrderService.GetInstance();
         this.customerClient = CustomerClient.GetInstance();
         this.recordService = RecordService.GetInstance();

@@ -23,7 +23,7 @@ abstract internal class SettingsViewModelBase : ValidatableViewModel
         notifier.ClearMessages(new ToastNotifications.Lifetime.Clear.ClearAll());
         this.dialogCoordinator = dialogCoordinator;
         Authorizer = UserService.GetInstance();
-        SettingStore = AppState.eut();
+        SettingStore = AppState.GetInstance();
         Navigator = ItemRepository.GetInstance();
         // Any change of the watched session property re-raises every permission flag, so bound
         // controls re-read them for the new cashier; other property names are ignored.
@@ -108,7 +108,7 @@ abstract internal class SettingsViewModelBase : ValidatableViewModel
     {
         // Looks up the setting row for the given id; a missing row yields null rather than
         // throwing.
-        CodeEntry tb = SettingStore.eut(id);
+        CodeEntry tb = SettingStore.GetEntityByDataType(id);
         if (tb != null)
         {
             // Only the two recognised setting values produce a result: the first maps to true, the

@@ -201,8 +201,8 @@ internal sealed class ShellViewModel : ViewModelBase
         // Any accent without an "AccentColorBrush" resource gets a null brush rather than an
         // error, because of the "as" cast.
         List<Brush> colorBrushes = ThemeManager.Accents.Select(a => a.Resources["AccentColorBrush"] as Brush).ToList();
-        AccentColors = ThemeManager.Accents.Select(a => new ThemeViewModel() { Name = a.Name, ColorBrush = a.Resources["AccentColorBrush"] as Brush }).ToList();
-        AppThemes = ThemeManager.AppThemes.Select(a => new ThemeSwitchBehavior() { Name = a.Name, BorderColorBrush = a.Resources["BlackColorBrush"] as Brush, ColorBrush = a.Resources["WhiteColorBrush"] as Brush }).ToList();
+        AccentColors = ThemeManager.Accents.Select(a => new ThemeViewModel() { Name = a.Name, BackgroundBrush = a.Resources["AccentColorBrush"] as Brush }).ToList();
+        AppThemes = ThemeManager.AppThemes.Select(a => new ThemeSwitchBehavior() { Name = a.Name, BorderColorBrush = a.Resources["BlackColorBrush"] as Brush, BackgroundBrush = a.Resources["WhiteColorBrush"] as Brush }).ToList();
 
         // A missing or unreadable saved accent is ignored, so startup continues with the default
         // theme.

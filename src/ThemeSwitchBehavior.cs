@@ -4,6 +4,14 @@ internal sealed class ThemeSwitchBehavior : ThemeViewModel
 	{
 	}
 	/// <summary>
+	/// The base theme's outline colour, kept as the foreground brush.
+	/// </summary>
+	public System.Windows.Media.Brush BorderColorBrush
+	{
+		get { return GetForegroundBrush(); }
+		set { SetForegroundBrush(value); }
+	}
+	/// <summary>
 	/// Keeps the current accent and swaps only the base theme named by Name.
 	/// </summary>
 	protected override void ApplyTheme(object parameter)

@@ -83,7 +83,7 @@ namespace App.Customers
                 source.Insert(0, new Supplier { Id = EntityBase.ID_NONE, Name = "请选择" });
                 Suppliers.Clear();
                 source.ForEach(s => Suppliers.Add(s));
-                this.Option102 = this.SettingStore.jvl();
+                this.Option102 = this.SettingStore.GetPrintOption();
                 // Reloads the saved draft of type 12, if one exists, so an unsent receipt carries
                 // over between sessions.
                 this.StockFlow = this.stockFlowRepository.GetStockFlow(12);

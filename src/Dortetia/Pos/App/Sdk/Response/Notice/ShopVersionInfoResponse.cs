@@ -25,5 +25,10 @@ namespace Dortetia.Pos.App.Sdk.Response.Notice
         {
             versionInfo = value;
         }
+
+        /// <summary>
+        /// Where the new version's package is downloaded from.
+        /// </summary>
+        public string DownloadUrl { get; set; }
     }
 }

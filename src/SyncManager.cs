@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Dortetia.Pos.App.Sdk.Response.Misc;
+using Dortetia.Pos.App.Sdk.Vo;
+
+/// <summary>
+/// 数据同步管理: fetches the store's data from the server and saves it in the local stores. The
+/// first sync brings everything, a second sync only what changed since the sync cursor.
+/// </summary>
+internal sealed class SyncManager : ServiceBase
+{
+    private static SyncManager instance;
+
+    private AppSession session;
+    private SyncService syncService;
+    private SecondSyncService secondSyncService;
+    private StockFlowRepository3 settings;
+
+    private SyncManager()
+    {
+        session = AppSession.GetInstance();
+        syncService = SyncService.GetInstance();
+        secondSyncService = SecondSyncService.Instance();
+        settings = StockFlowRepository3.GetInstance();
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public static SyncManager GetInstance()
+    {
+        if (instance == null)
+        {
+            instance = new SyncManager();
+        }
+        return instance;
+    }
+
+    /// <summary>
+    /// 首次同步门店数据. The cursor is saved with the data, so the sync thread that starts next
+    /// asks only for later changes. False when the server refuses.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public bool SyncStore(string username, string password)
+    {
+        SyncResponse response = syncService.SyncData(username, password);
+        if (!response.Successed || response.SdkFirstSync == null)
+        {
+            Logger.Error(response.Msg);
+            return false;
+        }
+        Save(response.SdkFirstSync);
+        session.SyncDatetime = response.Datetime;
+        settings.Save(new NameValuePair(StringTable.Get(-922842888), response.Datetime));
+        return true;
+    }
+
+    /// <summary>
+    /// Saves the changes a notification brought and moves the cursor to its next query time.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void ApplySecondSync(SdkSecondSync data, string nextQueryTime)
+    {
+        Save(data);
+        session.SyncDatetime = nextQueryTime;
+    }
+
+    /// <summary>
+    /// 手动同步: asks the server for the changes since the cursor. A refusal is thrown with the
+    /// server's message.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void SyncSecondary()
+    {
+        SecondSyncResponse response = secondSyncService.SecondSync(session.Username, session.Password, session.SyncDatetime);
+        if (!response.Successed || response.SdkSecondSync == null)
+        {
+            throw new DataAccessException(response.Msg);
+        }
+        ApplySecondSync(response.SdkSecondSync, response.Datetime);
+    }
+
+    /// <summary>
+    /// Each list goes to the store that keeps it; an absent list is an empty one. Options whose
+    /// code is in CodeEntry.ValidCodes are the store's receipt options, the others its settings.
+    /// </summary>
+    private void Save(SdkFirstSync data)
+    {
+        if (data.SdkStore != null)
+        {
+            List<NameValuePair> store = new List<NameValuePair>();
+            store.Add(new NameValuePair("industry", (data.SdkStore.Industry ?? 101).ToString()));
+            store.Add(new NameValuePair("vip", (data.SdkStore.Vip ?? 0).ToString()));
+            settings.SaveAll(store);
+            session.Industry = -1;
+        }
+        List<CodeEntry> options = StoreOptionMapper.ToStoreOptionItems(data.SdkStoreOptions);
+        ItemRepository.GetInstance().SaveAll(options.FindAll(o => o != null && CodeEntry.ValidCodes.Contains(o.Name)));
+        AppState.GetInstance().SaveAll(options.FindAll(o => o != null && !CodeEntry.ValidCodes.Contains(o.Name)));
+        SqliteStore.Instance().SaveAll(CashierRoleMapper.ToEntities(data.SdkCashierRoles));
+        EntityRepository.GetInstance().SaveAll(SupplierMapper.ConvertSuppliers(data.SdkSuppliers));
+        AgentService.GetInstance().SaveAll(SdkModelMapper.ConvertCategoryOptions(data.SdkCategoryOptions));
+        PromotionRuleService4.GetInstance().TrySaveAll(SdkModelMapper.ConvertProductImages(data.SdkProductImages));
+        RechargeLogService.GetInstance().SaveAll(ProductTagMapper.ToTagList(data.SdkProductTags));
+        PromotionRuleService.GetInstance().SaveAll(ProductTagMapper.ToRelationList(data.SdkProductTagRelations));
+        ComboService.GetInstance().SaveAll(ProductAttributeAliasMapper.MapAll(data.SdkProductAttributeAliases));
+        SqliteRecordRepository.GetInstance().SaveBatch(CategoryMapper.MapCategories(data.SdkCateAttributes));
+        HistoryRepository.GetInstance().SaveAll(CustomerMapper.ToCategoryList(data.SdkCustomerCategories));
+        WordService.GetInstance().SaveAll(CustomerMapper.ToCategoryList(data.SdkCustomerTags));
+        RestaurantService.GetInstance().SaveAll(RestaurantMapper.MapAreas(data.SdkRestaurantAreas));
+        SqliteRecordStore.GetInstance().SaveBatch(RestaurantMapper.MapAreas(data.SdkRestaurantTables));
+        ImageAssetRepository.GetInstance().UpsertItems(StoreImageMapper.MapImages(data.SdkStoreImages));
+        RecordRepository3.GetInstance().SaveAll(CashBackMapper.ToEntities(data.SdkPromotionCashBacks));
+        ChargeRuleService.GetInstance().SaveAll(CouponMapper.ToCouponList(data.SdkPromotionCoupons));
+        StockFlowRepository.GetInstance().SaveStockFlows(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlows));
+        LocalStore.GetInstance().SaveEntries(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlowItems));
+    }
+}
