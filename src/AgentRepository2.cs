@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using App.Customers;
+using Dortetia.Pos.App.Dao;
 
 /// <summary>
 /// Process-wide singleton over AgentRepository. Every public method is synchronized and opens its
@@ -248,8 +249,8 @@ internal sealed class AgentRepository2 : ServiceBase
                 }
                 else
                 {
-                    guide.Uid = IdGenerator.GetNewGuid();
-                    guide.Id = IdGenerator.GenerateId(StringTable.edr(-922842575), connection);
+                    guide.Uid = IdDao.GetInstance().GetNewGuid();
+                    guide.Id = IdDao.GetInstance().GenerateId(StringTable.edr(-922842575), connection);
                     guide.Enable = 1;
                     guide.CreatedDate = DateHelper.FormatToday();
                     guide.UpdatedDate = DateHelper.FormatToday();

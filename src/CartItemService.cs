@@ -35,9 +35,9 @@ sealed class CartItemService : ServiceBase
     /// Opens a fresh connection per call; the connection is disposed before the result is returned.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]//加线程锁
-    public adi FindItem(long id, string name)
+    public PrintLabel FindItem(long id, string name)
     {
-        adi result = null;
+        PrintLabel result = null;
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
@@ -47,9 +47,9 @@ sealed class CartItemService : ServiceBase
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]//加线程锁
-    public List<adi> GetItems(long id)
+    public List<PrintLabel> GetItems(long id)
     {
-        List<adi> result = new List<adi>();
+        List<PrintLabel> result = new List<PrintLabel>();
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
@@ -79,7 +79,7 @@ sealed class CartItemService : ServiceBase
     /// left untouched, so saving twice inserts once.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]//加线程锁
-    public bool SaveItem(adi entity)
+    public bool SaveItem(PrintLabel entity)
     {
         bool result = true;
         if (entity == null)
@@ -105,7 +105,7 @@ sealed class CartItemService : ServiceBase
 
     //保存数据
     [MethodImpl(MethodImplOptions.Synchronized)]//加线程锁
-    public bool DeleteItems(List<adi> list)
+    public bool DeleteItems(List<PrintLabel> list)
     {
         bool result = true;
         if (list == null || list.Count == 0)
@@ -118,7 +118,7 @@ sealed class CartItemService : ServiceBase
             // Each item has its own try block, so one failing item does not stop the rest; the
             // result is false if any item failed. There is no transaction, so earlier inserts
             // stay.
-            foreach (adi entity in list)
+            foreach (PrintLabel entity in list)
             {
                 try
                 {
@@ -190,7 +190,7 @@ sealed class CartItemService : ServiceBase
     /// <param name="list">插入数据</param>
     /// <returns></returns>
     [MethodImpl(MethodImplOptions.Synchronized)]//加线程锁
-    public bool SaveBatch(List<adi> list)
+    public bool SaveBatch(List<PrintLabel> list)
     {
         // Same per-item insert-if-absent behaviour, including true for a null or empty list.
         return DeleteItems(list);

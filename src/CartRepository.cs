@@ -157,7 +157,7 @@ sealed class CartRepository
     }
 
     /// <summary>
-    /// Marks the first record with eba = -1 and writes it back through the replace statement; it
+    /// Marks the first record with Enable = -1 and writes it back through the replace statement; it
     /// does nothing when the table is empty.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -166,7 +166,7 @@ sealed class CartRepository
         CartRecord record = SelectFirst(conn);
         if (record != null)
         {
-            record.eba = -1;
+            record.Enable = -1;
             ReplaceRecord(record, conn);
         }
     }
@@ -204,8 +204,8 @@ sealed class CartRepository
     {
         object[] values =
         {
-            record.eba, record.ebb, record.ebc, record.ebd, record.ebe, record.ebf,
-            record.ebg, record.ebh, record.ebi, record.ebj, record.ebk, record.ebl
+            record.Enable, record.CreatedDate, record.UpdatedDate, record.EnablePointReward, record.EnablePointExchange, record.PointRewardType,
+            record.AmountExchangePoint, record.PointExchangeType, record.BarcodeProductPoint, record.PointExchangeAmount, record.AmountToExchange, record.ResetPoint
         };
         for (int i = 0; i < ColumnKeys.Length; i++)
         {
@@ -226,18 +226,18 @@ sealed class CartRepository
     {
         return new CartRecord
         {
-            eba = int.Parse(Column(reader, 0)),
-            ebb = Column(reader, 1),
-            ebc = Column(reader, 2),
-            ebd = int.Parse(Column(reader, 3)),
-            ebe = int.Parse(Column(reader, 4)),
-            ebf = int.Parse(Column(reader, 5)),
-            ebg = decimal.Parse(Column(reader, 6)),
-            ebh = int.Parse(Column(reader, 7)),
-            ebi = int.Parse(Column(reader, 8)),
-            ebj = decimal.Parse(Column(reader, 9)),
-            ebk = decimal.Parse(Column(reader, 10)),
-            ebl = int.Parse(Column(reader, 11))
+            Enable = int.Parse(Column(reader, 0)),
+            CreatedDate = Column(reader, 1),
+            UpdatedDate = Column(reader, 2),
+            EnablePointReward = int.Parse(Column(reader, 3)),
+            EnablePointExchange = int.Parse(Column(reader, 4)),
+            PointRewardType = int.Parse(Column(reader, 5)),
+            AmountExchangePoint = decimal.Parse(Column(reader, 6)),
+            PointExchangeType = int.Parse(Column(reader, 7)),
+            BarcodeProductPoint = int.Parse(Column(reader, 8)),
+            PointExchangeAmount = decimal.Parse(Column(reader, 9)),
+            AmountToExchange = decimal.Parse(Column(reader, 10)),
+            ResetPoint = int.Parse(Column(reader, 11))
         };
     }
 }

@@ -32,7 +32,7 @@ internal sealed class ComboService : ServiceBase
 
     private ComboService()
     {
-        _gift = ComboDataAccess.grw();
+        _gift = ComboDataAccess.GetInstance();
 
     }
     static ComboService()

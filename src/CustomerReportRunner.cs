@@ -45,7 +45,7 @@ internal sealed class CustomerReportRunner
 		customerCode = StringTable.edr(-923104442);
 		calculator = new ReportDataGateway();
 		customerClient = CustomerClient.GetInstance();
-		productRepository = ProductRepository3.fda();
+		productRepository = ProductRepository3.GetInstance();
 		configHolder = AppConfigHolder.GetInstance();
 		rechargeLogService = RechargeLogService.GetInstance();
 		promotionRuleService = PromotionRuleService.GetInstance();

@@ -231,8 +231,8 @@ internal sealed class CustomerRepository
                 cmd.Parameters.Add(new SQLiteParameter("@keyword", "%" + pagination.Keyword + "%"));
             }
 
-            cmd.Parameters.Add(new SQLiteParameter("@offset", pagination.Offset()));
-            cmd.Parameters.Add(new SQLiteParameter("@limit", pagination.PageSize()));
+            cmd.Parameters.Add(new SQLiteParameter("@offset", pagination.Offset));
+            cmd.Parameters.Add(new SQLiteParameter("@limit", pagination.PageSize));
 
             SQLiteDataReader reader = cmd.ExecuteReader();
             while (reader.Read())

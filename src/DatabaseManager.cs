@@ -102,7 +102,7 @@ internal sealed class DatabaseManager
                 ItemDataAccess.GetInstance().CreateSchema(conn);
                 DiscountPlanDao.GetInstance().CreateTable(conn);
                 CustomerRepository.GetInstance().CreateTable(conn);
-                LookupDataAccess.GetInstance().CreateTable(conn);
+                LookupDataAccess.GetInstance().CreateSchema(conn);
                 DictionaryDao.GetInstance().CreateTable(conn);
                 TagStore.GetInstance().CreateTable(conn);
                 ProductRepository.GetInstance().CreateTable(conn);
@@ -125,9 +125,7 @@ internal sealed class DatabaseManager
                 RefundRecordRepository.GetInstance().CreateTable(conn);
                 ChargeRuleRecordStore.GetInstance().CreateTable(conn);
                 ItemAttachmentStore.GetInstance().CreateTable(conn);
-                // This call inserts a record between the CREATE statements, so the table it writes
-                // to must already exist by this point in the list.
-                SettingsStore.InsertRecord().InsertRecord(conn);
+                SettingsStore.GetInstance().CreateTables(conn);
                 RuleRepository.GetInstance().CreateTables(conn);
                 ShoppingCardUserDao.GetInstance().CreateTable(conn);
                 ShoppingCardRuleDao.GetInstance().CreateTables(conn);
@@ -148,7 +146,7 @@ internal sealed class DatabaseManager
                 RecordRepository4.GetInstance().CreateTable(conn);
                 ProductRequestItemDao.GetInstance().CreateTable(conn);
                 StockFlowRepository2.GetInstance().CreateTable(conn);
-                StockFlowItemRepository.GetInstance().CreateTable(conn);
+                StockFlowDetailDao.GetInstance().CreateTable(conn);
                 StockTakingRepository3.GetInstance().CreateTable(conn);
                 StockTakingItemTable.GetInstance().CreateTable(conn);
                 CashDrawerEntryRepository.GetInstance().CreateTable(conn);
@@ -166,7 +164,7 @@ internal sealed class DatabaseManager
                 CashRecordStore.GetInstance().CreateTable(conn);
                 RateRecordRepository.GetInstance().CreateTables(conn);
                 CartRepository.GetInstance().CreateTable(conn);
-                AuxiliaryRecordRepository.GetInstance().CreateTable(conn);
+                Dortetia.Pos.App.Dao.IdDao.GetInstance().CreateTable(conn);
                 PriceRuleDao.GetInstance().CreateTable(conn);
                 SqliteDataAccess.GetInstance().CreateTables(conn);
                 SettingsStore2.GetInstance().CreateSettingsTable(conn);

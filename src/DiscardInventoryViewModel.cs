@@ -42,8 +42,8 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		: base(coordinator)
 	{
 		discardOrderRepository = DiscardOrderRepository.Instance();
-		productRepository = ProductRepository3.fda();
-		categoryService = CategoryService.efc();
+		productRepository = ProductRepository3.GetInstance();
+		categoryService = CategoryService.GetInstance();
 		productService = ProductService2.GetInstance();
 		discardInventoryService = DiscardInventoryService.GetInstance();
 		ScanBarcodeCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteScanBarcode, false);

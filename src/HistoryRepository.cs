@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using App.Customers;
+using Dortetia.Pos.App.Dao;
 
 /// <summary>
 /// Process-wide single instance; every public method is Synchronized, so calls from different
@@ -294,8 +295,8 @@ sealed class HistoryRepository : ServiceBase
                     {
                         // Uid, Id, Enable and both dates are set on the caller's object, so after
                         // the call it holds the values that were inserted.
-                        e.Uid = IdGenerator.GetNewGuid();
-                        e.Id = IdGenerator.GenerateId(StringTable.GetString(-922842371), sqliteConnection);
+                        e.Uid = IdDao.GetInstance().GetNewGuid();
+                        e.Id = IdDao.GetInstance().GenerateId(StringTable.GetString(-922842371), sqliteConnection);
                         e.Enable = 1;
                         e.CreatedDate = DateHelper.FormatToday();
                         e.UpdatedDate = DateHelper.FormatToday();

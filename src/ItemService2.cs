@@ -17,8 +17,8 @@ internal sealed partial class ItemService2 : ServiceBase
     private ItemService2()
     {
         recordStore = ChargeRuleRecordStore.GetInstance();
-        attachmentStore = ItemAttachmentStore.apk();
-        settingsStore = SettingsStore.ara();
+        attachmentStore = ItemAttachmentStore.GetInstance();
+        settingsStore = SettingsStore.GetInstance();
         couponRepository = CouponRepository2.GetInstance();
 
     }

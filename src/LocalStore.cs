@@ -8,13 +8,13 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal sealed class LocalStore : ServiceBase
 {
-    private ky SysCatDao;
+    private StockFlowDetailDao SysCatDao;
     //单例实例
     private static LocalStore instance;
     //构造函数
     private LocalStore()
     {
-        SysCatDao = ky.dcg();
+        SysCatDao = StockFlowDetailDao.GetInstance();
     }
     //单例模式
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -52,15 +52,14 @@ internal sealed class LocalStore : ServiceBase
                 // returns false if any item failed.
                 try
                 {
-                    // Chooses between two SysCatDao calls depending on what jlm returns for the
-                    // item's Uid.
-                    if (SysCatDao.jlm(_g.Uid, conn))
+                    // Updates the item when its Uid is already stored, else inserts it.
+                    if (SysCatDao.ExistsByUid(_g.Uid, conn))
                     {
-                        SysCatDao.dch(_g, conn);
+                        SysCatDao.Update(_g, conn);
                     }
                     else
                     {
-                        SysCatDao.dcg(_g, conn);
+                        SysCatDao.Insert(_g, conn);
                     }
                 }
                 catch (Exception e)

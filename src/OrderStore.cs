@@ -342,8 +342,8 @@ sealed class OrderStore {
                 // matches neither 0 nor 1.
                 comm.Parameters.Add(new SQLiteParameter("@isReversed", condition.GetPageIndex()));
             }
-            comm.Parameters.Add(new SQLiteParameter("@offset", condition.Offset()));
-            comm.Parameters.Add(new SQLiteParameter("@pageSize", condition.PageSize()));
+            comm.Parameters.Add(new SQLiteParameter("@offset", condition.Offset));
+            comm.Parameters.Add(new SQLiteParameter("@pageSize", condition.PageSize));
             SQLiteDataReader reader = comm.ExecuteReader();
             while (reader.Read()) {
                 orderedGoodsList.Add(GenModel(reader));

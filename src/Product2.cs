@@ -749,9 +749,9 @@ internal sealed class Product2 : EntityBase
             // executable's folder. If the working directory changes, the placeholder path changes
             // with it.
             string defaultPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "Images/470_470-None.png");
-            // Only images with BizType 1 count as the cover, and the first match in list order
+            // Only images with IsCover 1 count as the cover, and the first match in list order
             // wins. A null ProductImages list makes Where throw.
-            ProductImage thumb = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(this.ProductImages, p => (p.BizType == 1)));
+            ProductImage thumb = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(this.ProductImages, p => (p.IsCover == 1)));
             if ((thumb != null))
             {
                 string fileName = thumb.Path;

@@ -999,8 +999,8 @@ internal sealed class ProductRepository2
             }
             // Offset and PageSize come from the criteria. Paging is only consistent between calls
             // if the rows come back in a stable order.
-            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), criteria.Offset()));
-            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), criteria.PageSize()));
+            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), criteria.Offset));
+            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), criteria.PageSize));
             SQLiteDataReader dataReader = dbCommand.ExecuteReader();
             while (dataReader.Read())
             {
@@ -1056,7 +1056,7 @@ internal sealed class ProductRepository2
             // If no row is read, the totals keep the values a new StockTotals starts with.
             if (dataReader.Read())
             {
-                stockTotals.art(int.Parse(dataReader[StringTable.edr(-923075362)].ToString()));
+                stockTotals.SetQuantity(int.Parse(dataReader[StringTable.edr(-923075362)].ToString()));
                 decimal outTotalStock;
                 // A NULL total, as when no rows match, parses as 0.
                 stockTotals.TotalStock = decimal.TryParse(dataReader[StringTable.edr(-923238167)].ToString(), out outTotalStock) ? outTotalStock : 0;
@@ -1122,8 +1122,8 @@ internal sealed class ProductRepository2
                 dbCommand.Parameters.Add(
                     new SQLiteParameter("@keyword", "%" + criteria.Keyword + "%"));
             }
-            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), criteria.Offset()));
-            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), criteria.PageSize()));
+            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), criteria.Offset));
+            dbCommand.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), criteria.PageSize));
             SQLiteDataReader dataReader = dbCommand.ExecuteReader();
             while (dataReader.Read())
             {
@@ -1186,7 +1186,7 @@ internal sealed class ProductRepository2
             SQLiteDataReader dataReader = dbCommand.ExecuteReader();
             if (dataReader.Read())
             {
-                stockTotals.art(int.Parse(dataReader[StringTable.edr(-923075362)].ToString()));
+                stockTotals.SetQuantity(int.Parse(dataReader[StringTable.edr(-923075362)].ToString()));
                 decimal outTotalStock;
                 stockTotals.TotalStock = decimal.TryParse(dataReader[StringTable.edr(-923238167)].ToString(), out outTotalStock) ? outTotalStock : 0;
                 decimal outTotalBuyPrice;

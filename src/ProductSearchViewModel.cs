@@ -17,7 +17,7 @@ internal sealed partial class ProductSearchViewModel : SettingsViewModelBase
     public ProductSearchViewModel(MahApps.Metro.Controls.Dialogs.IDialogCoordinator instance) : base(instance)
     {
         // The repository is fetched once per dialog instance.
-        _productRepository = ProductRepository3.fda();
+        _productRepository = ProductRepository3.GetInstance();
         //Initialize Command
         this.SearchCommand = new RelayCommand<string>((keyword) => this.OnSearch(keyword), (keyword) => true);
         // SelectCommand's CanExecute asks CanSelect, so Select is available only while an item is

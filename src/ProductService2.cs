@@ -240,4 +240,20 @@ internal sealed partial class ProductService2 : ServiceBase
     {
         return RemoveProducts(conversions);
     }
+
+    /// <summary>
+    /// 要货单位优先
+    /// </summary>
+    private static bool IsFirstMatch(ProductUnitConversion conversion)
+    {
+        return conversion.IsRequest;
+    }
+
+    /// <summary>
+    /// 其次是基本单位
+    /// </summary>
+    private static bool IsFallbackMatch(ProductUnitConversion conversion)
+    {
+        return conversion.IsBase;
+    }
 }

@@ -282,8 +282,8 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
         dataNodes = new ObservableCollection<CategoryNode>();
         selectedItem = new Product2();
         selectedItems = new ObservableCollection<Product2>();
-        productRepository = ProductRepository3.fda();
-        categoryService = CategoryService.efc();
+        productRepository = ProductRepository3.GetInstance();
+        categoryService = CategoryService.GetInstance();
         productApiClient = ProductApiClient.Instance();
         SearchCommand = new RelayCommand(ExecuteSearch);
         CloseCommand = new RelayCommand(ExecuteClose);

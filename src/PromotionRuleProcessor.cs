@@ -33,7 +33,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         {
             // Returns the highest position at or below index whose id appears in the rule's item
             // list, or -1 when none does.
-            foreach (IdentifierHolder condition in rule.Items)
+            foreach (RecordStamp condition in rule.Items)
             {
                 if (condition.Identifier.Equals(items[index].Id))
                 {
@@ -182,7 +182,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         // Walks from the end backwards, so after SortItems the lowest sort keys are tried first.
         for (int i = items.Count() - 1; i >= 0; i--)
         {
-            foreach (IdentifierHolder condition in rule.Items)
+            foreach (RecordStamp condition in rule.Items)
             {
                 if (IsLimitReached(session, rule) || !condition.Identifier.Equals(items[i].Id))
                 {
@@ -206,7 +206,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
 
                 for (int k = i - 1; k >= 0; k--)
                 {
-                    foreach (IdentifierHolder other in rule.Items)
+                    foreach (RecordStamp other in rule.Items)
                     {
                         if (!other.Identifier.Equals(items[k].Id))
                         {

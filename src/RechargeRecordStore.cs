@@ -209,8 +209,8 @@ sealed class RechargeRecordStore
 
             sQLiteCommand.Parameters.Add(new SQLiteParameter("F_START", queryOption.GetNote()));
             sQLiteCommand.Parameters.Add(new SQLiteParameter("F_LIMIT", queryOption.GetCode()));
-            sQLiteCommand.Parameters.Add(new SQLiteParameter("F_STATUS", queryOption.Offset()));
-            sQLiteCommand.Parameters.Add(new SQLiteParameter("F_STATUS", queryOption.PageSize()));
+            sQLiteCommand.Parameters.Add(new SQLiteParameter("F_STATUS", queryOption.Offset));
+            sQLiteCommand.Parameters.Add(new SQLiteParameter("F_STATUS", queryOption.PageSize));
 
             SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader();
             while (sQLiteDataReader.Read())

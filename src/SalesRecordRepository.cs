@@ -140,12 +140,12 @@ internal sealed class SalesRecordRepository : DataAccessBase
                                 MaxPrice = d1,
                                 WarehouseId = differPromotionRuleId != null ? (long)differPromotionRuleId : 0,
                                 MinPrice = ddla,
-                                Items = new List<IdentifierHolder>()
+                                Items = new List<RecordStamp>()
                             };
                             lstReturn.Add(wtId, pttm);
                         }
                         StockQuery ptt = lstReturn[wtId];
-                        IdentifierHolder pm = new IdentifierHolder()
+                        RecordStamp pm = new RecordStamp()
                         {
                             Identifier = promotionId,
                         };

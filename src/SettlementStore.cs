@@ -337,7 +337,7 @@ sealed class SettlementStore : ServiceBase
                 // handoverPayments is filtered by handover Uid, but the three typed lists below
                 // are filtered only by type. Every handover gets the same typed lists built from
                 // all loaded payments.
-                temp.handoverPayments = payment.Where(delegate(HandoverSummary model) { return model.handoverId == temp.Uid; }).ToList();
+                temp.handoverPayments = payment.Where(delegate(HandoverSummary model) { return model.HandoverUid == temp.Uid; }).ToList();
                 temp.CashierTicketPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_TICKET; }).ToList());
                 temp.RechargePayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_RECHARGE; }).ToList());
                 temp.BuyPassProductPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_BUYPOSS; }).ToList());

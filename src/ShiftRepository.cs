@@ -293,8 +293,8 @@ sealed class ShiftRepository
             cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923038734), cashier.GetFooter()));
             // Offset and PageSize come from the criteria object, so the caller controls which page
             // is returned; each call returns at most one page of rows.
-            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), cashier.Offset()));
-            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), cashier.PageSize()));
+            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), cashier.Offset));
+            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), cashier.PageSize));
             SQLiteDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
             {

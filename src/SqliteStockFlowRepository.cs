@@ -17,7 +17,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
     /// </summary>
     private SqliteStockFlowRepository()
     {
-        stockFlowDao = SettingsStore.InsertRecord();
+        stockFlowDao = SettingsStore.GetInstance();
     }
 
 	/// <summary>
@@ -48,7 +48,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = stockFlowDao.InsertRecord(id, conn);
+            result = stockFlowDao.FindById(id, conn);
         }
         return result;            
     }
@@ -76,7 +76,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            return stockFlowDao.InsertRecord(status, keyword, conn);
+            return stockFlowDao.SearchPackages(status, keyword, conn);
         }
     }
 
@@ -102,7 +102,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = stockFlowDao.ExistsById(id, conn);
+            result = stockFlowDao.Exists(id, conn);
         }
         return result;
     }
@@ -131,13 +131,13 @@ sealed class SqliteStockFlowRepository : ServiceBase
 
                 // Checking existence and then writing inside one transaction keeps the upsert
                 // atomic, so a failure in either step rolls back both.
-                if (stockFlowDao.ExistsById(sf.Id, conn))
+                if (stockFlowDao.Exists(sf.Id, conn))
                 {
                     stockFlowDao.Update(sf, conn);
                 }
                 else
                 {
-                    stockFlowDao.InsertRecord(sf, conn);
+                    stockFlowDao.Insert(sf, conn);
                 }
 
                 transaction.Commit();
@@ -184,13 +184,13 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 {
                     try
                     {
-                        if (stockFlowDao.ExistsById(sf.Id, conn))
+                        if (stockFlowDao.Exists(sf.Id, conn))
                         {
                             stockFlowDao.Update(sf, conn);
                         }
                         else
                         {
-                            stockFlowDao.InsertRecord(sf, conn);
+                            stockFlowDao.Insert(sf, conn);
                         }
                     }
                     catch (Exception e)
@@ -228,7 +228,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 
                 // All listed Ids are removed in one transaction, so either every slip goes or none
                 // does.
-                stockFlowDao.InsertRecord(ids, conn);
+                stockFlowDao.DeleteAll(ids, conn);
 
                 transaction.Commit();
             }
@@ -259,7 +259,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 transaction = conn.BeginTransaction();
 
                 // Only the store's unconfirmed-slip deletion runs here, in one transaction.
-                stockFlowDao.DeleteUnconfirmAll(conn);
+                stockFlowDao.DropTables(conn);
 
                 transaction.Commit();
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using log4net;
 using App.Customers;
+using Dortetia.Pos.App.Dao;
 using System.Data.SQLite;
 
 /// <summary>
@@ -508,21 +509,21 @@ sealed class SqliteStore : ServiceBase
                     {
                         // Each authorization row gets its own new Guid, and client and web
                         // authorizations go into the same table through the same call.
-                        String guid = IdGenerator.GetNewGuid();
+                        String guid = IdDao.GetInstance().GetNewGuid();
                         operatorStore.InsertRecord(guid, p_objStatus.Id, authId, conn);
                     }
                     foreach (String authId in p_objStatus.WebAuths)
                     {
-                        String guid = IdGenerator.GetNewGuid();
+                        String guid = IdDao.GetInstance().GetNewGuid();
                         operatorStore.InsertRecord(guid, p_objStatus.Id, authId, conn);
                     }
                 }
                 else
                 {
                     // Build status data
-                    p_objStatus.Uid = IdGenerator.GetNewGuid();
+                    p_objStatus.Uid = IdDao.GetInstance().GetNewGuid();
                     // Set Id
-                    p_objStatus.Id = IdGenerator.GenerateId(StringTable.edr(-922842821), conn);
+                    p_objStatus.Id = IdDao.GetInstance().GenerateId(StringTable.edr(-922842821), conn);
                     // A new store always starts enabled, with its created and updated dates set to
                     // today.
                     p_objStatus.Enable = 1;
@@ -535,12 +536,12 @@ sealed class SqliteStore : ServiceBase
                     // Insert authorize data
                     foreach (String authId in p_objStatus.ClientAuths)
                     {
-                        String guid = IdGenerator.GetNewGuid();
+                        String guid = IdDao.GetInstance().GetNewGuid();
                         operatorStore.InsertRecord(guid, p_objStatus.Id, authId, conn);
                     }
                     foreach (String authId in p_objStatus.WebAuths)
                     {
-                        String guid = IdGenerator.GetNewGuid();
+                        String guid = IdDao.GetInstance().GetNewGuid();
                         operatorStore.InsertRecord(guid, p_objStatus.Id, authId, conn);
                     }
                 }

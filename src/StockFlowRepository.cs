@@ -9,7 +9,7 @@ using App.Customers;
 internal sealed class StockFlowRepository : ServiceBase
 {
     private StockFlowRepository2 dbStockFlow;
-    private StockFlowItemRepository dbStockFlowItem;
+    private StockFlowDetailDao dbStockFlowItem;
     private ProductRepository2 dbProduct;
     private LookupDataAccess dbSupplier;
     private ProductRepository dbProductUnitExchange;
@@ -23,7 +23,7 @@ internal sealed class StockFlowRepository : ServiceBase
     private StockFlowRepository()
     {
         dbStockFlow = StockFlowRepository2.GetInstance();
-        dbStockFlowItem = StockFlowItemRepository.GetInstance();
+        dbStockFlowItem = StockFlowDetailDao.GetInstance();
         dbProduct = ProductRepository2.GetInstance();
         dbSupplier = LookupDataAccess.GetInstance();
         dbProductUnitExchange = ProductRepository.GetInstance();
@@ -61,7 +61,7 @@ internal sealed class StockFlowRepository : ServiceBase
             obj = dbStockFlow.GetByStockFlowType(id, conn);
             if (obj != null)
             {
-                obj.StockFlowItems = new System.Collections.ObjectModel.ObservableCollection<StockFlowItem>(dbStockFlowItem.FindByStockFlowUid(obj.Uid, conn));
+                obj.StockFlowItems = new System.Collections.ObjectModel.ObservableCollection<StockFlowItem>(dbStockFlowItem.GetByStockFlowUid(obj.Uid, conn));
                 Load(obj, conn);
             }
         }
@@ -129,7 +129,7 @@ internal sealed class StockFlowRepository : ServiceBase
             obj = dbStockFlow.GetAll(conn);
             foreach (var entity in obj)
             {
-                entity.StockFlowItems = new System.Collections.ObjectModel.ObservableCollection<StockFlowItem>(dbStockFlowItem.FindByStockFlowId(entity.Id, conn));
+                entity.StockFlowItems = new System.Collections.ObjectModel.ObservableCollection<StockFlowItem>(dbStockFlowItem.GetByStockFlowId(entity.Id, conn));
                 Load(entity, conn);
             }
         }
@@ -406,7 +406,7 @@ internal sealed class StockFlowRepository : ServiceBase
                     //delete主表
                     dbStockFlow.DropNamedTable(entity.Uid, conn);
                     //delete子表
-                    dbStockFlowItem.DeleteByStockFlowUid(entity.Uid, conn);
+                    dbStockFlowItem.DeleteWhere(entity.Uid, conn);
                 }
                 //add主表
                 dbStockFlow.Insert(entity, conn);

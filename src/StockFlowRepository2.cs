@@ -374,8 +374,8 @@ internal sealed class StockFlowRepository2
             cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923156837), cond.GetBarcode()));
             // Offset and PageSize come from the condition object; for example, with a page size of
             // 20, page 3 would use offset 40 if Offset follows that formula.
-            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), cond.Offset()));
-            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), cond.PageSize()));
+            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077820), cond.Offset));
+            cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923077771), cond.PageSize));
             SQLiteDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
             {

@@ -18,7 +18,7 @@ internal sealed class StockQuery
 
     public long WarehouseId;
 
-    public List<IdentifierHolder> Items = new List<IdentifierHolder>();
+    public List<RecordStamp> Items = new List<RecordStamp>();
 
     public StockQuery()
     {

@@ -208,8 +208,8 @@ internal sealed class StockTakingRepository3
             cmd.CommandText = sql.ToString();
             cmd.Parameters.Add(new SQLiteParameter("starttime", f.GetFirstValue()));
             cmd.Parameters.Add(new SQLiteParameter("endtime", f.GetSecondValue()));
-            cmd.Parameters.Add(new SQLiteParameter("datetime", f.Offset()));
-            cmd.Parameters.Add(new SQLiteParameter("datetime", f.PageSize()));
+            cmd.Parameters.Add(new SQLiteParameter("datetime", f.Offset));
+            cmd.Parameters.Add(new SQLiteParameter("datetime", f.PageSize));
             SQLiteDataReader dr = cmd.ExecuteReader();
             while (dr.Read())
             {

@@ -18,7 +18,7 @@ internal sealed class StockTakingService2 : ServiceBase
     private StockTakingService2()
     {
         // The store is fetched once and kept for the life of the singleton.
-        store = ItemAttachmentStore.apk();
+        store = ItemAttachmentStore.GetInstance();
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Runtime.CompilerServices;
 using App.Customers;
+using Dortetia.Pos.App.Dao;
 using S = StringTable;
 
 /// 员工服务类。
@@ -375,10 +376,10 @@ internal sealed class UserService : ServiceBase
                 }
                 else
                 {
-                    employee.Uid = IdGenerator.GetNewGuid();
+                    employee.Uid = IdDao.GetInstance().GetNewGuid();
                     // The id comes from the generator on this same connection, so it falls inside
                     // the transaction.
-                    employee.Id = IdGenerator.GenerateId(S.Get(-922842834), conn);
+                    employee.Id = IdDao.GetInstance().GenerateId(S.Get(-922842834), conn);
                     // New staff always start enabled; Enable is never changed for existing staff
                     // here.
                     employee.Enable = 1;

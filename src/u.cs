@@ -115,7 +115,7 @@ internal sealed class RestaurantService : ServiceBase
             results.ForEach(area =>
             {
                 area.RestaurantTables = new ObservableCollection<RestaurantTable>(
-                            tables.Where(table => table.RestaurantId == area.Id).ToList());
+                            tables.Where(table => table.RestaurantAreaId == area.Id).ToList());
             });
         }
 

@@ -38,8 +38,8 @@ namespace App.Customers
             : base(dialogCoordinator)
         {
             ProductId = productId;
-            productRepository = ProductRepository3.fda();
-            categoryService = CategoryService.efc();
+            productRepository = ProductRepository3.GetInstance();
+            categoryService = CategoryService.GetInstance();
             supplierRepository = EntityRepository.GetInstance();
             productApiClient = ProductApiClient.Instance();
             SubmitCommand = new RelayCommand(OnSubmit, CanSubmit, false);

@@ -56,8 +56,8 @@ namespace App.Customers
         public StockFlowViewModel(IDialogCoordinator coordinator) : base(coordinator)
         {
             this.stockFlowRepository = StockFlowRepository.GetInstance();
-            this.productRepository = ProductRepository3.fda();
-            this.categoryService = CategoryService.efc();
+            this.productRepository = ProductRepository3.GetInstance();
+            this.categoryService = CategoryService.GetInstance();
             this.supplierRepository = EntityRepository.GetInstance();
             this.productService = ProductService2.GetInstance();
             this.stockFlowService = StockFlowService.GetInstance();
