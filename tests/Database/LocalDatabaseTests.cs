@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using Xunit;
+
+/// <summary>
+/// The data access classes run on a SQLite file that each test creates; the tables come from the
+/// classes' own CREATE TABLE code.
+/// </summary>
+public sealed class LocalDatabaseTests : IDisposable
+{
+    private readonly string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
+    private readonly SQLiteConnection conn;
+
+    public LocalDatabaseTests()
+    {
+        conn = new SQLiteConnection("Data Source=" + path);
+        conn.Open();
+    }
+
+    public void Dispose()
+    {
+        conn.Dispose();
+        SQLiteConnection.ClearAllPools();
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void TicketPaymentDao_ListsThePaymentsOfATicket()
+    {
+        TicketPaymentDao dao = TicketPaymentDao.GetInstance();
+        dao.CreateSchema(conn);
+        dao.Insert(new List<TicketPayment>
+        {
+            Payment("p1", "t1", 1, 12.5m),
+            Payment("p2", "t1", 2, 7.5m),
+            Payment("p3", "t2", 1, 3m)
+        }, conn);
+
+        List<TicketPayment> payments = dao.ListByUid("t1", conn);
+
+        Assert.Equal(2, payments.Count);
+        Assert.Contains(payments, p => p.PayMethod.Code == 2 && p.Amount == 7.5m);
+        Assert.True(dao.ExistsByUid("p3", conn));
+    }
+
+    [Fact]
+    public void TicketPaymentDao_DuplicateUidFailsAndTheCallersRollbackKeepsNone()
+    {
+        TicketPaymentDao dao = TicketPaymentDao.GetInstance();
+        dao.CreateSchema(conn);
+        SQLiteTransaction tran = conn.BeginTransaction();
+        Assert.ThrowsAny<SQLiteException>(() => dao.Insert(new List<TicketPayment> { Payment("p1", "t1", 1, 1m), Payment("p1", "t1", 1, 2m) }, conn));
+        tran.Rollback();
+
+        Assert.Empty(dao.ListAll(conn));
+    }
+
+    [Fact]
+    public void AgentRepository_SearchMatchesNameOrJobNumberAmongEnabled()
+    {
+        AgentRepository repository = AgentRepository.GetInstance();
+        // The repository's CREATE TABLE text is a hidden string, so the test makes the table its
+        // queries name.
+        using (SQLiteCommand cmd = conn.CreateCommand())
+        {
+            cmd.CommandText = "CREATE TABLE UserInfo (Uid TEXT, Id INTEGER, Enable INTEGER, CreatedDate TEXT, UpdatedDate TEXT, JobNumber TEXT, Name TEXT, "
+                + "Tel TEXT, CommissionPercent NUMERIC, RechargeCommissionPercent NUMERIC, PassProductCommissionPercent NUMERIC, "
+                + "ShoppingCardCommissionPercent NUMERIC, PhotoPath TEXT, LimitGuideProduct INTEGER, StartDate TEXT, ValidThru TEXT, Remarks TEXT)";
+            cmd.ExecuteNonQuery();
+        }
+        repository.Insert(new Guide { Uid = "g1", Id = 1, Enable = 1, JobNumber = "A100", Name = "Li" }, conn);
+        repository.Insert(new Guide { Uid = "g2", Id = 2, Enable = 1, JobNumber = "B200", Name = "Wang" }, conn);
+        repository.Insert(new Guide { Uid = "g3", Id = 3, Enable = 0, JobNumber = "A101", Name = "Zhao" }, conn);
+
+        List<Guide> found = repository.SearchAgents(1, "A10", conn);
+
+        Assert.Single(found);
+        Assert.Equal("Li", found[0].Name);
+        Assert.Equal(2, repository.SearchAgents(1, null, conn).Count);
+    }
+
+    [Fact]
+    public void CashRecordStore_WritesAndReadsAnIncomeRecord()
+    {
+        CashRecordStore store = CashRecordStore.GetInstance();
+        store.CreateTable(conn);
+        store.Insert(new CashRecord
+        {
+            Uid = "c1", Id = 5, Enable = 1, Cashier = new Operator { Id = 9 }, Amount = 20m, Datetime = "2024-01-02 10:00:00",
+            Remark = "float", PayMethodCode = 1, IncomeExpensesType = new ContentEntity { Id = 3 }, IsLock = true
+        }, conn);
+
+        CashRecord record = store.FindByUid("c1", conn);
+
+        Assert.Equal(20m, record.Amount);
+        Assert.Equal(9, record.Cashier.Id);
+        Assert.True(record.IsLock);
+        Assert.False(record.IsUpload);
+    }
+
+    [Fact]
+    public void TableRepository_WritesAndReadsADiningArea()
+    {
+        TableRepository repository = TableRepository.GetInstance();
+        repository.CreateTable(conn);
+        repository.Insert(new RestaurantArea { Uid = "a1", Id = 1, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", Name = "Hall", TableNum = 6 }, conn);
+
+        RestaurantArea area = repository.GetById(1, conn);
+
+        Assert.Equal("Hall", area.Name);
+        Assert.Equal(6, area.TableNum);
+        Assert.True(repository.ExistsByName("Hall", conn));
+    }
+
+    [Fact]
+    public void ProductRepository_LoadsTheEnabledUnitsOfAProduct()
+    {
+        ProductRepository repository = ProductRepository.GetInstance();
+        repository.CreateTable(conn);
+        repository.Insert(new ProductUnitConversion(1) { Enable = 1, ProductId = 7, IsBase = true, ExchangeQuantity = 1m }, conn);
+        repository.Insert(new ProductUnitConversion(2) { Enable = 1, ProductId = 7, IsRequest = true, ExchangeQuantity = 12m }, conn);
+        repository.Insert(new ProductUnitConversion(3) { Enable = 0, ProductId = 7, ExchangeQuantity = 6m }, conn);
+        ProductUnitConversion box = repository.Load(2, conn);
+        box.ExchangeQuantity = 24m;
+        repository.Update(box, conn);
+
+        List<ProductUnitConversion> units = repository.LoadByProductId(7, conn);
+
+        Assert.Equal(2, units.Count);
+        Assert.True(units[0].IsBase);
+        Assert.Equal(24m, units[1].ExchangeQuantity);
+    }
+
+    [Fact]
+    public void PaymentTable_GivesUnassignedPaymentsToTheHandover()
+    {
+        PaymentTable table = PaymentTable.GetInstance();
+        table.CreateTable(conn);
+        table.saveHandoverPayment(new HandoverSummary { BussinessType = ModBussinessType.ONLINE_TICKET, Code = 1, Count = 2, Amount = 30m, EndDatetime = "2024-01-02" }, conn);
+        table.saveHandoverPayment(new HandoverSummary { HandoverUid = "h0", BussinessType = ModBussinessType.ONLINE_RECHARGE, Code = 1, Amount = 5m, EndDatetime = "2024-01-01" }, conn);
+
+        table.setHandoverId("h1", conn);
+
+        List<HandoverSummary> payments = table.getPaymentsNotUpload("h1", conn);
+        Assert.Single(payments);
+        Assert.Equal(30m, payments[0].Amount);
+        HeaderFooterModel criteria = new HeaderFooterModel();
+        criteria.SetHeader("2024-01-02");
+        criteria.SetFooter("2024-01-31");
+        Assert.Single(table.GetTenderPayment(criteria, conn));
+    }
+
+    [Fact]
+    public void DiscountPlanDao_ListsEnabledCategoriesMatchingTheKeyword()
+    {
+        DiscountPlanDao dao = DiscountPlanDao.GetInstance();
+        dao.CreateTable(conn);
+        dao.Insert(new CustomerCategory2 { Uid = "k1", Id = 1, Enable = 1, Name = "Gold", Discount = 90m, IsPoint = true }, conn);
+        dao.Insert(new CustomerCategory2 { Uid = "k2", Id = 2, Enable = 1, Name = "Silver", Discount = 95m }, conn);
+        dao.UpdateEnable(2, 0, conn);
+
+        Assert.Single(dao.GetList(1, null, conn));
+        Assert.Empty(dao.GetList(1, "Sil", conn));
+        Assert.True(dao.GetByUid("k1", conn).IsPoint);
+        Assert.True(dao.DeleteByUid("k1", conn));
+        Assert.False(dao.DeleteByUid("k1", conn));
+    }
+
+    private static TicketPayment Payment(string uid, string ticketUid, int code, decimal amount)
+    {
+        return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };
+    }
+}
