@@ -82,7 +82,7 @@ public class OrderPipelineTests
     {
         RuleSource rules = new RuleSource();
         StockQuery rule = new StockQuery() { ProductId = 7, MaxPrice = 50m, WarehouseId = 70 };
-        rule.Items.Add(new IdentifierHolder() { Identifier = 1 });
+        rule.Items.Add(new RecordStamp() { Identifier = 1 });
         rules.SecondItems.Add(rule);
         PromotionContext context = Run(rules, Order(null, Item(1, 20m, 2m)));
         Assert.Equal(30m, Total(context));
