@@ -17,24 +17,24 @@ internal sealed class ApiClient
 	private static ILog log = LogManager.GetLogger(typeof(ApiClient));
 
 	/// <summary>
-	/// URL前缀
+	/// URL前缀（程序设置 ApiUrlPrefix 未设时用此值）
 	/// </summary>
 	private static string urlPrefix = "http://api.example:3200/api";
 
 	/// <summary>
 	/// 物流服务器
 	/// </summary>
-	public static string SettingOne = "";
+	public static string SettingOne = AppConfigHelper.ReadSetting("SettingOne") ?? "";
 
 	/// <summary>
 	/// 电子商城服务器
 	/// </summary>
-	public static string SettingTwo = "";
+	public static string SettingTwo = AppConfigHelper.ReadSetting("SettingTwo") ?? "";
 
 	/// <summary>
 	/// 平台
 	/// </summary>
-	public static string SettingThree = "";
+	public static string SettingThree = AppConfigHelper.ReadSetting("SettingThree") ?? "";
 
 	/// <summary>
 	/// User-Agent
@@ -54,8 +54,9 @@ internal sealed class ApiClient
 	public static T SendRequest<T>(string url, ApiRequest<T> request) where T : ApiResponse
 	{
 		T result = default(T);
-		// The caller's url is appended to the prefix as is, so it should start with "/".
-		url = ApiClient.urlPrefix + url;
+		// The caller's url is appended to the prefix as is, so it should start with "/". The prefix
+		// is read from the program's settings on each call.
+		url = (AppConfigHelper.ReadSetting("ApiUrlPrefix") ?? ApiClient.urlPrefix) + url;
 		// The whole request object is serialized. The body length below is its UTF-8 byte count,
 		// not its character count. For example, "é" is 1 character but 2 bytes.
 		string obj = JsonHelper.SerializeJson(request);

@@ -29,7 +29,8 @@ internal sealed class RoleAuthMapper
 	}
 
 	/// <summary>
-	/// Uid becomes the sequence, RoleId the code and Auth the label.
+	/// RoleId becomes the sequence (the item id the auth is stored under), Uid the code and Auth the
+	/// label.
 	/// </summary>
 	public static PrintLabel MapOne(SdkCashierRoleAuth roleAuth)
 	{
@@ -42,8 +43,8 @@ internal sealed class RoleAuthMapper
 		else
 		{
 			result = new PrintLabel();
-			result.SetSequence(roleAuth.Uid);
-			result.SetCode(roleAuth.RoleId);
+			result.SetSequence(roleAuth.RoleId);
+			result.SetCode(roleAuth.Uid);
 			result.SetLabel(roleAuth.Auth);
 		}
 		return result;

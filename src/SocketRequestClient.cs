@@ -14,7 +14,7 @@ sealed class SocketRequestClient
     private log4net.ILog logger = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
     private TcpClient client;
     private CancellationTokenSource cts;
-    private string hostName = "203.0.113.10";
+    private string hostName = AppConfigHelper.ReadSetting("NotificationHost") ?? "203.0.113.10";
     private int port = 8092;
 
     public SocketRequestClient(CancellationTokenSource cts)

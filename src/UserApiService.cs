@@ -130,7 +130,7 @@ internal sealed class UserApiService : ServiceBase2
 
         var request = new UserSignUpRequest(register);
 
-        if (!UserSignUpRequest.ibg(request))
+        if (!UserSignUpRequest.IsSignUpRequestValid(request))
         {
             result.Msg = StringTable.edr(-923103960);
 
@@ -139,7 +139,7 @@ internal sealed class UserApiService : ServiceBase2
 
         // Runs only after the first check has passed, so the message returned belongs to the first
         // check that fails.
-        if (!UserSignUpRequest.ibh(request))
+        if (!UserSignUpRequest.IsSignUpRequestAccepted(request))
         {
             result.Msg = StringTable.edr(-923103537);
 
