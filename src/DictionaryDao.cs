@@ -38,8 +38,6 @@ internal sealed class DictionaryDao
     [MethodImpl(MethodImplOptions.Synchronized)]
     public void CreateTable(SQLiteConnection conn)
     {
-        // A table-creation statement fails if the table already exists, unless TABLE_PREFIX guards
-        // against that.
         using (SQLiteCommand command = conn.CreateCommand())
         {
             command.CommandText = GetInitTablesSQL().ToString();
@@ -52,13 +50,12 @@ internal sealed class DictionaryDao
     /// </summary>
     private StringBuilder GetInitTablesSQL()
     {
-        // TABLE_PREFIX must end in a table-creation clause, because the table name "category" is
-        // appended straight after it. The same prefix also builds the SELECT, INSERT, UPDATE and
-        // DELETE statements, so every one of them has to name the same table.
-        StringBuilder StrSql = new StringBuilder(BaseDao.TABLE_PREFIX);
+        // TABLE_PREFIX is the prefix of the table name; the same name is used by the SELECT,
+        // INSERT, UPDATE and DELETE statements.
+        StringBuilder StrSql = new StringBuilder("CREATE TABLE IF NOT EXISTS ");
+        StrSql.Append(BaseDao.TABLE_PREFIX);
         StrSql.Append("category(");
-        // The created table has no uid column, yet the select and insert statements both name uid.
-        // They only run against a table whose schema holds that column.
+        StrSql.Append("uid VARCHAR(50),");
         StrSql.Append("id INTEGER primary key,");
         StrSql.Append("enable INTEGER,");
         StrSql.Append("created TEXT,");

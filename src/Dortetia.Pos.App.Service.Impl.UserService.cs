@@ -44,7 +44,7 @@ internal sealed class EntityRepository : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            supplier = this.dao.GetSupplier(id, conn);
+            supplier = this.dao.FindById(id, conn);
         }
         return supplier;
     }
@@ -56,7 +56,7 @@ internal sealed class EntityRepository : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            supplier = this.dao.GetSupplier(code, conn);
+            supplier = this.dao.FindByNumber(code, conn);
         }
         return supplier;
     }
@@ -68,7 +68,7 @@ internal sealed class EntityRepository : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            suppliers = this.dao.GetSuppliers(conn);
+            suppliers = this.dao.GetEnabledContacts(conn);
         }
         return suppliers;
     }
@@ -84,7 +84,7 @@ internal sealed class EntityRepository : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = this.dao.HasSupplierById(id, conn);
+            result = this.dao.ExistsById(id, conn);
         }
         return result;
     }
@@ -100,7 +100,7 @@ internal sealed class EntityRepository : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = this.dao.HasSupplierByCode(code, conn);
+            result = this.dao.ExistsByNumber(code, conn);
         }
         return result;
     }
@@ -124,13 +124,13 @@ internal sealed class EntityRepository : ServiceBase
             {
                 conn.Open();
                 tran = conn.BeginTransaction();
-                if (this.dao.HasSupplierById(supplier.Id, conn))
+                if (this.dao.ExistsById(supplier.Id, conn))
                 {
-                    this.dao.UpdateSupplier(supplier, conn);
+                    this.dao.UpdateContact(supplier, conn);
                 }
                 else
                 {
-                    this.dao.CreateSupplier(supplier, conn);
+                    this.dao.InsertContact(supplier, conn);
                 }
                 tran.Commit();
             }
@@ -167,13 +167,13 @@ internal sealed class EntityRepository : ServiceBase
                 {
                     try
                     {
-                        if (this.dao.HasSupplierById(supplier.Id, conn))
+                        if (this.dao.ExistsById(supplier.Id, conn))
                         {
-                            this.dao.UpdateSupplier(supplier, conn);
+                            this.dao.UpdateContact(supplier, conn);
                         }
                         else
                         {
-                            this.dao.CreateSupplier(supplier, conn);
+                            this.dao.InsertContact(supplier, conn);
                         }
                     }
                     catch (Exception ex)
@@ -207,7 +207,7 @@ internal sealed class EntityRepository : ServiceBase
                 conn.Open();
                 tran = conn.BeginTransaction();
 
-                this.dao.DeleteSupplier(ids, conn);
+                this.dao.DeleteByIds(ids, conn);
 
                 tran.Commit();
             }
@@ -234,7 +234,7 @@ internal sealed class EntityRepository : ServiceBase
                 conn.Open();
                 tran = conn.BeginTransaction();
 
-                this.dao.DeleteSupplier(conn);
+                this.dao.DeleteAll(conn);
 
                 tran.Commit();
             }

@@ -48,11 +48,14 @@ internal class ThemeViewModel
         {
             // The command is built once on first access and reused; it can always execute and
             // ignores its parameter's value apart from passing it on.
-            return _cmd ?? (_cmd = new RelayCommand2
-                    {
-                        CanExecuteDelegate = x => true,
-                        ExecuteDelegate = x => ApplyTheme(x)
-                    });
+            if (_cmd == null)
+            {
+                RelayCommand2 command = new RelayCommand2();
+                command.SetCanExecute(x => true);
+                command.SetExecuteAction(x => ApplyTheme(x));
+                _cmd = command;
+            }
+            return _cmd;
         }
     }
 

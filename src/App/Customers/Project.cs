@@ -143,7 +143,7 @@ namespace App.Customers
         public async void SaveProductAsync()
         {
             string message = string.Empty;
-            ProgressDialogController controller = await base.ash.ShowProgressAsync(this, Localizer.edr(-922830655), message, false, new MetroDialogSettings
+            ProgressDialogController controller = await base.dialogCoordinator.ShowProgressAsync(this, Localizer.edr(-922830655), message, false, new MetroDialogSettings
             {
                 ColorScheme = MetroDialogColorScheme.Inverted,
                 AnimateShow = false,
@@ -185,7 +185,7 @@ namespace App.Customers
             }
             catch (Exception ex)
             {
-                Logger.Error(ex);
+                logger.Error(ex);
                 response = new Dortetia.Pos.App.Sdk.Response.Product.ProductGetResponse
                 {
                     Successed = false,
@@ -209,7 +209,7 @@ namespace App.Customers
         private async void SubmitProduct()
         {
             string message = string.Empty;
-            ProgressDialogController controller = await base.ash.ShowProgressAsync(this, Localizer.edr(-922830971), message, false, new MetroDialogSettings
+            ProgressDialogController controller = await base.dialogCoordinator.ShowProgressAsync(this, Localizer.edr(-922830971), message, false, new MetroDialogSettings
             {
                 ColorScheme = MetroDialogColorScheme.Inverted,
                 AnimateShow = false,
@@ -249,7 +249,7 @@ namespace App.Customers
             }
             catch (Exception ex)
             {
-                Logger.Error(ex);
+                logger.Error(ex);
                 response = new Dortetia.Pos.App.Sdk.Response.Product.ProductUpdateResponse
                 {
                     Successed = false,
