@@ -1858,19 +1858,19 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         {
             // Exactly one branch runs, according to the action chosen in the dialog. Merging needs
             // the list of orders; every other action needs a single order.
-            if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderViewModel.HangOrderOperates.HangOrderOperate_AddCart)
+            if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderOperateType.AddOrderItem)
             {
                 this.ProcessAddHangOrderCart(getHangOrderDialog.OperateHangOrder);
             }
-            else if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderViewModel.HangOrderOperates.HangOrderOperate_Edit)
+            else if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderOperateType.Edit)
             {
                 this.ProcessEditHangOrderCart(getHangOrderDialog.OperateHangOrder);
             }
-            else if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderViewModel.HangOrderOperates.HangOrderOperate_Return)
+            else if (getHangOrderDialog.OperateHangOrder != null && getHangOrderDialog.HangOrderOperate == HangOrderOperateType.Cash)
             {
                 this.ProcessReturnHangOrderCart(getHangOrderDialog.OperateHangOrder);
             }
-            else if (getHangOrderDialog.OperateHangOrders != null && getHangOrderDialog.OperateHangOrders.Count > 0 && getHangOrderDialog.HangOrderOperate == HangOrderViewModel.HangOrderOperates.HangOrderOperate_MergeCash)
+            else if (getHangOrderDialog.OperateHangOrders != null && getHangOrderDialog.OperateHangOrders.Count > 0 && getHangOrderDialog.HangOrderOperate == HangOrderOperateType.MergeCash)
             {
                 this.ProcessMergeHangOrderCash(getHangOrderDialog.OperateHangOrders);
             }
