@@ -189,7 +189,7 @@ internal sealed class FunctionBoardViewModel : SettingsViewModelBase
 
     private void SystemSetting()
     {
-        SystemSettingDialog viewModel = new SystemSettingDialog(DialogCoordinator.Instance);
+        PlainSettingsViewModel viewModel = new PlainSettingsViewModel(DialogCoordinator.Instance);
         if (viewModel.IsOpen)
         {
             Messenger.Default.Send(new NotificationMessage<object>(viewModel, FunctionBoardItem.FunctionBoard_SystemSetting.ToString()));

@@ -122,7 +122,7 @@ internal sealed class LoginViewModel2 : SettingsViewModelBase
         }
         catch (Exception ex)
         {
-            ErrorLogger.Error(ex);
+            logger.Error(ex);
             result = ex.Message;
         }
         return result;

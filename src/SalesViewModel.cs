@@ -1364,7 +1364,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     /// </summary>
     private void SystemSetting()
     {
-        SystemSettingDialog systemSettingDialog = new SystemSettingDialog(DialogCoordinator.Instance);
+        PlainSettingsViewModel systemSettingDialog = new PlainSettingsViewModel(DialogCoordinator.Instance);
         if (!systemSettingDialog.IsOpen)
         {
             return;
@@ -1689,6 +1689,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
     private void SeeNotice()
     {
+        Window noticeView = new Dortetia.Pos.App.View.Notifications.NotificationListView() { Owner = Application.Current.MainWindow };
+        noticeView.ShowDialog();
     }
 
     #endregion

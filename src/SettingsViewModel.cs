@@ -391,6 +391,15 @@ internal sealed partial class SettingsViewModel : SettingsViewModelBase
         public SaveContext()
         {
         }
+
+        /// <summary>
+        /// 保存设置: summary tells whether the settings were saved, detail carries the error.
+        /// </summary>
+        public void Run()
+        {
+            detail = owner.SaveSettings();
+            summary = owner.Successed ? "设置已保存。" : "设置保存失败：";
+        }
     }
 
     private sealed partial class ProgressContext
@@ -401,6 +410,14 @@ internal sealed partial class SettingsViewModel : SettingsViewModelBase
 
         public ProgressContext()
         {
+        }
+
+        /// <summary>
+        /// 同步设置: message is empty when the sync succeeded, else the error.
+        /// </summary>
+        public void Run()
+        {
+            message = owner.SyncSettings();
         }
     }
 }

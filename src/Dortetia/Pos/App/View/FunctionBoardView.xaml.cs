@@ -172,7 +172,7 @@ namespace Dortetia.Pos.App.View
 
             if (FunctionBoardViewModel.FunctionBoardItem.FunctionBoard_SystemSetting.ToString().Equals(notificationMessage))
             {
-                Window win = new SystemSettingView(message.Content as SystemSettingDialog) { Owner = this };
+                Window win = new SystemSettingView(message.Content as PlainSettingsViewModel) { Owner = this };
                 win.ShowDialog();
                 return;
             }

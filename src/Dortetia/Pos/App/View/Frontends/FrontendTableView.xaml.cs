@@ -179,7 +179,7 @@ namespace Dortetia.Pos.App.View.Frontends
 
             if (SalesViewModel.FrontendMessage.Frontend_SystemSetting.ToString().Equals(s))
             {
-                Window wd = (new SystemSettingView(((GenericMessage<object>)e).Content as SystemSettingDialog));
+                Window wd = (new SystemSettingView(((GenericMessage<object>)e).Content as PlainSettingsViewModel));
                 wd.Owner = Application.Current.MainWindow;
                 wd.ShowDialog();
                 BarcodeTextBox.Focus();

@@ -204,7 +204,7 @@ namespace Dortetia.Pos.App.View.Frontends
 
             if (SalesViewModel.FrontendMessage.Frontend_SystemSetting.ToString().Equals(notificationMessage))
             {
-                Window win = new SystemSettingView(message.Content as SystemSettingDialog) { Owner = Application.Current.MainWindow };
+                Window win = new SystemSettingView(message.Content as PlainSettingsViewModel) { Owner = Application.Current.MainWindow };
                 win.ShowDialog();
                 this.BarcodeBox.Focus();
                 return;
