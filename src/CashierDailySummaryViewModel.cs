@@ -154,6 +154,8 @@ sealed class CashierDailySummaryViewModel : ViewModelBase
         Task task = new Task(delegate() { message = this.FetchDailySummary(); });
         task.Start();
         await task;
+        // The summary was set off the UI thread: the submit button is told here.
+        this.SubmitCommand.RaiseCanExecuteChanged();
         await dialogController.CloseAsync();
         // Successed is set in the fetch's finally block, so it is current by the time the task is
         // awaited here.

@@ -97,10 +97,10 @@ internal sealed class HandoverReportBuilder : LocalizedTextBase
             // Lines with the same code are summed, so several payment records of one type print as
             // a single row; a type whose order count totals zero prints nothing even when its
             // amount is non-zero.
-            int orderCount = Handover.CashierTicketPayments.Where(p => p.PaymentType.Code.Equals(paymentTypeInfo.Code)).Sum(p => p.OrderCount);
+            int orderCount = Handover.CashierTicketPayments.Where(p => p.Code.Equals(paymentTypeInfo.Code)).Sum(p => p.Count);
             if (orderCount > 0)
             {
-                decimal planAmount = Handover.CashierTicketPayments.Where(p => p.PaymentType.Code.Equals(paymentTypeInfo.Code)).Sum(p => p.PaymentAmount);
+                decimal planAmount = Handover.CashierTicketPayments.Where(p => p.Code.Equals(paymentTypeInfo.Code)).Sum(p => p.Amount);
                 builder.Append(string.Format("{0}({1})：{2}\r\n", paymentTypeInfo.Name, orderCount, planAmount));
             }
         }
@@ -110,10 +110,10 @@ internal sealed class HandoverReportBuilder : LocalizedTextBase
         builder.Append(string.Format("实缴款合计:{0}\r\n", this.Handover.RealCash));
         // The cash row counts cash ticket payments only, so it can differ from RealCash on the
         // line above.
-        int realCashCount = Handover.CashierTicketPayments.Where(p => p.PaymentType.Code.Equals(PaymentType.CODE_CASH)).Sum(p => p.OrderCount);
+        int realCashCount = Handover.CashierTicketPayments.Where(p => p.Code.Equals(PaymentType.CODE_CASH)).Sum(p => p.Count);
         if (realCashCount > 0)
         {
-            decimal realCashAmount = Handover.CashierTicketPayments.Where(p => p.PaymentType.Code.Equals(PaymentType.CODE_CASH)).Sum(p => p.PaymentAmount);
+            decimal realCashAmount = Handover.CashierTicketPayments.Where(p => p.Code.Equals(PaymentType.CODE_CASH)).Sum(p => p.Amount);
             builder.Append(string.Format("现金({0})：{1}\r\n", realCashCount, realCashAmount));
         }
 
@@ -126,18 +126,18 @@ internal sealed class HandoverReportBuilder : LocalizedTextBase
         }
 
         //获取充值业务的结算金额
-        int rechargeCount = Handover.RechargePayments.Where(p => p.PaymentType.Code.Equals("86")).Sum(p => p.OrderCount);
+        int rechargeCount = Handover.RechargePayments.Where(p => p.Code.Equals(86)).Sum(p => p.Count);
         if (rechargeCount > 0)
         {
-            decimal rechargeAmount = Handover.RechargePayments.Where(p => p.PaymentType.Code.Equals("85")).Sum(p => p.PaymentAmount);
+            decimal rechargeAmount = Handover.RechargePayments.Where(p => p.Code.Equals(85)).Sum(p => p.Amount);
             builder.Append(string.Format("充值({0})：{1}\r\n", rechargeCount, rechargeAmount));
         }
 
         //销售平台产品结算金额
-        int adpUnitTicketCount = Handover.BuyPassProductPayments.Where(p => p.PaymentType.Code.Equals("44")).Sum(p => p.OrderCount);
+        int adpUnitTicketCount = Handover.BuyPassProductPayments.Where(p => p.Code.Equals(44)).Sum(p => p.Count);
         if (adpUnitTicketCount > 0)
         {
-            decimal adpUnitTicketAmount = Handover.BuyPassProductPayments.Where(p => p.PaymentType.Code.Equals("44")).Sum(p => p.PaymentAmount);
+            decimal adpUnitTicketAmount = Handover.BuyPassProductPayments.Where(p => p.Code.Equals(44)).Sum(p => p.Amount);
             builder.Append(string.Format("平台产品({0})：{1}\r\n", adpUnitTicketCount, adpUnitTicketAmount));
         }
 

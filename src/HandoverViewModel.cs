@@ -21,6 +21,7 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
     private PromotionService2 promotionService;
     private PaymentService paymentService;
     private HandoverService handoverService;
+    private SaleRecordStore saleRecordStore;
     private HandoverViewModel2 _handover;
     private bool _isPrint = true;
     public List<PaymentType> ticketSummaries = new List<PaymentType>();
@@ -33,6 +34,7 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
         ticketService = TicketService.Instance();
         promotionService = PromotionService2.GetInstance();
         paymentService = PaymentService.GetInstance();
+        saleRecordStore = SaleRecordStore.Instance();
         CloseCommand = new RelayCommand(new Action(ExecuteClose));
         SubmitCommand = new RelayCommand(new Action(ExecuteSubmit));
         // This command can only run while the config flag allows daily summary uploads.
@@ -192,6 +194,8 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
                 handover.GiftAmount += current3.GiftMoney ?? default(decimal);
             }
         }
+        // Cash in and out of the shift: the cashier's cash records that no handover has locked yet.
+        handover.IncomeExpenseAmount += saleRecordStore.GetList(session.Id, false).Sum((CashRecord x) => x.Amount ?? default(decimal));
         // The total order count is the store tickets plus NetOddNum, which is taken from the
         // loaded settlement and not changed here.
         handover.OddNum = handover.StoreOddNum + handover.NetOddNum;
@@ -232,6 +236,12 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
                 empty = SubmitHandover();
             });
             await pdc.CloseAsync();
+            if (IsPrint)
+            {
+                // The handover report goes to the printer through PrintService, which does not build
+                // in this branch yet; the call is:
+                // PrintService.GetInstance().PrintDocument(Handover);
+            }
             if (SubmitSuccessed)
             {
                 MessageBox.Show("提交到Dortetia成功.", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
@@ -275,6 +285,13 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
         // The settlement is written back even when the upload fails. In that case IsSent stays
         // false, as BuildHandover set it, so the stored record shows it was not sent.
         settlementStore.ReplaceSettlement(Handover);
+        // The shift's cash records are locked with it: they leave the next shift's totals and
+        // become the records the sync uploads.
+        foreach (CashRecord record in saleRecordStore.GetList(Handover.Cashier.Id, false))
+        {
+            record.IsLock = true;
+            saleRecordStore.Save(record);
+        }
         return handoverDataReportUploadResponse.Msg;
     }
     private void OpenDailySummaryLog()

@@ -7,6 +7,11 @@ using App.Customers;
 /// </summary>
 internal sealed class PaymentType : EntityBase
 {
+    /// <summary>
+    /// 现金的支付方式代号
+    /// </summary>
+    public const int CODE_CASH = 1;
+
     #region 變數欄位設定
     private int cdj;
     private string cdk;

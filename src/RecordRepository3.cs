@@ -112,7 +112,7 @@ internal sealed class RecordRepository3 : ServiceBase
 
                 // The existence check and the write run in one transaction, so an insert-or-update
                 // is applied as a whole or not at all.
-                if (repository.Exists(record.Id, connection))
+                if (repository.Exists(record.Id.Value, connection))
                 {
                     repository.Update(record, connection);
                 }
@@ -155,7 +155,7 @@ internal sealed class RecordRepository3 : ServiceBase
             {
                 try
                 {
-                    if (repository.Exists(item.Id, connection))
+                    if (repository.Exists(item.Id.Value, connection))
                     {
                         repository.Update(item, connection);
                     }

@@ -6,6 +6,11 @@ using System.Text;
 internal sealed class TransactionSummaryQuery : DataAccessBase
 {
     /// <summary>
+    /// 收银员操作汇总表（本程序中没有建此表的代码）
+    /// </summary>
+    private const string TABLE = "TransactionSummary";
+
+    /// <summary>
     /// Reuses DiscountRule as a carrier: cashier id goes to RuleId, op type to DiscountType, MEMO20
     /// to FixedAmount and AMOUNT to Percentage.
     /// </summary>

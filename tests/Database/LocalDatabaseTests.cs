@@ -1,31 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using System.IO;
 using Xunit;
 
 /// <summary>
 /// The data access classes run on a SQLite file that each test creates; the tables come from the
 /// classes' own CREATE TABLE code.
 /// </summary>
-public sealed class LocalDatabaseTests : IDisposable
+public sealed class LocalDatabaseTests : TempDatabase
 {
-    private readonly string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
-    private readonly SQLiteConnection conn;
-
-    public LocalDatabaseTests()
-    {
-        conn = new SQLiteConnection("Data Source=" + path);
-        conn.Open();
-    }
-
-    public void Dispose()
-    {
-        conn.Dispose();
-        SQLiteConnection.ClearAllPools();
-        File.Delete(path);
-    }
-
     [Fact]
     public void TicketPaymentDao_ListsThePaymentsOfATicket()
     {

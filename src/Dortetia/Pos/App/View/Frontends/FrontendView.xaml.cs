@@ -410,9 +410,8 @@ namespace Dortetia.Pos.App.View.Frontends
             //收银端收支
             if (SalesViewModel.FrontendMessage.Frontend_CashInOut.ToString().Equals(notificationMessage))
             {
-                // Cash in/out opens with a null payload, so that window has to supply its own
-                // state.
-                Window win = new Dortetia.Pos.App.View.IncomeExpenses.IncomeExpensesRecordAddView(null) { Owner = Application.Current.MainWindow };
+                // The window shows the view model that SalesViewModel sent with the message.
+                Window win = new Dortetia.Pos.App.View.IncomeExpenses.IncomeExpensesRecordAddView(message.Content as IncomeExpensesViewModel) { Owner = Application.Current.MainWindow };
                 win.ShowDialog();
                 this.BarcodeBox.Focus();
                 return;

@@ -88,7 +88,7 @@ namespace Dortetia.Pos.App.View.Handovers
         {
             HandoverItemView v = null;
 
-            // One row per summary entry; payments are matched by ObjId against the entry Code, and
+            // One row per summary entry; payments are matched by Code against the entry Code, and
             // an entry with no matching payments shows zero amount and zero count.
             foreach (var item in _vm.ticketSummaries)
             {
@@ -97,8 +97,8 @@ namespace Dortetia.Pos.App.View.Handovers
                 {
                     Title = item.Name,
                     Maximum = _vm.Handover.SaleAmount,
-                    Value = _vm.Handover.CashierTicketPayments.Where(ctp => ctp.ObjId == item.Code).Sum(ctp => ctp.Amount),
-                    Count = _vm.Handover.CashierTicketPayments.Where(ctp => ctp.ObjId == item.Code).Sum(ctp => ctp.Count),
+                    Value = _vm.Handover.CashierTicketPayments.Where(ctp => ctp.Code == item.Code).Sum(ctp => ctp.Amount),
+                    Count = _vm.Handover.CashierTicketPayments.Where(ctp => ctp.Code == item.Code).Sum(ctp => ctp.Count),
                 });
                 cashierPaymentsPanel.Children.Add(v);
             }
@@ -118,8 +118,8 @@ namespace Dortetia.Pos.App.View.Handovers
             {
                 Title = "一般收入",
                 Maximum = _vm.Handover.RealCash,
-                Value = _vm.Handover.CashierTicketPayments.Where(u => u.PaymentType == Model.PaymentType.YB).Sum(u => u.Amount),
-                Count = _vm.Handover.CashierTicketPayments.Where(u => u.PaymentType == Model.PaymentType.YB).Sum(u => u.Count)
+                Value = _vm.Handover.CashierTicketPayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_TICKET).Sum(u => u.Amount),
+                Count = _vm.Handover.CashierTicketPayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_TICKET).Sum(u => u.Count)
             });
             cashCountPanel.Children.Add(v);
             
@@ -132,16 +132,16 @@ namespace Dortetia.Pos.App.View.Handovers
             {
                 Title = "充值收入",
                 Maximum = _vm.Handover.RealCash,
-                Value = _vm.Handover.RechargePayments.Where(u => u.PaymentType == Model.PaymentType.CZ).Sum(u => u.Amount),
-                Count = _vm.Handover.RechargePayments.Where(u => u.PaymentType == Model.PaymentType.CZ).Sum(u => u.Count)
+                Value = _vm.Handover.RechargePayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_RECHARGE).Sum(u => u.Amount),
+                Count = _vm.Handover.RechargePayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_RECHARGE).Sum(u => u.Count)
             });
             cashCountPanel.Children.Add(v);
             v = new HandoverItemView(new ProgressItem
             {
                 Title = "活动收入",
                 Maximum = _vm.Handover.RealCash,
-                Value = _vm.Handover.BuyPassProductPayments.Where(u => u.PaymentType == Model.PaymentType.SPZK).Sum(u => u.Amount),
-                Count = _vm.Handover.BuyPassProductPayments.Where(u => u.PaymentType == Model.PaymentType.SPZK).Sum(u => u.Count)}
+                Value = _vm.Handover.BuyPassProductPayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_BUYPOSS).Sum(u => u.Amount),
+                Count = _vm.Handover.BuyPassProductPayments.Where(u => u.BussinessType == ModBussinessType.ONLINE_BUYPOSS).Sum(u => u.Count)}
             );
             cashCountPanel.Children.Add(v);
             v = new HandoverItemView(new ProgressItem { Title = "出入金收入", Maximum = _vm.Handover.RealCash, Value = _vm.Handover.IncomeExpenseAmount, Count = 0 });
