@@ -87,6 +87,7 @@ internal sealed class ProductRepository2
         TSqlBuilder.Append("\"attribute4\"  TEXT,");
         TSqlBuilder.Append("\"is_point\"  INTEGER DEFAULT 0,");
         TSqlBuilder.Append("\"is_gift\"  INTEGER DEFAULT 0,");
+        TSqlBuilder.Append("\"unit_id\"  INTEGER,");
         TSqlBuilder.Append("\"description\"  TEXT,");
         TSqlBuilder.Append("PRIMARY KEY (\"uid\"));");
 

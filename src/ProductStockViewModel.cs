@@ -333,11 +333,11 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
 
     /// <summary>
     /// Plain sums over each row, not weighted by quantity: rows with BuyPrice 2 and 3 give
-    /// TotalBuyPrice 5 whatever their Cc values. An empty list gives 0 for all three.
+    /// TotalBuyPrice 5 whatever their Stock values. An empty list gives 0 for all three.
     /// </summary>
     private void UpdateTotals()
     {
-        TotalStock = Enumerable.Sum<Product2>((IEnumerable<Product2>)Products, (Func<Product2, decimal>)((Product2 product) => product.Cc));
+        TotalStock = Enumerable.Sum<Product2>((IEnumerable<Product2>)Products, (Func<Product2, decimal>)((Product2 product) => product.Stock));
         TotalBuyPrice = Enumerable.Sum<Product2>((IEnumerable<Product2>)Products, (Func<Product2, decimal>)((Product2 product) => product.BuyPrice));
         TotalSellPrice = Enumerable.Sum<Product2>((IEnumerable<Product2>)Products, (Func<Product2, decimal>)((Product2 product) => product.SellPrice));
     }
@@ -397,7 +397,7 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
                 // bound collections.
                 DispatcherHelper.CheckBeginInvokeOnUI((Action)delegate
                 {
-                    productRepository.fdb(n.Product);
+                    productRepository.fdb(SdkModelMapper.ConvertProduct(n.SdkProduct));
                     Search();
                 });
             }

@@ -454,10 +454,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             }
             else if (FrontendHotkeyEnum.Frontend_PrintLabel.ToString() == s.Name)
             {
-                // The PreCount name is used as the caption on purpose to match the message above.
-                // Only the text is shown.
-                MessageBox.Show(Contents.NotInUse, FrontendHotkeyEnum.Frontend_PreCount.ToString(), MessageBoxButton.OK,
-         MessageBoxImage.Exclamation);
+                PrintLabelCommand.Execute(null);
             }
             else if (FrontendHotkeyEnum.Frontend_Lookup.ToString() == s.Name)
             {
@@ -1576,8 +1573,25 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
     #region Command_PrintLabel
 
+    /// <summary>
+    /// 打印选中商品的标签
+    /// </summary>
     private void PrintLabel()
     {
+        if (this.SelectedItem == null || this.SelectedItem.Product == null)
+        {
+            return;
+        }
+        // Failures are logged like the other PrintService documents, so a missing label setting
+        // does not end the sale.
+        try
+        {
+            PrintService.GetInstance().SendToConfiguredPrinter(new ProductLabelText(this.SelectedItem.Product).GetDescription());
+        }
+        catch (Exception ex)
+        {
+            logger.Error(ex);
+        }
     }
 
     #endregion

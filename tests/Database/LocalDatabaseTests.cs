@@ -172,4 +172,44 @@ public sealed class LocalDatabaseTests : IDisposable
     {
         return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };
     }
+
+    [Fact]
+    public void ProductRepository2_StockListSearchKeepsEnabledProductsOfTheCategoryMatchingTheKeywordHighestIdFirst()
+    {
+        ProductRepository2 repository = ProductRepository2.GetInstance();
+        repository.CreateTable(conn);
+        // The category, supplier and unit tables are made from hidden SQL: the test makes the
+        // columns the product query joins.
+        using (SQLiteCommand command = conn.CreateCommand())
+        {
+            command.CommandText = "CREATE TABLE categories (id INTEGER, name TEXT); CREATE TABLE suppliers (id INTEGER, name TEXT);"
+                + " CREATE TABLE units (id INTEGER, name TEXT); INSERT INTO categories VALUES (2, 'Drinks');";
+            command.ExecuteNonQuery();
+        }
+        repository.Insert(NewProduct(1, "Soy milk", 2, 1), conn);
+        repository.Insert(NewProduct(2, "Milk tea", 3, 1), conn);
+        repository.Insert(NewProduct(3, "Milk powder", 2, 0), conn);
+        repository.Insert(NewProduct(4, "Bread", 2, 1), conn);
+
+        // Category 0 is the tree's "all products" node.
+        List<Product2> milk = repository.GetByCategoryAndKeyword(0, "milk", conn);
+        List<Product2> drinks = repository.GetByCategoryAndKeyword(2, null, conn);
+
+        Assert.Equal(new long[] { 2, 1 }, milk.ConvertAll(p => p.Id));
+        Assert.Equal(new long[] { 4, 1 }, drinks.ConvertAll(p => p.Id));
+        Assert.Equal("Drinks", drinks[0].Category.Name);
+    }
+
+    private static Product2 NewProduct(long id, string name, long categoryId, int enable)
+    {
+        return new Product2(id)
+        {
+            Uid = Guid.NewGuid().ToString(),
+            Enable = enable,
+            Name = name,
+            Barcode = "690" + id,
+            Category = new Category(categoryId),
+            Supplier = new Supplier(0)
+        };
+    }
 }

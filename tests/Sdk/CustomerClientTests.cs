@@ -14,13 +14,14 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 // Both tests point the program's ApiUrlPrefix setting at their own listener, so they run in one
-// class, one after the other.
+// class, one after the other, and in one collection with the other classes that set it.
+[Collection("ApiUrlPrefix")]
 public class CustomerClientTests
 {
     /// <summary>
     /// A listener on a free port of 127.0.0.1 that answers one request; ApiUrlPrefix points at it.
     /// </summary>
-    private sealed class OneRequestServer : IDisposable
+    internal sealed class OneRequestServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Task served;

@@ -134,8 +134,7 @@ namespace Dortetia.Pos.App.View.Products
             MenuItem item = new MenuItem();
             item.Header = "打印标签";
             item.Command = this._dataContext.PrintCommand;
-            // item is reassigned before the first MenuItem is added, so only the second entry ends
-            // up in the menu.
+            this.cmenu.Items.Add(item);
             item = new MenuItem();
             item.Header = "商品同步";
             item.Command = this._dataContext.SyncCommand;
