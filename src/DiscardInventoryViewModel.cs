@@ -265,7 +265,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 
 	/// <summary>
 	/// Picks the row's unit in this order: the unit it already had (matched by Id), then the base
-	/// unit (ID_NONE), then whatever CollectionHelper.ahs returns. A product with no units gets a
+	/// unit (ID_NONE), then whatever CollectionHelper.FirstOrNull returns. A product with no units gets a
 	/// single base unit with factor 1.
 	/// </summary>
 	private void LoadProductUnits(InventoryDiscard discardItem)
@@ -292,7 +292,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		}
 		if (productUnitExchange == null)
 		{
-			productUnitExchange = CollectionHelper.ahs<ProductUnitConversion>(list);
+			productUnitExchange = CollectionHelper.FirstOrNull(list);
 		}
 		discardItem.ProductUnitExchange = productUnitExchange;
 		discardItem.ProductUnitExchanges = new ObservableCollection<ProductUnitConversion>(list);

@@ -8,7 +8,7 @@ internal enum OperateKind
     CANCEL = 2,
     RECOVER = 3,
     SUBMIT_ZERO = 4,
-    AllSubmit = 5,
+    AllSubmit = SUBMIT,
     ADD = SAVE,
     Save = SAVE,
     gbh = SAVE,

@@ -179,6 +179,19 @@ internal sealed partial class SqliteDiscardRepository : DataAccessBase
         public DetailLookup()
         {
         }
+
+        /// <summary>
+        /// Files a model under its key, the long that QueryByDate reads first (StartTime) and the
+        /// breakdown rows carry, with an empty breakdown list to fill.
+        /// </summary>
+        public void cbl(TicketQuery model)
+        {
+            if (model.Tickets == null)
+            {
+                model.Tickets = new List<AmountBreakdown>();
+            }
+            DetailsById[model.StartTime] = model;
+        }
     }
 }
 

@@ -504,15 +504,15 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
         }
         if (null == selected)
         {
-            selected = pues.FirstOrDefault(p => p.IsDefaultSale == 1);
+            selected = pues.FirstOrDefault(p => p.IsBase);
         }
         if (null == selected)
         {
-            selected = pues.FirstOrDefault(p => p.IsDefaultPurchase == 1);
+            selected = pues.FirstOrDefault(p => p.IsRequest);
         }
         if (null == selected)
         {
-            selected = CollectionHelper.FirstByDefault(pues);
+            selected = CollectionHelper.FirstOrNull(pues);
         }
         item.ProductUnitExchange = selected;
         item.ProductUnitExchanges = new System.Collections.ObjectModel.ObservableCollection<ProductUnitConversion>(pues);
@@ -547,9 +547,9 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
         // is never kept.
         if (openSuppiler.Successed && openSuppiler.SelectedItem != null)
         {
-            StockFlow.FromUserId = openSuppiler.FromStore.UserId;
+            StockFlow.FromUserId = openSuppiler.FromStore.Id;
             StockFlow.FromCompany = openSuppiler.FromStore.Company;
-            StockFlow.ToUserId = openSuppiler.SelectedItem.UserId;
+            StockFlow.ToUserId = openSuppiler.SelectedItem.Id;
             StockFlow.ToCompany = openSuppiler.SelectedItem.Company;
             //供应商为子商铺时
             if (StockFlow.ToUserId > 0L)

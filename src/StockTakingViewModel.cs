@@ -429,7 +429,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         }
         if (productUnitExchange == null)
         {
-            productUnitExchange = productUnitExchanges.FirstOrDefault(x => x.IsDefault == Bool.TRUE);
+            productUnitExchange = productUnitExchanges.FirstOrDefault(x => x.IsBase);
         }
         if (productUnitExchange == null)
         {
@@ -473,8 +473,8 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         {
             StockTaking.Remarks = selectOperateForm.Remarks;
             Operate = selectOperateForm.Operate;
-            // The zero-submit flag is set only by the SUBMIT_ZERO choice. SubmitAsync itself runs
-            // no branch for that operation.
+            // The zero-submit flag is set only by the SUBMIT_ZERO choice; SubmitAsync sends it like
+            // SUBMIT.
             StockTaking.IsZeroSubmit = Operate == OperateKind.SUBMIT_ZERO;
             SubmitAsync();
         }
@@ -496,7 +496,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         // Saving or sending runs on a worker task so the progress dialog stays responsive.
         var task = new Task(() =>
         {
-            if (Operate == OperateKind.SUBMIT)
+            if (Operate == OperateKind.SUBMIT || Operate == OperateKind.SUBMIT_ZERO)
             {
                 msg = SubmitOnNetWork();
             }

@@ -369,7 +369,7 @@ namespace App.Customers
             StockFlowItem item = this.StockFlow.StockFlowItems.FirstOrDefault(x => string.Equals(x.Product.Barcode, barcode));
             if (item == null)
             {
-                Supplier supplier = Suppliers.FirstOrDefault(s => s.Uid == product.SupplierUid);
+                Supplier supplier = Suppliers.FirstOrDefault(s => s.Id == product.Supplier.Id);
                 decimal price = product.BuyPrice;
                 // Quantity is set in the initializer, before the item joins the collection, so the
                 // removal and rescale handler does not run for it.
@@ -398,7 +398,7 @@ namespace App.Customers
             }
             ProductUnitConversion selected = null;
             // First keeps the item's existing unit, then tries the unit named "件", then falls back
-            // to what CollectionHelper.ahs returns from the list.
+            // to what CollectionHelper.FirstOrNull returns from the list.
             if ((item.ProductUnitExchange != null) && (item.ProductUnitExchange.Id > EntityBase.ID_NONE))
             {
                 selected = exchanges.FirstOrDefault(x => x.Id == item.ProductUnitExchange.Id);
@@ -409,7 +409,7 @@ namespace App.Customers
             }
             if (selected == null)
             {
-                selected = CollectionHelper.ahs<ProductUnitConversion>(exchanges);
+                selected = CollectionHelper.FirstOrNull(exchanges);
             }
             item.ProductUnitExchange = selected;
             item.ProductUnitExchanges = new ObservableCollection<ProductUnitConversion>(exchanges);
