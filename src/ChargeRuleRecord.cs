@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using App.Customers;
 
 /// <summary>
@@ -19,4 +22,16 @@ internal sealed class ChargeRuleRecord : EntityBase
     public long UpgradeCustomerCategoryId { get; set; }
 
     public int RuleUseTimesForOneCustomer { get; set; }
+
+    /// <summary>
+    /// The recharge-gift rule: of the rules that have not expired at <paramref name="now"/> (no
+    /// expiry date means none), the one with the highest required amount that the recharge
+    /// reaches. Null when the amount reaches none.
+    /// </summary>
+    public static ChargeRuleRecord FindFor(List<ChargeRuleRecord> rules, decimal amount, DateTime now)
+    {
+        return rules.Where(r => r.RequireAmount <= amount
+                && (string.IsNullOrWhiteSpace(r.ExpiredDate) || now.CompareTo(DateHelper.ParseDate(r.ExpiredDate)) <= 0))
+            .OrderByDescending(r => r.RequireAmount).FirstOrDefault();
+    }
 }

@@ -1,9 +1,14 @@
+using System;
+using System.Threading.Tasks;
 using App.Customers;
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using MahApps.Metro.Controls.Dialogs;
+using ToastNotifications.Messages;
+using Dortetia.Pos.App.Sdk.Response.Customer;
 
 /// <summary>
-/// Dialog view model for one customer; Submit does nothing yet, so only closing has an effect.
+/// Dialog view model for one customer's history; Submit reloads the customer from the server.
 /// </summary>
 internal sealed class CustomerDialogViewModel : SettingsViewModelBase
 {
@@ -44,8 +49,40 @@ internal sealed class CustomerDialogViewModel : SettingsViewModelBase
         IsOpen = false;
     }
 
-    private void Submit()
+    private async void Submit()
     {
+        string message = string.Empty;
+        await Task.Run(() => message = LoadCustomer());
+        if (!SubmitSuccessed)
+        {
+            notifier.ShowError("获取会员信息失败:" + message);
+        }
+    }
+
+    /// <summary>
+    /// Runs on a worker thread; the reloaded customer is set on the UI thread.
+    /// </summary>
+    private string LoadCustomer()
+    {
+        CustomerGetResponse response = null;
+        try
+        {
+            response = _customerClient.GetCustomer(Customer.Number);
+            if (response.Successed)
+            {
+                DispatcherHelper.CheckBeginInvokeOnUI(() => Customer = CustomerMapper.ToCustomer(response.SdkCustomer));
+            }
+        }
+        catch (Exception ex)
+        {
+            logger.Error(ex);
+            response = new CustomerGetResponse { Successed = false, Msg = ex.Message };
+        }
+        finally
+        {
+            SubmitSuccessed = response.Successed;
+        }
+        return response.Msg;
     }
 
     private void ExecuteClose()

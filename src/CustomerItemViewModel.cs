@@ -208,6 +208,11 @@ internal sealed partial class CustomerItemViewModel : SettingsViewModelBase
         return response.Msg;
     }
 
+    private void ShowCustomer(CustomerGetResponse response)
+    {
+        Customer = CustomerMapper.ToCustomer(response.SdkCustomer);
+    }
+
     /// <summary>
     /// Select and UnSelect both count as a successful close. Callers tell them apart only by
     /// IsSelected being true or false.

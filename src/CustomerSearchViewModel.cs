@@ -250,19 +250,7 @@ internal sealed class CustomerSearchViewModel : SettingsViewModelBase
 				// The list is rebuilt on the UI thread and swapped in as a new collection, because
 				// the bound collection must not be changed from the worker thread.
 				DispatcherHelper.CheckBeginInvokeOnUI(() => {
-					this.Customers = new ObservableCollection<Customer2>(from customer in customersGetResponse.Customers
-					select new Customer2()
-					{
-						Number = customer.Id,
-						Name = customer.Name,
-						Telephone = customer.Telephone,
-						Mobile = customer.Mobile,
-						Memo = customer.Memo,
-						Total = customer.AmountTotal,
-						Consumed = customer.AmountConsumed,
-						Balance = customer.BalanceRemain,
-						DiscountRatio = customer.DiscountRatio
-					});
+					this.Customers = new ObservableCollection<Customer2>(CustomerMapper.ToCategoryList(customersGetResponse.SdkCustomers));
 				});
 			}
 		}

@@ -224,7 +224,7 @@ internal sealed class EntryStore : ServiceBase {
                 records.ForEach(delegate(PassProductRefundRecord record) {
                     this.refundRecordRepository.UpdateEnable(record.Id, 0, connection);
                 });
-                this.refundRecordRepository.DeleteByIds(records, connection);
+                this.refundRecordRepository.DeleteByIds(records.ConvertAll(record => record.Id), connection);
                 transaction.Commit();
             } catch (Exception ex) {
                 if (transaction != null) {

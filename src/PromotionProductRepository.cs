@@ -979,6 +979,8 @@ internal sealed class SubmitDialogViewModel : SettingsViewModelBase
     /// </summary>
     private GalaSoft.MvvmLight.Command.RelayCommand submitCommand;
 
+    private decimal exchangePoint;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="SubmitDialogViewModel" /> class.
     /// </summary>
@@ -992,6 +994,32 @@ internal sealed class SubmitDialogViewModel : SettingsViewModelBase
         this.CloseCommand = new GalaSoft.MvvmLight.Command.RelayCommand(this.closeCommandImplementation, false);
         // canExecute always returns true, so the submit button is never disabled by this command.
         this.SubmitCommand = new GalaSoft.MvvmLight.Command.RelayCommand(this.submitCommandImplementation, () => true, false);
+        this.Customer = mv;
+    }
+
+    /// <summary>
+    /// The customer whose points are exchanged.
+    /// </summary>
+    public Customer2 Customer { get; private set; }
+
+    /// <summary>
+    /// The points to exchange.
+    /// </summary>
+    public decimal ExchangePoint
+    {
+        get
+        {
+            return this.exchangePoint;
+        }
+
+        set
+        {
+            if (this.exchangePoint != value)
+            {
+                this.exchangePoint = value;
+                this.RaisePropertyChanged(() => this.ExchangePoint);
+            }
+        }
     }
 
     /// <summary>
@@ -1053,9 +1081,54 @@ internal sealed class SubmitDialogViewModel : SettingsViewModelBase
     /// <summary>
     /// The submit command implementation.
     /// </summary>
-    private void submitCommandImplementation()
+    private async void submitCommandImplementation()
     {
-        this.cancelCommandImplementation();
+        // Only a positive number of points, at most what the customer holds, can be exchanged.
+        if (this.ExchangePoint <= 0m || this.ExchangePoint > this.Customer.Point)
+        {
+            ToastNotifications.Messages.WarningExtensions.ShowWarning(this.notifier, "兑换积分无效");
+            return;
+        }
+        string message = string.Empty;
+        await System.Threading.Tasks.Task.Run(() => message = this.SubmitExchange());
+        if (this.SubmitSuccessed)
+        {
+            this.Successed = true;
+            this.CloseOverlay();
+        }
+        else
+        {
+            ToastNotifications.Messages.ErrorExtensions.ShowError(this.notifier, "兑换失败:" + message);
+        }
+    }
+
+    /// <summary>
+    /// Takes the points off the customer and saves the customer on the server; on failure the
+    /// points are put back.
+    /// </summary>
+    private string SubmitExchange()
+    {
+        decimal point = this.Customer.Point;
+        Dortetia.Pos.App.Sdk.Response.Customer.CustomerUpdateResponse response = null;
+        try
+        {
+            this.Customer.Point = point - this.ExchangePoint;
+            response = CustomerClient.GetInstance().UpdateCustomer(this.Customer);
+        }
+        catch (System.Exception ex)
+        {
+            this.logger.Error(ex);
+            response = new Dortetia.Pos.App.Sdk.Response.Customer.CustomerUpdateResponse() { Successed = false, Msg = ex.Message };
+        }
+        finally
+        {
+            this.SubmitSuccessed = response.Successed;
+            if (!response.Successed)
+            {
+                this.Customer.Point = point;
+            }
+        }
+        return response.Msg;
     }
 }
 

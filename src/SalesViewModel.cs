@@ -2011,8 +2011,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     #region Command_Customer
 
     /// <summary>
-    /// Builds the customer search on a worker thread, because the constructor runs the query. A
-    /// failure is kept as the message text and shown to the user.
+    /// Builds the customer search and runs its query on a worker thread. A failure is kept as the
+    /// message text and shown to the user.
     /// </summary>
     private async Task QueryCustomerAsync(string query)
     {
@@ -2026,6 +2026,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             try
             {
                 this.customerSearch = new CustomerSearchViewModel(DialogCoordinator.Instance, this.Cart) { Keyword = query };
+                result = this.customerSearch.SearchCustomers();
             }
             catch (Exception ex)
             {

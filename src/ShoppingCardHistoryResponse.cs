@@ -5,8 +5,9 @@ using System.Collections.Generic;
 internal sealed class ShoppingCardHistoryResponse:ApiResponse
 {
     /// <summary>
-    /// Stays null until SetShoppingCardHistories is called.
+    /// Filled from the reply, else null until SetShoppingCardHistories is called.
     /// </summary>
+    [Newtonsoft.Json.JsonProperty("sdkShoppingCardHistories")]
     private List<SdkShoppingCardHistory> body;
     public ShoppingCardHistoryResponse()
     {

@@ -13,9 +13,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Both tests point the program's ApiUrlPrefix setting at their own listener, so they run in one
-// class, one after the other.
-public class CustomerClientTests
+// These tests, and the members' ones in tests/Members, point the program's ApiUrlPrefix setting at
+// their own listener, so they run in one class, one after the other.
+public partial class CustomerClientTests
 {
     /// <summary>
     /// A listener on a free port of 127.0.0.1 that answers one request; ApiUrlPrefix points at it.

@@ -106,8 +106,7 @@ namespace App.Customers
         private void Initialize()
         {
             Categories.Clear();
-            // Holds only the default category until loading finishes. The fetched categories are
-            // used only for matching and are never added to this list.
+            // Holds only the default category until loading adds the fetched ones.
             Categories.Add(CustomerCategory2.DefaultCustomerCategory);
         }
         /// <summary>
@@ -162,30 +161,32 @@ namespace App.Customers
                             // Customer is assigned on the UI thread via the dispatcher because the
                             // view binds to it. BeginInvoke may run this after Successed has
                             // already been set.
+                            categories.ForEach(Categories.Add);
+                            var sdkCustomer = response.SdkCustomer;
                             Customer = new Customer2()
                             {
-                                Id = response.Id,
-                                Number = response.Number,
-                                Password = response.Password,
-                                Name = response.Name,
-                                QQ = response.QQ,
+                                Id = sdkCustomer.Id,
+                                Number = sdkCustomer.Number,
+                                Password = sdkCustomer.Password,
+                                Name = sdkCustomer.Name,
+                                QQ = sdkCustomer.QQ,
                                 CustomerCategory = categories.Find((category) =>
                                        {
                                            // Find returns null when no category has this id, which
                                            // leaves CustomerCategory empty instead of throwing.
-                                           return category.Id == response.CustomerCategoryId;
+                                           return category.Id == sdkCustomer.SdkCustomerCategory?.Id;
                                        }),
-                                Tel = response.Tel,
-                                Address = response.Address,
-                                Birthday = response.Birthday,
-                                Email = response.Email,
-                                Discount = response.Discount,
-                                Point = response.Point,
-                                ExpireDate = response.ExpireDate,
-                                IsCredit = response.IsCredit,
-                                JoinDate = response.JoinDate,
-                                Money = response.Money,
-                                Remarks = response.Remarks,
+                                Tel = sdkCustomer.Tel,
+                                Address = sdkCustomer.Address,
+                                Birthday = sdkCustomer.Birthday,
+                                Email = sdkCustomer.Email,
+                                Discount = sdkCustomer.Discount,
+                                Point = sdkCustomer.Point,
+                                ExpireDate = sdkCustomer.ExpireDate,
+                                IsCredit = sdkCustomer.Credit == 1,
+                                JoinDate = sdkCustomer.JoinDate,
+                                Money = sdkCustomer.Money,
+                                Remarks = sdkCustomer.Remarks,
                             };
                         });
                     }

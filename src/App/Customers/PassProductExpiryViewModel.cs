@@ -23,7 +23,7 @@ namespace App.Customers
         // Fields
         private TicketPaymentService ticketPaymentService;
         private SqliteStockFlowRepository stockFlowRepository;
-        private ExpiryRuleService expiryRuleService;
+        private RecordService3 expiryRuleService;
         private HistoryRepository historyRepository;
         private ShoppingCardService2 shoppingCardService;
         private bool isExpire;
@@ -155,7 +155,7 @@ namespace App.Customers
         {
             stockFlowRepository = SqliteStockFlowRepository.GetInstance();
             ticketPaymentService = TicketPaymentService.GetInstance();
-            expiryRuleService = ExpiryRuleService.gsq();
+            expiryRuleService = RecordService3.GetInstance();
             historyRepository = HistoryRepository.GetInstance();
             shoppingCardService = ShoppingCardService2.GetInstance();
             SearchCommand = new RelayCommand(OnSearch, false);

@@ -161,7 +161,7 @@ namespace App.Customers
                         () =>
                         {
                              
-                            foreach (SdkCustomerPassProductHistory history in response.SdkCustomerPassProductHistories)
+                            foreach (SdkCustomerPassProductHistory history in response.GetPassProductHistories())
                             {
                                 HistoryItems.Add(history);
                             } 

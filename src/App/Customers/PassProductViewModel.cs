@@ -16,7 +16,7 @@ using ToastNotifications.Messages;
 namespace App.Customers {
     internal sealed class PassProductViewModel : SettingsViewModelBase {
         private readonly CashBackService     cashBackService;
-        private readonly ExpiryRuleService   expiryRuleService;
+        private readonly RecordService3   expiryRuleService;
         private readonly HistoryRepository   historyRepository;
         private readonly PassProductService  passProductService;
         private readonly EntryStore          entryStore;
@@ -34,7 +34,7 @@ namespace App.Customers {
         /// </summary>
         public PassProductViewModel(IDialogCoordinator coordinator, Customer2 customer) : base(coordinator) {
             cashBackService    = CashBackService.GetInstance();
-            expiryRuleService  = ExpiryRuleService.gsq();
+            expiryRuleService  = RecordService3.GetInstance();
             historyRepository  = HistoryRepository.GetInstance();
             passProductService = PassProductService.GetInstance();
             entryStore         = EntryStore.GetInstance();
@@ -225,14 +225,14 @@ namespace App.Customers {
         }
 
         /// <summary>
-        /// Only checked items count. For example, checked cards priced 12.5 with Qty 2 and 10 with
-        /// Qty 1 give a TotalPrice of 35. TotalDescription joins each trimmed description and its
-        /// product code with single spaces.
+        /// Only checked items count. For example, checked cards priced 12.5 with 2 times left and 10
+        /// with 1 time left give a TotalPrice of 35. TotalDescription joins each trimmed description
+        /// and its times left with single spaces.
         /// </summary>
         private void UpdateTotals() {
-            TotalPrice = PassProducts.ToList().Where(af => af.Checked).ToList().Sum(af => af.PassProduct.Price * af.Qty);
+            TotalPrice = PassProducts.ToList().Where(af => af.IsChecked).ToList().Sum(af => af.PassProduct.Price * af.AvailableTimes);
 
-            TotalDescription = string.Join(" ", PassProducts.ToList().Where(af => af.Checked).ToList().Select(af => string.Format("{0}{1}", af.PassProduct.Description.Trim(), af.ProductCode)));
+            TotalDescription = string.Join(" ", PassProducts.ToList().Where(af => af.IsChecked).ToList().Select(af => string.Format("{0}{1}", af.PassProduct.Description.Trim(), af.AvailableTimes)));
         }
 
         private void OnPassProductPropertyChanged(object sender, PropertyChangedEventArgs args) {
@@ -268,7 +268,7 @@ namespace App.Customers {
             var refundIds   = new List<long>();
             var customerId  = Customer.Id;
 
-            PassProducts.ToList().Where(af => af.Checked).ToList().ForEach(af => refundIds.Add(af.Id));
+            PassProducts.ToList().Where(af => af.IsChecked).ToList().ForEach(af => refundIds.Add(af.Id));
             // An empty selection stops here, before any prompt or server call.
             if (refundIds.Count <= 0) {
                 notifier.ShowWarning("请勾选要操作的饭卡");
@@ -313,7 +313,7 @@ namespace App.Customers {
             try {
                 response = passProductService.RefundPassProduct(cashierId, currentTime, customerId, refundIds);
                 if (response.Successed) {
-                    var records = SdkMapper.ToCustomerPassProductList(response.ibu());
+                    var records = SdkMapper.ToCustomerPassProductList(response.GetPassProductRefunds());
                     entryStore.DeleteEntries(records);
                 }
             } catch (Exception ex) {
@@ -335,15 +335,15 @@ namespace App.Customers {
             var cashierId       = AppContext.Cashier.Id;
             var guiderId        = Guider.Id;
             var customerId      = Customer.Id;
-            var consumableItems = PassProducts.ToList().Where(af => af.Checked).ToList();
+            var consumableItems = PassProducts.ToList().Where(af => af.IsChecked).ToList();
 
             if (consumableItems.Count <= 0) {
                 notifier.ShowWarning("请勾选要操作的饭卡");
                 return;
             }
 
-            // If any checked card has status os.jwp, the whole operation is rejected.
-            var item = consumableItems.FirstOrDefault(af => af.PassProductStatus == os.jwp);
+            // If any checked card is disabled (refunded), the whole operation is rejected.
+            var item = consumableItems.FirstOrDefault(af => af.Enable == EntityBase.ENABLE_DISABLED);
             if (item != null) {
                 notifier.ShowWarning(item.PassProduct.Description + "已退卡");
                 return;
@@ -383,7 +383,7 @@ namespace App.Customers {
 
             // The same quantity applies to every checked card, so each of them must have at least
             // that many left.
-            item = consumableItems.FirstOrDefault(af => af.Qty < quantity);
+            item = consumableItems.FirstOrDefault(af => af.AvailableTimes < quantity);
             if (item != null) {
                 notifier.ShowWarning(item.PassProduct.Description + "剩余数量不足");
                 return;
@@ -440,15 +440,15 @@ namespace App.Customers {
             var delayIds    = new List<long>();
             var customerId  = Customer.Id;
 
-            PassProducts.ToList().Where(af => af.Checked).ToList().ForEach(af => delayIds.Add(af.Id));
+            PassProducts.ToList().Where(af => af.IsChecked).ToList().ForEach(af => delayIds.Add(af.Id));
             if (delayIds.Count <= 0) {
                 notifier.ShowWarning("请勾选要操作的饭卡");
                 return;
             }
 
-            // This checks every loaded card, checked or not. Any card with status os.jwp blocks
+            // This checks every loaded card, checked or not. Any disabled (refunded) card blocks
             // the operation.
-            var item = PassProducts.ToList().FirstOrDefault(af => af.PassProductStatus == os.jwp);
+            var item = PassProducts.ToList().FirstOrDefault(af => af.Enable == EntityBase.ENABLE_DISABLED);
             if (item != null) {
                 notifier.ShowWarning("请勾选要操作的" + item.PassProduct.Description + "已退卡");
                 return;
@@ -496,7 +496,7 @@ namespace App.Customers {
             try {
                 response = passProductService.DelayPassProduct(cashierId, currentTime, delayDays, customerId, delayIds);
                 if (response.Successed) {
-                    var items = SdkMapper.ToCustomerPassProductList(response.ibq());
+                    var items = SdkMapper.ToCustomerPassProductList(response.GetDelayedPassProducts());
                     entryStore.RemoveEntries(items);
                 }
             } catch (Exception ex) {

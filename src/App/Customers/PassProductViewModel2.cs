@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using ToastNotifications.Messages;
 
 namespace App.Customers
 {
@@ -25,7 +26,7 @@ namespace App.Customers
         public static ObservableCollection<PaymentType> payMethods = new ObservableCollection<PaymentType>();
         private CashBackService cashBackService;
         private PromotionService2 promotionService;
-        private ExpiryRuleService expiryRuleService;
+        private RecordService3 expiryRuleService;
         private HistoryRepository historyRepository;
         private PassProductService passProductService;
         private EntryStore entryStore;
@@ -197,7 +198,7 @@ namespace App.Customers
         public PassProductViewModel2(IDialogCoordinator e, Customer2 n) : base(e)
         {
             this.cashBackService = CashBackService.GetInstance();
-            this.expiryRuleService = ExpiryRuleService.GetInstance();
+            this.expiryRuleService = RecordService3.GetInstance();
             this.historyRepository = HistoryRepository.GetInstance();
             this.passProductService = PassProductService.GetInstance();
             this.promotionService = PromotionService2.GetInstance();
@@ -219,7 +220,7 @@ namespace App.Customers
             });
             // Defaults to the payment type with code 1; if none exists PayMethod stays null and
             // BuildItems will throw on PayMethod.Name.
-            this.PayMethod = payMethods.FirstOrDefault(m => m.PayMethodCode == 1);
+            this.PayMethod = payMethods.FirstOrDefault(m => m.Code == 1);
             this.LoadProducts();
         }
         private void LoadProducts()
@@ -274,9 +275,9 @@ namespace App.Customers
             // Only checked items count; with nothing checked the total is 0 and the description is
             // an empty string. Example: checked fees 100 and 50 give 150 and "A+B".
             TotalPrice = products.ToList().Where(w => w.IsChecked).
-                Sum(w => w.TotalFee);
+                Sum(w => w.Price);
             TotalDescription = string.Join("+", products.ToList().
-                Where(w => w.IsChecked).Select(s => s.ConcatDescription));
+                Where(w => w.IsChecked).Select(s => s.Description));
         }
         /// <summary>
         /// 关闭页面
@@ -297,12 +298,12 @@ namespace App.Customers
                 r.Add(new PassProductItem()
                 {
                     PassProduct = e,
-                    ChargeUserId = Guider.UserId,
-                    CustomerId = Customer.CustomerId,
-                    CashierId = SystemCache.GetCurrentEmployee().UserID,
+                    ChargeUserId = Guider.Id,
+                    CustomerId = Customer.Id,
+                    CashierId = AppContext.Cashier.Id,
                     PayAmount = Convert.ToDecimal(TotalPrice),
                     PayMethod = PayMethod.Name,
-                    PayMethodCode = PayMethod.PayMethodCode,
+                    PayMethodCode = PayMethod.Code,
                 });
             });
             return r;
@@ -366,8 +367,8 @@ namespace App.Customers
                 {
                     // Local records are saved only after the service reports success; a failed
                     // purchase writes nothing locally.
-                    var data2 = SdkMapper.ToCustomerPassProductList(r.GetCustomerPassProducts());
-                    var with = SdkMapper.ToCustomerPassProductList(r.GetPurchaseInfos());
+                    var data2 = SdkMapper.ToCustomerPassProductList(r.GetPassProducts());
+                    var with = SdkMapper.ToCustomerPassProductList(r.GetPassProductSales());
                     this.entryStore.SaveWithChanges(data2, with);
                 }
             }

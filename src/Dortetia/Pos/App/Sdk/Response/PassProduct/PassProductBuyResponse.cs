@@ -8,9 +8,11 @@ namespace Dortetia.Pos.App.Sdk.Response.PassProduct
     internal sealed class PassProductBuyResponse : ApiResponse
     {
         /// <summary>
-        /// Two lists, each read through its own getter. Both are null until set.
+        /// Two lists, each read through its own getter, filled from the reply. Both are null until set.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty("sdkCustomerPassProducts")]
         private List<Dortetia.Pos.App.Sdk.Vo.SdkCustomerPassProduct> passProducts;
+        [Newtonsoft.Json.JsonProperty("sdkCustomerPassProductSales")]
         private List<Dortetia.Pos.App.Sdk.Vo.SdkCustomerPassProductSale> passProductSales;
 
         public PassProductBuyResponse()

@@ -8,9 +8,10 @@ namespace Dortetia.Pos.App.Sdk.Response.PassProduct
     internal sealed class PassProductDelayResponse : ApiResponse
     {
         /// <summary>
-        /// The delayed passes returned. This is null until SetDelayedPassProducts runs, and the
+        /// The delayed passes returned. Filled from the reply, else null until SetDelayedPassProducts runs; the
         /// setter keeps the caller's list rather than a copy.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty("sdkCustomerPassProducts")]
         private List<Dortetia.Pos.App.Sdk.Vo.SdkCustomerPassProduct> delayedPassProducts;
 
         public PassProductDelayResponse()

@@ -8,9 +8,10 @@ namespace Dortetia.Pos.App.Sdk.Response.PassProduct
     internal sealed class PassProductHistoryResponse : ApiResponse
     {
         /// <summary>
-        /// The pass history entries. This is null until SetPassProductHistories runs, and the
+        /// The pass history entries. Filled from the reply, else null until SetPassProductHistories runs; the
         /// setter keeps the caller's list rather than a copy.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty("sdkCustomerPassProductHistories")]
         private List<Dortetia.Pos.App.Sdk.Vo.SdkCustomerPassProductHistory> passProductHistories;
 
         public PassProductHistoryResponse()

@@ -8,9 +8,10 @@ namespace Dortetia.Pos.App.Sdk.Response.PassProduct
     internal sealed class PassProductRefundResponse : ApiResponse
     {
         /// <summary>
-        /// The pass refund records. This is null until SetPassProductRefunds runs, and the setter
+        /// The pass refund records. Filled from the reply, else null until SetPassProductRefunds runs; the setter
         /// keeps the caller's list rather than a copy.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty("sdkCustomerPassProductRefunds")]
         private List<Dortetia.Pos.App.Sdk.Vo.SdkCustomerPassProductRefund> passProductRefunds;
 
         public PassProductRefundResponse()
