@@ -13,10 +13,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Both tests point the program's ApiUrlPrefix setting at their own listener, so they run in one
-// class, one after the other, and in one collection with the other classes that set it.
+// These tests, and the members' ones in tests/Members, point the program's ApiUrlPrefix setting at
+// their own listener, so they run in one class, one after the other, and in one collection with the
+// other classes that set it.
 [Collection("ApiUrlPrefix")]
-public class CustomerClientTests
+public partial class CustomerClientTests
 {
     /// <summary>
     /// A listener on a free port of 127.0.0.1 that answers one request; ApiUrlPrefix points at it.
