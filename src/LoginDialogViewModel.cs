@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using MahApps.Metro.Controls.Dialogs;
 
 internal sealed class LoginDialogViewModel : SettingsViewModelBase
@@ -95,7 +95,7 @@ internal sealed class LoginDialogViewModel : SettingsViewModelBase
         string error = string.Empty;
         try
         {
-            Operator found = Authorizer.FindByJobNumber(JobNumber);
+            Operator found = Authorizer.GetByUid(JobNumber);
             if (found == null)
             {
                 error = StringTable.Get(-923104280);
@@ -112,7 +112,7 @@ internal sealed class LoginDialogViewModel : SettingsViewModelBase
             {
                 error = StringTable.Get(-922831263);
             }
-            else if (!Authorizer.HasAuthority(found.Id, Auth))
+            else if (!Authorizer.HasPermission(found.Id, Auth))
             {
                 error = StringTable.Get(-922831358);
             }

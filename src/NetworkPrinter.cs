@@ -83,6 +83,11 @@ internal sealed class NetworkPrinter : PrinterBase
         SendToSocket(EscPosCommands.OpenCashDrawer());
     }
 
+    public override void PrintTest()
+    {
+        OpenCashDrawer();
+    }
+
     /// <summary>
     /// 打印空行
     /// </summary>
@@ -204,7 +209,7 @@ internal sealed class NetworkPrinter : PrinterBase
                     // Image placeholders are looked up by Key. If the key is not found, the path
                     // is blank or the file is missing, nothing is printed, but the line still
                     // counts as handled.
-                    var item = GetImages().FirstOrDefault(f => f.Key == group[i].Value);
+                    var item = GetImages().FirstOrDefault(f => f.Name == group[i].Value);
                     if (item != null && !string.IsNullOrWhiteSpace(item.Path))
                     {
                         var path = System.IO.Path.Combine(new string[] { item.Path });

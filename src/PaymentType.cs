@@ -93,6 +93,15 @@ internal sealed class PaymentType : EntityBase
         set { cdo = value; }
     }
     /// <summary>
+    /// 是否獨立支付：代號 11、12 的方案獨自付清整單（PaymentViewModel.AddPayment 加入時清空其他方案），
+    /// 不與其他方案並列
+    /// </summary>
+    public bool IsCombined
+    {
+        get { return Code == 11 || Code == 12; }
+    }
+
+    /// <summary>
     /// 是否為系統預設
     /// </summary>
     public bool IsSystem

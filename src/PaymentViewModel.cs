@@ -1,5 +1,5 @@
 using App.Customers;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using MahApps.Metro.Controls.Dialogs;
 using System;
@@ -459,7 +459,7 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 		if (customerCouponCheckResponse.Successed)
 		{
 			Cart.CouponCode = couponCode;
-			Cart.PromotionCouponId = customerCouponCheckResponse.GetPromotionCouponId();
+			Cart.PromotionCouponId = customerCouponCheckResponse.GetCouponId();
 			ReloadTicket(false);
 			RaiseAmountChanged(1);
 		}
@@ -879,7 +879,7 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 
 	protected void ShowHelp()
 	{
-		MessageDialogViewModel viewModel = new MessageDialogViewModel(DialogCoordinator.Instance, LangResx.SUPERINTENDENT_AUTH);
+		MessageDialogViewModel viewModel = new MessageDialogViewModel(DialogCoordinator.Instance, Localization.SUPERINTENDENT_AUTH);
 		Messenger.Default.Send(new GalaSoft.MvvmLight.Messaging.NotificationMessage<object>(viewModel, HelpDialogToken));
 	}
 

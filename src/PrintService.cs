@@ -112,12 +112,12 @@ internal sealed class PrintService
         }
         else if (printType == "zpl_print")
         {
-            NetworkPrinter netPrinter = new NetworkPrinter(printIP, port, printQueueConfigs, "print_label");
+            NetworkPrinter netPrinter = new NetworkPrinter(printIP, port, printQueueConfigs);
             netPrinter.Print(zplSplit, zoomX, zoomY);
         }
         else
         {
-            UsbPrinter appPrinter = new UsbPrinter(printQueueConfigs, "print_label");
+            UsbPrinter appPrinter = new UsbPrinter(printQueueConfigs);
             appPrinter.PrintFormattedLines(zplSplit, zoomX, zoomY);
         }
     }

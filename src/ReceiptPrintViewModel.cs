@@ -127,7 +127,7 @@ internal sealed class ReceiptPrintViewModel : LocalizedTextBase
         // with a trailing space; with no payments it is empty.
         Ticket.TicketPayments.ToList().ForEach(item =>
         {
-            ticketPayment += (item.Name + Setting.CurrencySymbol + item.Amount + " ");
+            ticketPayment += (item.PayMethod.Name + Setting.CurrencySymbol + item.Amount + " ");
         });
         text = text.Replace("${TicketPayment}", ticketPayment);
 
@@ -164,7 +164,7 @@ internal sealed class ReceiptPrintViewModel : LocalizedTextBase
         text = text.Replace("${TicketTotalQuantity}", DecimalExtensions.Normalize(Ticket.TotalQuantity).ToString());
         text = text.Replace("${Remarks}", Ticket.Remarks);
         text = text.Replace("${SaleType}", string.Empty);
-        text = text.Replace("${WholeDiscount}", DecimalExtensions.Normalize(Ticket.WholeDiscount) + PosResource.Discount);
+        text = text.Replace("${WholeDiscount}", DecimalExtensions.Normalize(Ticket.WholeDiscount) + Resources.Print.Discount);
         text = text.Replace("${MarkNo}", Ticket.MarkNo);
 
         string TicketItems = string.Empty;

@@ -80,6 +80,14 @@ internal sealed class TextPrinter : PrinterBase
         usbPrinter.CutPaper();
     }
 
+    /// <summary>
+    /// Like the cut, the drawer kick goes to the USB001 port.
+    /// </summary>
+    public override void PrintTest()
+    {
+        new UsbPrinter(null, "USB001").OpenDrawer();
+    }
+
     public void PrepareText(string text, int main)
     {
     }
@@ -150,7 +158,7 @@ internal sealed class TextPrinter : PrinterBase
                 {
                     // Ids are matched against the image list; an id with no entry, no path or no
                     // file on disk is skipped without error.
-                    DownloadItem imgPath = GetImageLinks().FirstOrDefault(x => x.ImageId == int.Parse(groups[index].Value));
+                    DownloadItem imgPath = GetImageLinks().FirstOrDefault(x => x.BusinessId == int.Parse(groups[index].Value));
                     if (imgPath != null && !string.IsNullOrWhiteSpace(imgPath.Path))
                     {
                         string path1 = Path.Combine(imgPath.Path);

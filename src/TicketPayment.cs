@@ -33,6 +33,9 @@ internal sealed class TicketPayment : EntityBase
 
     //maximum amount limit
     private decimal _maximum;
+
+    //the cashier settled this row's amount
+    private bool _isSelected;
     #endregion
 
     #region CONSTUCTORS
@@ -142,6 +145,23 @@ internal sealed class TicketPayment : EntityBase
         }
     }
 
+
+    /// <summary>
+    /// get and set whether the cashier settled this row's amount; every change makes the payment
+    /// screen rebalance the other rows around it and recompute the change
+    /// </summary>
+    public bool IsSelected
+    {
+        get => _isSelected;
+        set
+        {
+            if (_isSelected != value)
+            {
+                _isSelected = value;
+                RaisePropertyChanged(() => this.IsSelected);
+            }
+        }
+    }
 
     #endregion
 

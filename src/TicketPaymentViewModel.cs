@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using App.Customers;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using MahApps.Metro.Controls.Dialogs;
 using ToastNotifications.Messages;
 using Dortetia.Pos.App.Sdk.Response.Pay;
@@ -227,9 +227,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
             o.Enable = 1;
             o.CreatedDate = datetime;
             o.UpdatedDate = datetime;
-            o.Created = datetime;
-            o.Updated = datetime;
-            o.Sn = i++;
+            o.ItemIndex = i++;
         });
 
         i = 1;
@@ -237,9 +235,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
             o.Enable = 1;
             o.CreatedDate = datetime;
             o.UpdatedDate = datetime;
-            o.Created = datetime;
-            o.Updated = datetime;
-            o.Sn = i++;
+            o.ItemIndex = i++;
         });
 
         return _ticket;
@@ -262,10 +258,10 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
         printTicket = JsonExtensions.DeepCopy(Ticket);
 
         string clientResult = string.Empty;
-        // Only payments whose code is not "001" go through the payment service, and only the first
-        // such payment is charged; tickets with no other payment skip the dialog.
-        if (ticketConvert.TicketPayments.Count(i => i.Code != "001") > 0) {
-            var payment = ticketConvert.TicketPayments.FirstOrDefault(i => i.Code != "001");
+        // Only payments whose code is not 1 (cash) go through the payment service, and only the
+        // first such payment is charged; tickets with no other payment skip the dialog.
+        if (ticketConvert.TicketPayments.Count(i => i.PayMethod.Code != 1) > 0) {
+            var payment = ticketConvert.TicketPayments.FirstOrDefault(i => i.PayMethod.Code != 1);
             // PayType is 5 for a refund and 4 for a sale.
             var sdkPayLog = new SdkPayLog() {
                 Enable = 1,

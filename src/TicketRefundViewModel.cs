@@ -11,7 +11,7 @@ using System.Windows;
 using App.Customers;
 
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 
 using MahApps.Metro.Controls.Dialogs;
@@ -546,6 +546,9 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
   /// </summary>
   private void Refund()
   {
+    // The refund of a sale ticket is its reversal: the payment goes back through the payment
+    // service and the ticket is saved as reversed.
+    this.ReverseTicket();
   }
 
   /// <summary>
@@ -603,9 +606,10 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
       if (ticket.TicketPayments.Count(t => t.Amount > 0) > 0)
       {
         SdkPayLog payLog = null;
-        // Only the first online payment is refunded, as a negative amount, e.g. 1500 becomes
-        // -1500. CanReverse allows exactly one payment, so this is the ticket's whole payment.
-        var xPoint = ticket.TicketPayments.FirstOrDefault(t => t.PayMethod.IsOnline);
+        // Only the first payment of a front-desk method is refunded, as a negative amount, e.g.
+        // 1500 becomes -1500. CanReverse allows exactly one payment, so this is the ticket's whole
+        // payment.
+        var xPoint = ticket.TicketPayments.FirstOrDefault(t => t.PayMethod.ShowInClient);
         payLog = new SdkPayLog()
         {
           Enable = 1,

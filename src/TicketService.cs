@@ -128,9 +128,9 @@ internal sealed class TicketService : ServiceBase
 
                     m.TicketPayments.ToList().ForEach(p =>
                     {
-                        // A payment whose method Id is not in the list ends up with a null
-                        // PayMethod.
-                        p.PayMethod = payMethods.FirstOrDefault(pm => pm.Id == p.PayMethod.Id);
+                        // The payment row stores the method's code; a code that is not in the
+                        // list ends up with a null PayMethod.
+                        p.PayMethod = payMethods.FirstOrDefault(pm => pm.Code == p.PayMethod.Code);
                     });
                 }
             }

@@ -95,6 +95,16 @@ internal sealed class UsbPrinter : PrinterBase
         }
     }
 
+    public override void PrintTest()
+    {
+        this.OpenDrawer();
+    }
+
+    public void CutPaper()
+    {
+        this.PrintBytes(EscPosCommands.FeedAndCut());
+    }
+
     public void PrintOnce()
     {
         this.PrintCommand(1);
@@ -205,9 +215,9 @@ internal sealed class UsbPrinter : PrinterBase
                 for (int i = 1; i < imageGroups.Count; i++)
                 {
                     // A group matches an item only when its text equals "image:" plus the item's
-                    // ImageKey. An unknown key, a blank path or a missing file is skipped without
+                    // BusinessId. An unknown key, a blank path or a missing file is skipped without
                     // error.
-                    DownloadItem item = this.GetItems().FirstOrDefault(x => imageGroups[i].Value.Equals($@"image:{x.ImageKey}"));
+                    DownloadItem item = this.GetItems().FirstOrDefault(x => imageGroups[i].Value.Equals($@"image:{x.BusinessId}"));
                     if ((item != null) && !string.IsNullOrWhiteSpace(item.Path))
                     {
                         string path = Path.Combine(new string[] { item.Path });

@@ -417,6 +417,11 @@ namespace App.Customers
         public string WebOrderNo { get => webOrderNo; set => webOrderNo = value; }
 
         /// <summary>
+        /// 销售类型：收银时非复合支付下保留代号与其相同的支付方式
+        /// </summary>
+        public int SaleType { get; set; }
+
+        /// <summary>
         /// 订单标记编号
         /// </summary>
         public string MarkNo { get => markNo; set => markNo = value; }

@@ -9,7 +9,7 @@ namespace Dortetia.Pos.App.View.Balances
     /// </summary>
     public partial class BalanceGlobalSettingView : MetroWindow
     {
-        private GlobalSettingDialogModel m_ViewModel;
+        private PopupViewModel m_ViewModel;
 
         /// <summary>
         /// 构造函数
@@ -18,7 +18,7 @@ namespace Dortetia.Pos.App.View.Balances
         {
             InitializeComponent();
             this.IsEnabledChanged += new DependencyPropertyChangedEventHandler(isEnabled_Changed);
-            m_ViewModel = new GlobalSettingDialogModel();
+            m_ViewModel = new PopupViewModel();
             this.DataContext = m_ViewModel;
         }
 

@@ -180,7 +180,7 @@ namespace Dortetia.Pos.App.View.Balances
                         // A button counts as checked when at least one ticket payment uses its
                         // code, so duplicate lines of one method still show a single pressed
                         // button.
-                        int count = model.Count(t => t.PayCode == pay.Code);
+                        int count = model.Count(t => t.PayMethod.Code == pay.Code);
                         if (count > 0)
                         {
                             togglebutton.IsChecked = true;
@@ -264,6 +264,49 @@ namespace Dortetia.Pos.App.View.Balances
             }
             // Keys not handled here go to the view model.
             vm.OnPreviewKeyDown(sender, e);
+        }
+
+        /// <summary>
+        /// The discount dialog's choice goes to the whole-order discount: "clear decimal" as the
+        /// keyword that cuts the fraction off the total, otherwise the discount itself.
+        /// </summary>
+        private void AllDiscount_Click(object sender, RoutedEventArgs e)
+        {
+            BalanceAllDiscountView wd = new BalanceAllDiscountView(vm.EntireDiscount) { Owner = this };
+            if (wd.ShowDialog() == true)
+            {
+                DiscountDialogViewModel discount = wd.DataContext as DiscountDialogViewModel;
+                vm.ConfirmEntireDiscountCommand.Execute(discount.ClearDecimal ? Localization.LANG_WHOLE_DISCOUNT_CHINA : discount.Discount.ToString());
+            }
+        }
+
+        private void Remark_Click(object sender, RoutedEventArgs e)
+        {
+            BalanceRemarkView wd = new BalanceRemarkView(vm.Remarks) { Owner = this };
+            if (wd.ShowDialog() == true)
+            {
+                vm.ConfirmRemarksCommand.Execute(wd.Remark);
+            }
+        }
+
+        private void MarkNo_Click(object sender, RoutedEventArgs e)
+        {
+            new BalanceMarkNoView { Owner = this, DataContext = vm }.ShowDialog();
+        }
+
+        private void Delivery_Click(object sender, RoutedEventArgs e)
+        {
+            new BalanceDeliveryView { Owner = this }.ShowDialog();
+        }
+
+        private void Tips_Click(object sender, RoutedEventArgs e)
+        {
+            new BalanceTipsView { Owner = this }.ShowDialog();
+        }
+
+        private void GlobalSetting_Click(object sender, RoutedEventArgs e)
+        {
+            new BalanceGlobalSettingView { Owner = this }.ShowDialog();
         }
 
         private void MetroWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
