@@ -15,7 +15,7 @@ internal sealed class Cart : EntityBase
     private decimal totalAmount;
     private decimal totalProfit;
     private decimal totalDiscount;
-    private decimal wholeDiscount;
+    private decimal wholeDiscount = 100;
     private decimal? entireTotalAmount;
     private decimal rounding;
     private decimal takeMoney;
@@ -108,7 +108,7 @@ internal sealed class Cart : EntityBase
     }
 
     /// <summary>
-    /// 整单折扣
+    /// 整单折扣（百分比，100为不打折）
     /// </summary>
     public decimal WholeDiscount
     {

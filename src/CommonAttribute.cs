@@ -5,6 +5,14 @@ using App.Customers;
 /// </summary>
 internal sealed class CommonAttribute : EntityBase
 {
+    public CommonAttribute()
+    {
+    }
+
+    public CommonAttribute(long id) : base(id)
+    {
+    }
+
     public long ProductId { get; set; }
 
     public int CommissionType { get; set; }

@@ -77,7 +77,7 @@ internal sealed class FrontendEditItemViewModel : SettingsViewModelBase
 
     public bool HasAuth
     {
-        get { return Authorizer.HasPermission(StringTable.Get(-923102140)); }
+        get { return Authorizer.CurrentCashierHasPermission(StringTable.Get(-923102140)); }
     }
 
     public bool IsCustomerDiscount

@@ -12,6 +12,7 @@ internal sealed class HangOrder : EntityBase
     private ObservableCollection<HangOrderItem> hangOrderItems = new ObservableCollection<HangOrderItem>();
     private RestaurantTable restaurantTable;
     private RestaurantArea restaurantArea;
+    private double serviceTime;
 
     public string Datetime { get; set; }
 
@@ -61,6 +62,15 @@ internal sealed class HangOrder : EntityBase
     }
 
     public int PeopleNum { get; set; }
+
+    /// <summary>
+    /// 挂单以来的分钟数
+    /// </summary>
+    public double ServiceTime
+    {
+        get { return serviceTime; }
+        set { Set(() => ServiceTime, ref serviceTime, value); }
+    }
 
     public string Named { get; set; }
 

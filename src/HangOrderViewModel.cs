@@ -293,7 +293,7 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
                 // The totals are recomputed from the remaining items before saving, so the stored
                 // order matches its item rows.
                 hangOrder.TotalQuantity = hangOrder.HangOrderItems.Sum(d => d.Quantity);
-                hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(d => d.OriginalAmount);
+                hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(d => d.SubOriginalAmount);
                 //更新单条HangOrderItem表挂单信息
                 _hangOrderService.SaveChanges(hangOrder);
             }
@@ -776,7 +776,7 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
         // Any positive quantity change is persisted straight away, together with the recomputed
         // order totals and the table rollup.
         hangOrder.TotalQuantity = hangOrder.HangOrderItems.Sum(d => d.Quantity);
-        hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(d => d.OriginalAmount);
+        hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(d => d.SubOriginalAmount);
         _hangOrderService.SaveChanges(hangOrder);
 
         //更新RestaurantTable
@@ -794,8 +794,14 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
         }
     }
 
+    /// <summary>
+    /// 按结账时的计价打印选中的挂单
+    /// </summary>
     private void OnPrintCommandExecute()
     {
+        Cart cart = ModelMapper.ToCart(SelectedHangOrder);
+        SalesViewModel.RecalculateCart(cart);
+        PrintService.GetInstance().PrintDocument(ModelMapper.ToTicket(cart));
     }
 
     private bool OnPrintCommandCanExecute()

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using MahApps.Metro.Controls.Dialogs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
+using App.Customers;
 
 internal sealed partial class ProductSearchViewModel : SettingsViewModelBase
 {
@@ -106,6 +109,19 @@ internal sealed partial class ProductSearchViewModel : SettingsViewModelBase
         Task t = new Task(() => this.LoadProducts(keyword));
         t.Start();
         await t;
+    }
+
+    /// <summary>
+    /// 按名称关键字查启用商品，结果在界面线程放入列表
+    /// </summary>
+    private void LoadProducts(String keyword)
+    {
+        List<Product2> products = _productRepository.fda(EntityBase.ID_NONE, keyword);
+        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+        {
+            this.Products.Clear();
+            products.ForEach(this.Products.Add);
+        });
     }
 
     private void OnSearch(String keyword)

@@ -51,7 +51,7 @@ internal sealed class PromotionContext
     public decimal? gqy;
 
     public CouponCodeInfo PromotionCoupon;
-    public bool AlreadyCalculatePointToMoney;
+    public decimal AlreadyCalculatePointToMoney;
     public decimal AppliedMoneyFromCustomerPoint;
 
     public PromotionContext(CouponOrderBuilder order)

@@ -1252,7 +1252,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     public void LoadCategories()
     {
         this.Categorys.Clear();
-        this.categoryService.GetAll().OrderBy(o => o.Sort).ToList().ForEach(this.AddCategoryItem);
+        this.categoryService.GetAll().OrderBy(o => o.CategoryOrder).ToList().ForEach(this.AddCategoryItem);
     }
 
     private void AddCategoryItem(Category category)
@@ -1722,12 +1722,12 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             {
                 ColorScheme = MetroDialogColorScheme.Inverted,
                 ShouldHideUsername = true,
-                AffirmativeButtonText = FrontendContents.Contents.FrontendMain_LockScreenLoginButtonText,
+                AffirmativeButtonText = Contents.FrontendMain_LockScreenLoginButtonText,
                 AnimateHide = false,
                 AnimateShow = false,
                 DialogMessageFontSize = 20,
             };
-            LoginDialogData cashierLoginDialogData = await this.dialogCoordinator.ShowLoginAsync(this, Contents.Common_TipsTitle, FrontendContents.Contents.FrontendMain_LockScreenLoginMessage + cashierName + FrontendContents.Contents.FrontendMain_LockScreenLoginMessage1, logInDialogSettings);
+            LoginDialogData cashierLoginDialogData = await this.dialogCoordinator.ShowLoginAsync(this, Contents.Common_TipsTitle, Contents.FrontendMain_LockScreenLoginMessage + cashierName + Contents.FrontendMain_LockScreenLoginMessage1, logInDialogSettings);
 
             // The password is compared exactly (ordinal, case-sensitive) against the cashier held
             // in AppContext.
@@ -1736,7 +1736,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
                 return;
             }
 
-            await this.dialogCoordinator.ShowMessageAsync(this, Contents.Common_TipsTitle, FrontendContents.Contents.FrontendMain_LockScreenLoginMessageTryAgain, MessageDialogStyle.Affirmative, new MetroDialogSettings()
+            await this.dialogCoordinator.ShowMessageAsync(this, Contents.Common_TipsTitle, Contents.FrontendMain_LockScreenLoginMessageTryAgain, MessageDialogStyle.Affirmative, new MetroDialogSettings()
             {
                 ColorScheme = MetroDialogColorScheme.Inverted,
                 AnimateShow = false,
@@ -2955,9 +2955,9 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
     /// <summary>
     /// Rebuilds the lines from the promotion result. Every quantity is zeroed, each draft that
-    /// matches a product writes back that line's quantity and amounts, and any line no draft
-    /// touched is removed. A DataAccessException is swallowed, which leaves the quantities as they
-    /// were at that point.
+    /// matches a product writes back that line's quantity and amounts, so does each item no
+    /// promotion took, and any line neither touched is removed. A DataAccessException is
+    /// swallowed, which leaves the quantities as they were at that point.
     /// </summary>
     private static void CalculateWholeDiscount(Cart cart)
     {
@@ -3034,11 +3034,14 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         PricedItem libItem = null;
         cart.CartItems.ToList().ForEach(cartItem =>
         {
+            // BasePrice is the list price; MaxPrice carries the line's discount percent, which
+            // the pipeline turns into an item discount when it is not 100.
             libItem = new PricedItem
             {
                 Name = cartItem.Uid,
                 Id = cartItem.Product.Id,
-                MaxPrice = cartItem.OriginalPrice,
+                BasePrice = cartItem.OriginalPrice,
+                MaxPrice = cartItem.Discount,
                 Weight = cartItem.Quantity,
             };
             AddUniquePricedItem(libItems, libItem);
@@ -3082,7 +3085,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         {
             foreach (PricedItem libItem in libItems)
             {
-                if (libItem.Id == inputItem.Id && libItem.MaxPrice == inputItem.MaxPrice)
+                if (libItem.Id == inputItem.Id && libItem.BasePrice == inputItem.BasePrice)
                 {
                     libItem.Weight = libItem.Weight + inputItem.Weight;
 
@@ -3119,6 +3122,35 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         cart.AppliedMoneyFromCustomerPoint = purchaseResult.AppliedMoneyFromCustomerPoint;
 
         purchaseResult.GetOrderDrafts().ForEach(draft => ApplyPromotion(cart, draft));
+
+        purchaseResult.GetItems().ForEach(item => ApplyRemainingItem(cart, item));
+    }
+
+    /// <summary>
+    /// An item that no promotion took comes back among the result's items and is sold at the
+    /// line's own price; its weight is the quantity of the lines combined in AddUniquePricedItem.
+    /// The part of a product that a promotion took only in part is added to that line at list
+    /// price.
+    /// </summary>
+    private static void ApplyRemainingItem(Cart cart, PricedItem item)
+    {
+        CartLineViewModel cartItem = cart.CartItems.FirstOrDefault(o => !o.UpdateByLib && o.Product.Id == item.Id && o.OriginalPrice == item.BasePrice);
+        if (cartItem != null)
+        {
+            cartItem.Quantity = item.Weight;
+            cartItem.SubOriginalAmount = cartItem.OriginalPrice * item.Weight;
+            cartItem.SubAmount = cartItem.Price * item.Weight;
+            cartItem.PromotionRule = new PromotionCampaign(EntityBase.ID_NONE);
+            cartItem.UpdateByLib = true;
+            return;
+        }
+        cartItem = cart.CartItems.FirstOrDefault(o => o.UpdateByLib && o.Product.Id == item.Id);
+        if (cartItem != null)
+        {
+            cartItem.Quantity += item.Weight;
+            cartItem.SubOriginalAmount += item.BasePrice * item.Weight;
+            cartItem.SubAmount += item.BasePrice * item.Weight;
+        }
     }
 
     private static bool ApplyPromotion(Cart cart, OrderDraft draft)

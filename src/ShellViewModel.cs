@@ -624,7 +624,7 @@ internal sealed class ShellViewModel : ViewModelBase
                     response = incomeExpensesRecordClient.AddRecord(cashRecord);
                     if (response.Successed)
                     {
-                        saleRecordStore.SaveWithId(cashRecord.Uid, response.GetRecordId());
+                        saleRecordStore.SaveWithId(cashRecord.Uid, response.GetNumericValue());
                     }
                 }
                 catch (Exception ex)

@@ -96,6 +96,9 @@ internal sealed class SyncManager : ServiceBase
         ItemRepository.GetInstance().SaveAll(options.FindAll(o => o != null && CodeEntry.ValidCodes.Contains(o.Name)));
         AppState.GetInstance().SaveAll(options.FindAll(o => o != null && !CodeEntry.ValidCodes.Contains(o.Name)));
         SqliteStore.Instance().SaveAll(CashierRoleMapper.ToEntities(data.SdkCashierRoles));
+        UserService.GetInstance().UpsertAll(CashierMapper.ToOperators(data.SdkCashiers));
+        AgentRepository2.GetInstance().SaveAll(GuideConvert.MapGuiders(data.SdkGuiders));
+        SdkModelMapper.ConvertProducts(data.SdkProducts).ForEach(ProductRepository3.GetInstance().fdb);
         EntityRepository.GetInstance().SaveAll(SupplierMapper.ConvertSuppliers(data.SdkSuppliers));
         AgentService.GetInstance().SaveAll(SdkModelMapper.ConvertCategoryOptions(data.SdkCategoryOptions));
         PromotionRuleService4.GetInstance().TrySaveAll(SdkModelMapper.ConvertProductImages(data.SdkProductImages));

@@ -568,7 +568,7 @@ internal sealed class TableMergeViewModel : SettingsViewModelBase
                 // Only quantity and original amount are recomputed; other totals on the existing
                 // order are left as they were.
                 hangOrder.TotalQuantity = hangOrder.HangOrderItems.Sum(t => t.Quantity);
-                hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(t => t.TotalOriginalAmount);
+                hangOrder.TotalOriginalAmount = hangOrder.HangOrderItems.Sum(t => t.SubOriginalAmount);
 
                 hangOrderBll.Save(hangOrder);
 

@@ -125,6 +125,17 @@ namespace App.Customers
             }
         }
 
+        /// <summary>
+        /// 原价小计：原价乘数量
+        /// </summary>
+        public decimal SubOriginalAmount
+        {
+            get
+            {
+                return this.originalPrice * this.quantity;
+            }
+        }
+
         public Guide Guider
         {
             get

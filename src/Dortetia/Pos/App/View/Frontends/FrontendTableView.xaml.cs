@@ -8,6 +8,7 @@ using System.Windows.Input;
 using Dortetia.Pos.App.View.Balances;
 using Dortetia.Pos.App.View.Customers;
 using Dortetia.Pos.App.View.Guiders;
+using Dortetia.Pos.App.View.Handovers;
 using Dortetia.Pos.App.View.HangOrders;
 using Dortetia.Pos.App.View.Products;
 using Dortetia.Pos.App.View.StockFlows;
@@ -149,6 +150,15 @@ namespace Dortetia.Pos.App.View.Frontends
             if (SalesViewModel.FrontendMessage.Frontend_FunctionBoard.ToString().Equals(s))
             {
                 Window wd = (new FunctionBoardView(((GenericMessage<object>)e).Content as FunctionBoardViewModel));
+                wd.Owner = Application.Current.MainWindow;
+                wd.ShowDialog();
+                BarcodeTextBox.Focus();
+                return;
+            }
+
+            if (SalesViewModel.FrontendMessage.Frontend_Handover.ToString().Equals(s))
+            {
+                Window wd = (new HandoverView(((GenericMessage<object>)e).Content as HandoverViewModel));
                 wd.Owner = Application.Current.MainWindow;
                 wd.ShowDialog();
                 BarcodeTextBox.Focus();

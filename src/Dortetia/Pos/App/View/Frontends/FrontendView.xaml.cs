@@ -4,6 +4,7 @@ using MahApps.Metro.Controls.Dialogs;
 using GalaSoft.MvvmLight.Messaging;
 using App.Customers;
 using Dortetia.Pos.App.View.Guiders;
+using Dortetia.Pos.App.View.Handovers;
 using Dortetia.Pos.App.View.Customers;
 using Dortetia.Pos.App.View.Tickets;
 using Dortetia.Pos.App.View.SystemSettings;
@@ -179,6 +180,14 @@ namespace Dortetia.Pos.App.View.Frontends
                 // Content is cast with "as", so a payload of another type arrives at the window as
                 // null.
                 Window win = new FunctionBoardView(message.Content as FunctionBoardViewModel) { Owner = Application.Current.MainWindow };
+                win.ShowDialog();
+                this.BarcodeBox.Focus();
+                return;
+            }
+
+            if (SalesViewModel.FrontendMessage.Frontend_Handover.ToString().Equals(notificationMessage))
+            {
+                Window win = new HandoverView(message.Content as HandoverViewModel) { Owner = Application.Current.MainWindow };
                 win.ShowDialog();
                 this.BarcodeBox.Focus();
                 return;

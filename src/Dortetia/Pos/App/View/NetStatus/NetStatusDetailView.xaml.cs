@@ -69,6 +69,10 @@ namespace Dortetia.Pos.App.View.NetStatus
         /// <param name="e"></param>
         private void NetStatusDetailView_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!this._viewModel.IsOpen)
+            {
+                this.Close();
+            }
         }
 
 

@@ -1,0 +1,41 @@
+/// <summary>
+/// 前台快捷键：每个成员的名称即快捷键设置（RecordService）中保存的名称，销售界面按名称匹配按下的键
+/// </summary>
+internal enum FrontendHotkeyEnum
+{
+    Frontend_EditItem,
+    Frontend_SwitchSaleMode,
+    Frontend_SystemSetting,
+    Frontend_DeleteItem,
+    Frontend_SelectGuider,
+    Frontend_AddHangOrder,
+    Frontend_StockFlowIn,
+    Frontend_PreCount,
+    Frontend_StockTaking,
+    Frontend_PrintLabel,
+    Frontend_Lookup,
+    Frontend_TicketHistory,
+    Frontend_Hangup,
+    Frontend_DiscardInventory,
+    Frontend_ProductRequest,
+    Frontend_Report,
+    Frontend_INOUTPut,
+    Frontend_ReturnGoods,
+    Frontend_Goods,
+    Frontend_False,
+    Frontend_Delivery,
+    Frontend_Reset,
+    Frontend_F11,
+    Frontend_F1,
+    Frontend_F2,
+    Frontend_Number0,
+    Frontend_CreateProduct,
+    Frontend_Number00,
+    Frontend_Daka,
+    Frontend_FunctionButton,
+    Frontend_Insert,
+    Frontend_SetCustomerInfo,
+    Frontend_EditKey,
+    Frontend_Lock,
+    Frontend_F10
+}
