@@ -191,6 +191,16 @@ internal sealed class AppSession : ViewModelBase
     }
 
     /// <summary>
+    /// 商品排序方式：2 时按本地附加码选取商品
+    /// </summary>
+    public int ProductSortingMode { get; set; }
+
+    /// <summary>
+    /// 本地附加码
+    /// </summary>
+    public string LocalAdditionalCodeString { get; set; }
+
+    /// <summary>
     /// 行业
     /// </summary>
     public int Industry

@@ -23,6 +23,8 @@ internal sealed class CommonAttribute : EntityBase
 
     public decimal RewardPoint { get; set; }
 
+    public decimal DiscountValue { get; set; }
+
     public int CanAppointed { get; set; }
 
     public int IsTiming { get; set; }

@@ -104,7 +104,7 @@ internal sealed class CustomerReportRunner
 			item.Unit = product.Barcode;
 			item.Category = product.Name;
 			item.Code = product.Category.Id;
-			List<long> list2 = product.ProductTags.Select((NamedEntity n) => n.ProductTagId).ToList();
+			List<long> list2 = product.ProductTags.Select((NamedEntity n) => n.Id).ToList();
 			item.ProductIds = list2;
 			decimal weight = 2m;
 			item.Weight = weight + 1m;
@@ -125,7 +125,7 @@ internal sealed class CustomerReportRunner
 	}
 
 	/// <summary>
-	/// Sets gjy on every item. A null order builds a new one first.
+	/// Marks every item as discountable. A null order builds a new one first.
 	/// </summary>
 	private CouponOrderBuilder MarkItems(CouponOrderBuilder order)
 	{
@@ -135,7 +135,7 @@ internal sealed class CustomerReportRunner
 		}
 		order.chargeInfo.Items.ForEach(delegate(PricedItem n)
 		{
-			n.gjy = true;
+			n.IsDiscountable = true;
 		});
 		return order;
 	}
@@ -234,7 +234,7 @@ internal sealed class CustomerReportRunner
 
 	/// <summary>
 	/// Narrows the product list for the rest of this runner's life, then builds a customer order
-	/// with coupon 100 added. The coupon info is read before kfo is called.
+	/// with coupon 100 added. The coupon info is read before the context drops its empty lines.
 	/// </summary>
 	public string RunTagFilteredReport()
 	{
@@ -257,8 +257,8 @@ internal sealed class CustomerReportRunner
 		Log.Info(StringTable.edr(-922819761));
 		Log.Info(JsonExtensions.ToJson(order));
 		promotionContext = pipeline.Process(order);
-		CouponCodeInfo couponInfo = promotionContext.kfr();
-		promotionContext.kfo();
+		CouponCodeInfo couponInfo = promotionContext.GetCoupon();
+		promotionContext.Recalculate();
 		Log.Info(StringTable.edr(-922819734));
 		Log.Info(JsonExtensions.ToJson(couponInfo));
 		Log.Info(StringTable.edr(-922819811));
@@ -276,7 +276,7 @@ internal sealed class CustomerReportRunner
 	{
 		a_ProductList.Where((Product2 n) => session.ProductSortingMode != 2 || string.IsNullOrEmpty(session.LocalAdditionalCodeString) || n.Barcode == session.LocalAdditionalCodeString).ToList().ForEach(delegate(Product2 n)
 		{
-			item.gkd(n.Id, n.Barcode, n.Name, n.Category.Id, new List<long>(), 1, n.SellPrice, n.IsPoint, n.IsGift, n.ProductCommonAttribute.RewardPointType, n.ProductCommonAttribute.RewardPoint, n.IsCustomerDiscount ? 0 : n.CustomerPrice, 0L, 0L, null, null, null, null, session.PosId, 0L, null, null, true, false, false, 0, 0, false, null, 0L, 0m, 1L, 0m, n.ProductCommonAttribute.DiscountValue, 0, 0L, 0L, null, long.Parse(n.ebz()));
+			item.gkd(n.Id, n.Barcode, n.Name, n.Category.Id, new List<long>(), 1, n.SellPrice, n.IsPoint, n.IsGift, n.ProductCommonAttribute.RewardPointType, n.ProductCommonAttribute.RewardPoint, n.IsCustomerDiscount ? 0 : n.CustomerPrice, 0L, 0L, null, null, null, null, session.UserId, 0L, null, null, true, false, false, 0, 0, false, null, 0L, 0m, 1L, 0m, n.ProductCommonAttribute.DiscountValue, 0, 0L, 0L, null, long.Parse(n.PluCode));
 		});
 	}
 }

@@ -44,6 +44,11 @@ class PricedItem
     public KeyValueStore Options = new KeyValueStore();
 
     /// <summary>
+    /// 可与本明细匹配的商品id
+    /// </summary>
+    public List<long> MatchedProductIds = new List<long>();
+
+    /// <summary>
     /// Returns this item so several charges can be added in one chain. Charges are never merged, so
     /// adding the same label twice adds two entries.
     /// </summary>
@@ -109,5 +114,14 @@ class PricedItem
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Attaches a product that this item may be matched with; only its id is kept, the product's
+    /// other details are the caller's.
+    /// </summary>
+    public void gkd(long productId, params object[] details)
+    {
+        MatchedProductIds.Add(productId);
     }
 }

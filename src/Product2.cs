@@ -604,6 +604,11 @@ internal sealed class Product2 : EntityBase
     }
     
     /// <summary>
+    /// 医保编码
+    /// </summary>
+    public string MedicalInsuranceCode { get; set; }
+
+    /// <summary>
     /// 描述
     /// </summary>
     [StringLength(500, ErrorMessage="[描述]最大允许500个字符！")]
