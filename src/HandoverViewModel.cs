@@ -238,9 +238,7 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
             await pdc.CloseAsync();
             if (IsPrint)
             {
-                // The handover report goes to the printer through PrintService, which does not build
-                // in this branch yet; the call is:
-                // PrintService.GetInstance().PrintDocument(Handover);
+                PrintService.GetInstance().PrintDocument(Handover);
             }
             if (SubmitSuccessed)
             {

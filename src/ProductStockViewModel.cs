@@ -420,6 +420,24 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
 
     private void Print()
     {
+        // The checked rows get a label each; with none checked, the selected row does.
+        List<Product2> list = Products.Where(p => p.IsSelected).ToList();
+        if (list.Count == 0 && SelectedItem != null)
+        {
+            list.Add(SelectedItem);
+        }
+        // Failures are logged like the other PrintService documents.
+        try
+        {
+            foreach (Product2 product in list)
+            {
+                PrintService.GetInstance().SendToConfiguredPrinter(new ProductLabelText(product).GetDescription());
+            }
+        }
+        catch (Exception ex)
+        {
+            logger.Error(ex);
+        }
     }
 
     private void OpenEditor(long e)

@@ -1,5 +1,6 @@
 using System.Windows;
 using MahApps.Metro.Controls;
+using MahApps.Metro.Controls.Dialogs;
 using Dortetia.Pos.App.View.WebOrders;
 
 namespace Dortetia.Pos.App.View.SystemSettings
@@ -14,6 +15,7 @@ namespace Dortetia.Pos.App.View.SystemSettings
         {
             InitializeComponent();
 
+            this.TicketSettingPage.DataContext = new SettingsViewModel2(DialogCoordinator.Instance);
             this.WebOrderSettingButton.Click += OnWebOrderSettingButtonClick;
             this.DataContext = viewModel;
         }
