@@ -56,7 +56,7 @@ sealed class OrderStore {
         // GetFieldsSQL and GenModel. A column added in one place only will either fail to bind or
         // read back as the fallback value.
         StringBuilder SQL = new StringBuilder(@"CREATE TABLE IF NOT EXISTS ""w_ordered_goods"" (");
-        SQL.Append(@"""uid"" INTEGER NOT NULL,");
+        SQL.Append(@"""uid"" VARCHAR(50) NOT NULL,");
         SQL.Append(@"""id"" INTEGER NOT NULL DEFAULT 0,");
         SQL.Append(@"""enable"" SMALLINT NOT NULL  DEFAULT 2,");
         SQL.Append(@"""createdDate"" DATETIME NOT NULL  DEFAULT CURRENT_TIMESTAMP,");
@@ -808,6 +808,13 @@ sealed class OrderStore {
     }
 
     /// <summary>
+    /// The provider hands a BOOLEAN column back as a bool; it is read as the 1 or 0 stored.
+    /// </summary>
+    private static string FlagText(object value) {
+        return value is bool ? ((bool)value ? "1" : "0") : value.ToString();
+    }
+
+    /// <summary>
     /// Rebuilds a ticket from one row. Unreadable numbers fall back to zero and unreadable ids to
     /// ID_NONE. Customer, cashier, guider and reverse cashier objects are always created, even when
     /// their ids are ID_NONE.
@@ -866,7 +873,7 @@ sealed class OrderStore {
             Point = tmpPoint
         };
         int isReversed;
-        isParsed = int.TryParse(reader["isReversed"].ToString(), out isReversed);
+        isParsed = int.TryParse(FlagText(reader["isReversed"]), out isReversed);
         // Only a stored 1 means true. Both 0 and the column default of 2 read as false.
         model.IsReversed = isParsed && isReversed == 1;
         model.ReverseTime = reader["reverseTime"].ToString();
@@ -915,20 +922,20 @@ sealed class OrderStore {
         model.PromotionCouponId = promotionCouponId;
         model.CouponCode = reader["couponCode"].ToString();
         int isWholeSale;
-        isParsed = int.TryParse(reader["isWholeSale"].ToString(), out isWholeSale);
+        isParsed = int.TryParse(FlagText(reader["isWholeSale"]), out isWholeSale);
         model.IsWholeSale = isParsed && isWholeSale == 1;
         int isRefund;
-        isParsed = int.TryParse(reader["isRefund"].ToString(), out isRefund);
+        isParsed = int.TryParse(FlagText(reader["isRefund"]), out isRefund);
         model.IsRefund = isParsed && isRefund == 1;
         model.Remarks = reader["remarks"].ToString();
         int isLock;
-        isParsed = int.TryParse(reader["isLock"].ToString(), out isLock);
+        isParsed = int.TryParse(FlagText(reader["isLock"]), out isLock);
         model.IsLock = isParsed && isLock == 1;
         int isSent;
-        isParsed = int.TryParse(reader["isSent"].ToString(), out isSent);
+        isParsed = int.TryParse(FlagText(reader["isSent"]), out isSent);
         model.IsSent = isParsed && isSent == 1;
         int reveredIsSent;
-        isParsed = int.TryParse(reader["reveredIsSent"].ToString(), out reveredIsSent);
+        isParsed = int.TryParse(FlagText(reader["reveredIsSent"]), out reveredIsSent);
         model.ReveredIsSent = isParsed && reveredIsSent == 1;
         return model;
     }

@@ -122,12 +122,10 @@ sealed class RechargeRecordStore
         List<RechargeViewModel> result = new List<RechargeViewModel>();
 
         StringBuilder sqlbuf = BuildSelectSql();
-        sqlbuf.Append(" WHERE D.F_PAYMETHOD = @F_PAYMETHOD ");
-        // Status works as a bit mask: a row matches when any bit of the mask is also set in
-        // F_STATUS. For example, mask 3 matches status 1, 2 or 3 but not 4.
-        sqlbuf.Append(" AND (D.F_STATUS & @F_STATUS > 0) ");
+        // The cashier's recharges created from start to limit, the two dates its caller passes.
+        sqlbuf.Append(" WHERE D.F_CASHIER_ID = @F_CASHIER_ID ");
+        sqlbuf.Append(" AND D.F_CREATED >= @F_START AND D.F_CREATED <= @F_LIMIT ");
         sqlbuf.Append(" ORDER BY D.F_CREATED DESC ");
-        sqlbuf.Append(" LIMIT @F_START,@F_LIMIT ");
 
         using (SQLiteCommand sQLiteCommand = sQLiteConnection.CreateCommand())
         {

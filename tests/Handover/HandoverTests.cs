@@ -63,20 +63,46 @@ public sealed class HandoverTests : TempDatabase
     [Fact]
     public void TheShiftsTicketsAreTheCashiersEnabledUnlockedOnes()
     {
-        // The table's uid column is an INTEGER primary key, so only digits are stored there.
+        // Ticket uids are text (GUIDs), and the ticket's flags read back as they were stored.
         OrderStore store = OrderStore.GetInstance();
         store.CreateTables(conn);
-        store.InsertOrder(Ticket("1", 1, 9, 1, false), conn);
-        store.InsertOrder(Ticket("2", 2, 9, 1, false), conn);
-        store.InsertOrder(Ticket("3", 3, 9, 1, true), conn);
-        store.InsertOrder(Ticket("4", 4, 8, 1, false), conn);
-        store.InsertOrder(Ticket("5", 5, 9, 0, false), conn);
+        store.InsertOrder(Ticket("t-1", 1, 9, 1, false), conn);
+        store.InsertOrder(Ticket("t-2", 2, 9, 1, false), conn);
+        store.InsertOrder(Ticket("t-3", 3, 9, 1, true), conn);
+        store.InsertOrder(Ticket("t-4", 4, 8, 1, false), conn);
+        store.InsertOrder(Ticket("t-5", 5, 9, 0, false), conn);
 
         List<SaleTicket> shift = store.FindOrdersByIdAndLockState(9, false, conn);
 
-        Assert.Equal(new[] { "1", "2" }, shift.Select(t => t.Uid).OrderBy(u => u));
-        Assert.Equal(25m, shift.Single(t => t.Uid == "1").TotalAmount);
-        Assert.Equal(9, shift.Single(t => t.Uid == "2").Cashier.Id);
+        Assert.Equal(new[] { "t-1", "t-2" }, shift.Select(t => t.Uid).OrderBy(u => u));
+        Assert.Equal(25m, shift.Single(t => t.Uid == "t-1").TotalAmount);
+        Assert.Equal(9, shift.Single(t => t.Uid == "t-2").Cashier.Id);
+        Assert.True(shift.Single(t => t.Uid == "t-2").IsRefund);
+        Assert.False(shift.Single(t => t.Uid == "t-1").IsRefund);
+    }
+
+    [Fact]
+    public void TheShiftsRechargesAreTheCashiersOnesCreatedWithinTheShift()
+    {
+        RechargeRecordStore store = RechargeRecordStore.GetInstance();
+        store.CreateTable(conn);
+        store.InsertRecord(Recharge("r1", 9, "2024-01-02 09:00:00"), conn);
+        store.InsertRecord(Recharge("r2", 9, "2024-01-02 11:00:00"), conn);
+        store.InsertRecord(Recharge("r3", 8, "2024-01-02 11:00:00"), conn);
+        store.InsertRecord(Recharge("r4", 9, "2024-01-03 11:00:00"), conn);
+
+        List<RechargeViewModel> shift = store.FindRecordsByKeys(9, "2024-01-02 08:00:00", "2024-01-02 20:00:00", conn);
+
+        Assert.Equal(new[] { "r2", "r1" }, shift.Select(r => r.Uid));
+    }
+
+    private static RechargeViewModel Recharge(string uid, long cashierId, string created)
+    {
+        return new RechargeViewModel
+        {
+            Uid = uid, Enable = 1, CreatedDate = created, UpdatedDate = created, Datetime = created, RechargeType = "1",
+            PayMethod = new PaymentType { Code = 1 }, Cashier = new Operator { Id = cashierId }, RechargeMoney = 100m
+        };
     }
 
     private static CashRecord Cash(string uid, long cashierId, decimal amount, bool locked)
@@ -93,7 +119,7 @@ public sealed class HandoverTests : TempDatabase
         return new SaleTicket
         {
             Uid = uid, Id = id, Enable = enable, CreatedDate = "2024-01-02 10:00:00", UpdatedDate = "2024-01-02 10:00:00", Datetime = "2024-01-02 10:0" + id + ":00", Cashier = new Operator { Id = cashierId },
-            TotalAmount = 25m, IsLock = locked
+            TotalAmount = 25m, IsLock = locked, IsRefund = id == 2
         };
     }
 }
