@@ -235,9 +235,12 @@ internal sealed partial class LoginViewModel3 : SettingsViewModelBase
             viewModel.appSession.Password = viewModel.Password;
             viewModel.appSession.Vip = response.Vip.HasValue ? response.Vip.Value : 0;
             viewModel.appSession.IsMaster = response.IsMaster.HasValue ? response.IsMaster.Value : false;
+            viewModel.appSession.UserId = response.UserId.HasValue ? response.UserId.Value : 0;
             var account = new System.Collections.Generic.List<NameValuePair>();
             account.Add(new NameValuePair(StringTable.Get(-923104185), viewModel.Username));
             account.Add(new NameValuePair(StringTable.Get(-923104138), viewModel.Password));
+            // The store's id on the server, which the transfer's store list leaves out.
+            account.Add(new NameValuePair(SolutionConfigKey.POS_STORE_ID, viewModel.appSession.UserId.ToString()));
             viewModel.stockFlowRepository.SaveAll(account);
             message = viewModel.SyncStore(viewModel.Username, viewModel.Password);
             if (!viewModel.syncSucceeded)

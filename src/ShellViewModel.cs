@@ -322,6 +322,7 @@ internal sealed class ShellViewModel : ViewModelBase
                     bool? isMaster = userInfoGetResponse.IsMaster;
                     AppContext.Vip = vip.HasValue ? vip.Value : 0;
                     AppContext.IsMaster = isMaster.HasValue ? isMaster.Value : false;
+                    AppContext.UserId = userInfoGetResponse.UserId.HasValue ? userInfoGetResponse.UserId.Value : 0;
                     AppContext.Username = username;
                     AppContext.Password = password;
                 }
