@@ -609,7 +609,7 @@ internal sealed class ShellViewModel : ViewModelBase
 
     /// <summary>
     /// Cash records are kept rather than deleted; on success the server id is stored against the
-    /// local uid.
+    /// local uid and the record is flagged uploaded.
     /// </summary>
     private void UploadCashRecords()
     {
@@ -626,6 +626,8 @@ internal sealed class ShellViewModel : ViewModelBase
                     if (response.Successed)
                     {
                         saleRecordStore.SaveWithId(cashRecord.Uid, response.GetNumericValue());
+                        // Flags it uploaded (the row stays), so the next pass does not send it again.
+                        saleRecordStore.Delete(cashRecord.Uid);
                     }
                 }
                 catch (Exception ex)
