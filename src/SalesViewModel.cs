@@ -3182,9 +3182,10 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         {
             decimal currentDiscount = cartItem.Discount;
             decimal discountPercent = draft.discountPercent.Value;
-            // A draft applies when it reduces quantity or when its discount equals the line's
-            // current discount. Otherwise the line stays un-updated and is dropped.
-            if (draft.GetPaymentMethods().Contains(DiscountType.ReduceQuantity) || currentDiscount == discountPercent)
+            // A draft applies when it reduces quantity, when the line has no discount of its own
+            // (a promotion's price), or when it keeps the line's own discount (DiscountAllocator
+            // hands a discounted line back at its discount). Otherwise the line is dropped.
+            if (draft.GetPaymentMethods().Contains(DiscountType.ReduceQuantity) || currentDiscount == 100m || currentDiscount == discountPercent)
             {
                 decimal originalPrice = draft.GetDiscount();
                 decimal quantity = cartItem.Quantity + draft.taxRate.Value;
