@@ -24,6 +24,11 @@ internal sealed class ChargeRuleRecord : EntityBase
     public int RuleUseTimesForOneCustomer { get; set; }
 
     /// <summary>
+    /// 充值赠品
+    /// </summary>
+    public List<RechargeRule> Gifts { get; set; }
+
+    /// <summary>
     /// The recharge-gift rule: of the rules that have not expired at <paramref name="now"/> (no
     /// expiry date means none), the one with the highest required amount that the recharge
     /// reaches. Null when the amount reaches none.

@@ -149,4 +149,9 @@ internal sealed class RechargeRule : EntityBase
             this.description = value;
         }
     }
+
+    /// <summary>
+    /// 赠送的优惠券
+    /// </summary>
+    public CouponDefinition2 GiftCoupon { get; set; }
 }

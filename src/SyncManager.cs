@@ -113,6 +113,8 @@ internal sealed class SyncManager : ServiceBase
         ImageAssetRepository.GetInstance().UpsertItems(StoreImageMapper.MapImages(data.SdkStoreImages));
         RecordRepository3.GetInstance().SaveAll(CashBackMapper.ToEntities(data.SdkPromotionCashBacks));
         ChargeRuleService.GetInstance().SaveAll(CouponMapper.ToCouponList(data.SdkPromotionCoupons));
+        ItemService2.GetInstance().SaveItems(RechargeRuleMapper.MapRechargeRules(data.SdkRechargeRules));
+        StockTakingService2.GetInstance().SaveAll(RechargeRuleMapper.MapRechargeRuleGiftItems(data.SdkRechargeRuleGiftItems));
         StockFlowRepository.GetInstance().SaveStockFlows(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlows));
         LocalStore.GetInstance().SaveEntries(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlowItems));
     }
