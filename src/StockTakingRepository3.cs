@@ -132,6 +132,7 @@ internal sealed class StockTakingRepository3
         using (SQLiteCommand cmd = connection.CreateCommand())
         {
             cmd.CommandText = sql.ToString();
+            cmd.Parameters.Add(new SQLiteParameter("enable", EntityBase.ENABLE_ENABLED));
             SQLiteDataReader dr = cmd.ExecuteReader();
             if (dr.Read())
             {

@@ -151,6 +151,18 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.False(dao.DeleteByUid("k1", conn));
     }
 
+    [Fact]
+    public void StockTakingRepository3_FindLatestGivesTheEnabledCountWithTheHighestId()
+    {
+        StockTakingRepository3 table = StockTakingRepository3.GetInstance();
+        table.CreateTable(conn);
+        table.Insert(new StockTakingRecord { Uid = "st1", Id = 1, Enable = 1 }, conn);
+        table.Insert(new StockTakingRecord { Uid = "st2", Id = 2, Enable = 1 }, conn);
+        table.Insert(new StockTakingRecord { Uid = "st3", Id = 3, Enable = 0 }, conn);
+
+        Assert.Equal("st2", table.FindLatest(conn).Uid);
+    }
+
     private static TicketPayment Payment(string uid, string ticketUid, int code, decimal amount)
     {
         return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };
