@@ -84,12 +84,11 @@ internal sealed class DatabaseManager
             try
             {
                 conn.Open();
-                tran = conn.BeginTransaction();
-
-                // Sets the encryption password on the new empty file, inside the same transaction
-                // as the table creation. A failure rolls back the schema and rethrows the error as
-                // a DataAccessException.
+                // Sets the encryption password on the new empty file before the transaction:
+                // sqlite3mc encrypts it with a VACUUM, which cannot run inside one. A failure is
+                // rethrown as a DataAccessException.
                 conn.ChangePassword(GetDatabasePassword());
+                tran = conn.BeginTransaction();
 
                 SettingRepository.GetInstance().CreateTable(conn);
                 SettingsRepository.GetInstance().CreateTable(conn);
