@@ -166,7 +166,7 @@ internal sealed class KeyValueDao
     /// <summary>
     /// 获取所有配置
     /// </summary>
-    /// <param name="key">模糊查询， 系统本地配置</param>
+    /// <param name="key">按键, 系统本地配置的值 (快捷键的名称是功能, 值是按键)</param>
     /// <param name="__conn"></param>
     /// <returns></returns>
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -174,15 +174,15 @@ internal sealed class KeyValueDao
     {
         List<OptionItem> ret = new List<OptionItem>();
         StringBuilder __sql = GetGetAllSysConfigString();
-        // The key is passed as a LIKE pattern, so callers supply any wildcards themselves; without
-        // them this matches the exact name only.
-        __sql.Append(" WHERE Name LIKE @Name ");
+        // The hotkey window stores Name = the function and Value = its key, and the callers look
+        // a pressed key up, so the key is matched against Value exactly.
+        __sql.Append(" WHERE Value = @Value ");
         __sql.Append(StringTable.edr(-923012743));
 
         using (SQLiteCommand __cmd = __conn.CreateCommand())
         {
             __cmd.CommandText = __sql.ToString();
-            __cmd.Parameters.Add(new SQLiteParameter("@Name", key));
+            __cmd.Parameters.Add(new SQLiteParameter("@Value", key));
             SQLiteDataReader reader = __cmd.ExecuteReader();
             while (reader.Read())
             {
