@@ -390,6 +390,16 @@ namespace Dortetia.Pos.App.View.Frontends
                 BarcodeTextBox.Focus();
                 return;
             }
+
+            //收银端收支
+            if (SalesViewModel.FrontendMessage.Frontend_CashInOut.ToString().Equals(s))
+            {
+                Window wd = (new Dortetia.Pos.App.View.IncomeExpenses.IncomeExpensesRecordAddView(((GenericMessage<object>)e).Content as IncomeExpensesViewModel));
+                wd.Owner = Application.Current.MainWindow;
+                wd.ShowDialog();
+                BarcodeTextBox.Focus();
+                return;
+            }
         }
 
         #region ==================================文本框输入框文字全选==================================
