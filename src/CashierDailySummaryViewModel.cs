@@ -122,7 +122,7 @@ sealed class CashierDailySummaryViewModel : ViewModelBase
     #region init data
     private void InitDate()
     {
-        string startDateStr = _localFile.FindByNo(Constants.APP_CONFIG_DAILYSUMMARYLOG_STARTDATE).Value;
+        string startDateStr = _localFile.FindByNo(Constants.APP_CONFIG_DAILYSUMMARYLOG_STARTDATE)?.Value;
         // A stored start date more than three whole days old, or no stored date, falls back to a
         // default instead of being reused.
         if (string.IsNullOrWhiteSpace(startDateStr) || DateTime.Now.Subtract(DateTime.Parse(startDateStr)).Days > 3)
