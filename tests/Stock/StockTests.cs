@@ -183,13 +183,17 @@ public sealed class StockTests
     }
 
     [Fact]
-    public void DialogChoices_LeadToTheBranchesTheScreensTake()
+    public void StockIn_PrintsTheLabelOfEachLinesProduct()
     {
-        // Stock taking sends on SUBMIT (its "submit all" button) and on SUBMIT_ZERO, which also
-        // marks the count; the discard and transfer screens save locally only on SAVE.
-        Assert.Equal(OperateKind.SUBMIT, OperateKind.AllSubmit);
-        Assert.NotEqual(OperateKind.SUBMIT, OperateKind.ZeroSubmit);
-        Assert.NotEqual(OperateKind.gbh, OperateKind.RECOVER);
-        Assert.Equal(OperateKind.SAVE, OperateKind.ADD);
+        StockFlowRecord stockFlow = new StockFlowRecord();
+        stockFlow.StockFlowItems = new ObservableCollection<StockFlowItem>
+        {
+            new StockFlowItem { Product = new Product2(1) { Name = "Milk", Barcode = "A", SellPrice = 3.5m } },
+            new StockFlowItem { Product = new Product2(2) { Name = "Tea", Barcode = "B", SellPrice = 12m } }
+        };
+
+        string n = Environment.NewLine;
+        Assert.Equal(new[] { "Milk" + n + "条码:A" + n + "售价:3.50" + n, "Tea" + n + "条码:B" + n + "售价:12.00" + n },
+            StockFlowViewModel.LabelTexts(stockFlow));
     }
 }

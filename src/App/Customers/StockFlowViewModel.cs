@@ -544,7 +544,23 @@ namespace App.Customers
 
         private void PrintLabel()
         {
+            // Each line prints its product's label, as the product list's print does; a failure is
+            // logged like the other PrintService documents.
+            try
+            {
+                LabelTexts(this.StockFlow).ForEach(PrintService.GetInstance().SendToConfiguredPrinter);
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
         }
+
+        /// <summary>
+        /// The label text of each line's product, in line order.
+        /// </summary>
+        internal static List<string> LabelTexts(StockFlowRecord stockFlow) =>
+            stockFlow.StockFlowItems.Select(i => new ProductLabelText(i.Product).GetDescription()).ToList();
 
         protected void ShowHelp()
         {
