@@ -37,12 +37,8 @@ namespace App.Customers
                 Status = 1
             };
             RechargeLog.PropertyChanged += OnRechargeLogChanged;
-            using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
-            {
-                connection.Open();
-                long categoryId = customer.CustomerCategory == null ? EntityBase.ID_NONE : customer.CustomerCategory.Id;
-                RechargeRules = ChargeRuleRecordStore.GetInstance().FindByEnableAndCategory(EntityBase.ENABLE_ENABLED, categoryId, connection);
-            }
+            long categoryId = customer.CustomerCategory == null ? EntityBase.ID_NONE : customer.CustomerCategory.Id;
+            RechargeRules = ItemService2.GetInstance().GetItemsWithAttachments(categoryId);
             SubmitCommand = new RelayCommand(Submit, () => RechargeLog.RechargeMoney > 0m && RechargeLog.PayMethod != null);
             CloseCommand = new RelayCommand(() => IsOpen = false);
         }
@@ -54,7 +50,7 @@ namespace App.Customers
         public ObservableCollection<PaymentType> PayMethods { get; private set; }
 
         /// <summary>
-        /// The recharge-gift rules of the customer's category.
+        /// The recharge-gift rules of the customer's category, each with its gifts.
         /// </summary>
         public List<ChargeRuleRecord> RechargeRules { get; private set; }
 
@@ -72,7 +68,7 @@ namespace App.Customers
                 return;
             }
             ChargeRuleRecord rule = ChargeRuleRecord.FindFor(RechargeRules, RechargeLog.RechargeMoney ?? 0m, DateTime.Now);
-            List<RechargeRule> gifts = rule == null ? new List<RechargeRule>() : StockTakingService2.GetInstance().ListByTypeAndId(EntityBase.ENABLE_ENABLED, rule.Id);
+            List<RechargeRule> gifts = rule == null ? new List<RechargeRule>() : rule.Gifts;
             RechargeLog.RechargeRuleId = rule == null ? EntityBase.ID_NONE : rule.Id;
             RechargeLog.GiftMoney = gifts.Sum(g => g.GiftAmount);
             RechargeLog.GiftPoint = gifts.Sum(g => g.GiftPoint);
