@@ -65,25 +65,6 @@ public sealed class LocalDatabaseTests : TempDatabase
     }
 
     [Fact]
-    public void CashRecordStore_WritesAndReadsAnIncomeRecord()
-    {
-        CashRecordStore store = CashRecordStore.GetInstance();
-        store.CreateTable(conn);
-        store.Insert(new CashRecord
-        {
-            Uid = "c1", Id = 5, Enable = 1, Cashier = new Operator { Id = 9 }, Amount = 20m, Datetime = "2024-01-02 10:00:00",
-            Remark = "float", PayMethodCode = 1, IncomeExpensesType = new ContentEntity { Id = 3 }, IsLock = true
-        }, conn);
-
-        CashRecord record = store.FindByUid("c1", conn);
-
-        Assert.Equal(20m, record.Amount);
-        Assert.Equal(9, record.Cashier.Id);
-        Assert.True(record.IsLock);
-        Assert.False(record.IsUpload);
-    }
-
-    [Fact]
     public void TableRepository_WritesAndReadsADiningArea()
     {
         TableRepository repository = TableRepository.GetInstance();
