@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.Runtime.CompilerServices;
+using App.Customers;
 using Dortetia.Pos.App.Sdk.Response.Misc;
 using Dortetia.Pos.App.Sdk.Vo;
 
@@ -96,10 +99,14 @@ internal sealed class SyncManager : ServiceBase
         ItemRepository.GetInstance().SaveAll(options.FindAll(o => o != null && CodeEntry.ValidCodes.Contains(o.Name)));
         AppState.GetInstance().SaveAll(options.FindAll(o => o != null && !CodeEntry.ValidCodes.Contains(o.Name)));
         SqliteStore.Instance().SaveAll(CashierRoleMapper.ToEntities(data.SdkCashierRoles));
+        CartItemService.GetInstance().SaveBatch(RoleAuthMapper.MapList(data.SdkCashierRoleAuths));
+        StoreInfoService.GetInstance().SaveBatch(StorePrinterMapper.MapPrinters(data.SdkStorePrinters));
         UserService.GetInstance().UpsertAll(CashierMapper.ToOperators(data.SdkCashiers));
         AgentRepository2.GetInstance().SaveAll(GuideConvert.MapGuiders(data.SdkGuiders));
         SdkModelMapper.ConvertProducts(data.SdkProducts).ForEach(ProductRepository3.GetInstance().fdb);
         EntityRepository.GetInstance().SaveAll(SupplierMapper.ConvertSuppliers(data.SdkSuppliers));
+        RecordStore2.GetInstance().SaveAll(ProductVariantMapper.ToVariantList(data.SdkProductColorOrSizes));
+        PromotionRuleService2.GetInstance().SaveAll(ProductCommonConverter.ConvertAll(data.SdkProductCommonAttributes));
         AgentService.GetInstance().SaveAll(SdkModelMapper.ConvertCategoryOptions(data.SdkCategoryOptions));
         PromotionRuleService4.GetInstance().TrySaveAll(SdkModelMapper.ConvertProductImages(data.SdkProductImages));
         RechargeLogService.GetInstance().SaveAll(ProductTagMapper.ToTagList(data.SdkProductTags));
@@ -115,7 +122,73 @@ internal sealed class SyncManager : ServiceBase
         ChargeRuleService.GetInstance().SaveAll(CouponMapper.ToCouponList(data.SdkPromotionCoupons));
         ItemService2.GetInstance().SaveItems(RechargeRuleMapper.MapRechargeRules(data.SdkRechargeRules));
         StockTakingService2.GetInstance().SaveAll(RechargeRuleMapper.MapRechargeRuleGiftItems(data.SdkRechargeRuleGiftItems));
+        CashBackService.GetInstance().SaveAll(SdkMapper.ToCustomerPassProductList(data.SdkPassProducts));
+        EntryStore.GetInstance().SaveAllEntries(SdkMapper.ToCustomerPassProductList(data.SdkCustomerPassProducts));
+        SqliteStockFlowRepository.GetInstance().SaveAllSucceeded(ShoppingCardMapper.ToBasisList(data.SdkShoppingCardRules));
+        StockFlowDataAccess.GetInstance().Persist(ShoppingCardMapper.ToBasisList(data.SdkShoppingCardBasises));
+        TicketPaymentService.GetInstance().SaveAll(ShoppingCardMapper.ToBasisList(data.SdkShoppingCards));
+        PaymentRepository.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionRules));
+        PromotionService.Instance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionComboGroups));
+        ShoppingCardService.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionCombos));
+        ItemService.Instance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionProductDiscounts));
+        RecordRepository.GetInstance().Save(PromotionConverter.ConvertComboGroups(data.SdkPromotionSecondProductHalfPriceGroups));
+        StockFlowService2.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionSecondProductHalfPrices));
+        StockTakingRepository.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionOptionPackages));
+        RecordService2.GetInstance().SaveRecords(PromotionConverter.ConvertComboGroups(data.SdkPromotionProductRedemptionGroups));
+        RuleService.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionProductRedemptionNews));
+        TicketRepository.GetInstance().SaveAll(PromotionConverter.ConvertComboGroups(data.SdkPromotionProductSelectionRules));
+        ItemRepository2.GetInstance().Save(PromotionConverter.ConvertComboGroups(data.SdkPromotionProductSelectionRuleItems));
+        CouponService.GetInstance().SaveAll(IncomeExpensesMapper.MapIncomeExpenseList(data.SdkIncomeExpensesTypes));
+        RecordStore4.GetInstance().SaveList(CurrencyRateMapper.ConvertAll(data.SdkCurrencyExchangeRates));
+        CartService.GetInstance().Save(PointRuleMapper.ToPointRule(data.SdkCustomerPointRule));
+        PromotionRuleStore.GetInstance().SaveAll(PointRuleMapper.ToCategoryRules(data.SdkCategoryPointRules));
+        using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
+        {
+            conn.Open();
+            SaveRows(data, conn);
+        }
         StockFlowRepository.GetInstance().SaveStockFlows(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlows));
         LocalStore.GetInstance().SaveEntries(StockFlowMapper.ToSdkStockFlowItems(data.SdkStockFlowItems));
+    }
+
+    /// <summary>
+    /// The lists whose stores are repositories on the given connection: the categories, the pass
+    /// products' promotions and the promotion gifts.
+    /// </summary>
+    internal void SaveRows(SdkFirstSync data, SQLiteConnection conn)
+    {
+        CategoryRepository categories = CategoryRepository.GetInstance();
+        Upsert(SdkModelMapper.ConvertCategories(data.SdkCategories), conn, categories.ExistsById, categories.Update, categories.Insert);
+        PassProductRepository passProducts = PassProductRepository.GetInstance();
+        Upsert(SdkMapper.ToCustomerPassProductList(data.SdkPassProductPromotions), conn, passProducts.Exists, passProducts.Update, passProducts.Insert);
+        PromotionRuleDao gifts = PromotionRuleDao.GetInstance();
+        Upsert(PromotionConverter.ConvertComboGroups(data.SdkPromotionGifts), conn, gifts.Exists, gifts.Update, gifts.Insert);
+    }
+
+    /// <summary>
+    /// As the stores' SaveAll: a row whose id is stored is updated, another inserted; a failing row
+    /// is logged and the others are still saved.
+    /// </summary>
+    private void Upsert<T>(List<T> rows, SQLiteConnection conn, Func<long, SQLiteConnection, bool> exists,
+        Action<T, SQLiteConnection> update, Action<T, SQLiteConnection> insert) where T : EntityBase
+    {
+        foreach (T row in rows)
+        {
+            try
+            {
+                if (exists(row.Id, conn))
+                {
+                    update(row, conn);
+                }
+                else
+                {
+                    insert(row, conn);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+            }
+        }
     }
 }
