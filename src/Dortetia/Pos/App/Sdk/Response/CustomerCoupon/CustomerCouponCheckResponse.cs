@@ -7,9 +7,10 @@ namespace Dortetia.Pos.App.Sdk.Response.CustomerCoupon
     internal sealed class CustomerCouponCheckResponse : ApiResponse
     {
         /// <summary>
-        /// Kept in a private field behind Get/Set methods, not a property. It reads 0 until
-        /// SetCouponId runs.
+        /// Kept in a private field behind Get/Set methods, not a property; filled from the reply's
+        /// couponId.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty("couponId")]
         private long couponId;
 
         public CustomerCouponCheckResponse()
