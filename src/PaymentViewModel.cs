@@ -667,7 +667,8 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 			{
 				// A balance below the total is used in full, and the remainder goes to the last
 				// existing row. Example: total 100, balance 40 gives 40 on code 2 and 60 on the
-				// other row. With no other row, code 1 is added to take the 60.
+				// other row. With no other row, code 1 is added to take the 60; the ticket's SaleType
+				// is then code 2, so that adding keeps this row.
 				payMethod2.Amount = Ticket.Customer.Money;
 				foreach (TicketPayment ticketPayment2 in Ticket.TicketPayments)
 				{
@@ -681,6 +682,7 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 				else
 				{
 					ticketPayments.Add(payMethod2);
+					Ticket.SaleType = handpayType.Code;
 					AddPayment(1);
 				}
 			}
