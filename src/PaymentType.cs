@@ -107,6 +107,15 @@ internal sealed class PaymentType : EntityBase
     }
 
     /// <summary>
+    /// 是否線上支付：收銀時經支付服務扣款的方案（TicketPaymentViewModel.Confirm 送出代號非現金者），
+    /// 撤單時亦經支付服務退款
+    /// </summary>
+    public bool IsOnline
+    {
+        get { return Code != CODE_CASH; }
+    }
+
+    /// <summary>
     /// 是否為系統預設
     /// </summary>
     public bool IsSystem

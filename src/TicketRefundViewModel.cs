@@ -546,8 +546,8 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
   /// </summary>
   private void Refund()
   {
-    // The refund of a sale ticket is its reversal: the payment goes back through the payment
-    // service and the ticket is saved as reversed.
+    // The refund of a sale ticket is its reversal: an online payment goes back through the
+    // payment service and the ticket is saved as reversed.
     this.ReverseTicket();
   }
 
@@ -601,15 +601,14 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
     {
       String express = String.Empty;
 
-      // A refund call is made only when some payment is above zero; an all-zero ticket is marked
-      // reversed without contacting the payment service.
-      if (ticket.TicketPayments.Count(t => t.Amount > 0) > 0)
+      // A refund call is made only when an online payment is above zero; a cash or all-zero ticket
+      // is marked reversed without contacting the payment service.
+      if (ticket.TicketPayments.Count(t => t.PayMethod.IsOnline && t.Amount > 0) > 0)
       {
         SdkPayLog payLog = null;
-        // Only the first payment of a front-desk method is refunded, as a negative amount, e.g.
-        // 1500 becomes -1500. CanReverse allows exactly one payment, so this is the ticket's whole
-        // payment.
-        var xPoint = ticket.TicketPayments.FirstOrDefault(t => t.PayMethod.ShowInClient);
+        // Only the first online payment is refunded, as a negative amount, e.g. 1500 becomes
+        // -1500. CanReverse allows exactly one payment, so this is the ticket's whole payment.
+        var xPoint = ticket.TicketPayments.FirstOrDefault(t => t.PayMethod.IsOnline);
         payLog = new SdkPayLog()
         {
           Enable = 1,
@@ -824,9 +823,9 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
   /// </summary>
   private Boolean CanRefund()
   {
-    // Only sale tickets that are not yet reversed and have exactly one payment qualify.
-    return this.Ticket != null && !this.Ticket.IsReversed
-          && !this.Ticket.IsRefund && this.Ticket.TicketPayments.Count == 1;
+    // The refund runs the reversal, so only sale tickets that may be reversed qualify (a locked
+    // ticket needs right 103).
+    return this.CanReverse() && !this.Ticket.IsRefund;
   }
 
   /// <summary>
