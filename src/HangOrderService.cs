@@ -63,11 +63,15 @@ internal sealed class HangOrderService : ServiceBase
     }
 
     /// <summary>
-    /// 新增或更新挂单，其明细整体替换
+    /// 新增或更新挂单，其明细整体替换；追加或合台带来的明细也存在本挂单下
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public void Save(HangOrder order)
     {
+        foreach (App.Customers.HangOrderItem item in order.HangOrderItems)
+        {
+            item.HangOrderUid = order.Uid;
+        }
         Execute(connection =>
         {
             if (orderStore.Exists(order.Uid, connection))
