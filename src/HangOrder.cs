@@ -56,10 +56,10 @@ internal sealed class HangOrder : EntityBase
         set { TableIds = string.IsNullOrWhiteSpace(value) ? new List<long>() : value.Split(',').Select(long.Parse).ToList(); }
     }
 
-    public string TableIdStrings
-    {
-        get { return Tables; }
-    }
+    /// <summary>
+    /// 餐桌uid，以逗号分隔：读取挂单时按餐桌id查得，挂单界面按此与餐桌的 Uid 比较
+    /// </summary>
+    public string TableIdStrings { get; set; }
 
     public int PeopleNum { get; set; }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.SQLite;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 /// <summary>
@@ -12,11 +13,13 @@ internal sealed class HangOrderService : ServiceBase
     private static HangOrderService instance;
     private SettlementStore2 orderStore;
     private HangOrderLineStore lineStore;
+    private TableRepository2 tableStore;
 
     private HangOrderService()
     {
         orderStore = SettlementStore2.GetInstance();
         lineStore = HangOrderLineStore.GetInstance();
+        tableStore = TableRepository2.Instance();
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -30,7 +33,7 @@ internal sealed class HangOrderService : ServiceBase
     }
 
     /// <summary>
-    /// 全部挂单，各带其明细
+    /// 全部挂单，各带其明细及其餐桌的 uid（挂单只保存餐桌 id）
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<HangOrder> GetAll()
@@ -42,6 +45,7 @@ internal sealed class HangOrderService : ServiceBase
             foreach (HangOrder order in orders)
             {
                 order.HangOrderItems = new ObservableCollection<App.Customers.HangOrderItem>(lineStore.GetByHangOrderUid(order.Uid, connection));
+                order.TableIdStrings = string.Join(",", order.TableIds.Select(id => tableStore.GetById(id, connection)).Where(t => t != null).Select(t => t.Uid));
             }
             return orders;
         }
