@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using Dortetia.Pos.App.Sdk.Vo;
 using Dortetia.Pos.App.Sdk.Response.CashierDailySummaryLog;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using log4net;
 using System.Reflection;
 using MahApps.Metro.Controls.Dialogs;

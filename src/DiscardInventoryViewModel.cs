@@ -46,12 +46,12 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		categoryService = CategoryService.GetInstance();
 		productService = ProductService2.GetInstance();
 		discardInventoryService = DiscardInventoryService.GetInstance();
-		ScanBarcodeCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteScanBarcode, false);
-		CloseCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteClose, false);
-		ClearCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteClear, CanClear, false);
-		DeleteItemCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteDeleteItem, CanDeleteItem, false);
-		NextCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteNext, CanNext, false);
-		HelpCommand = new GalaSoft.MvvmLight.Command.RelayCommand(ExecuteHelp, false);
+		ScanBarcodeCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteScanBarcode, false);
+		CloseCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteClose, false);
+		ClearCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteClear, CanClear, false);
+		DeleteItemCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteDeleteItem, CanDeleteItem, false);
+		NextCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteNext, CanNext, false);
+		HelpCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(ExecuteHelp, false);
 		// Staff without loss-reporting rights get a warning and the screen closes at once, so the
 		// record is never loaded or created.
 		if (HasDisableReportedLossAuth)
@@ -618,17 +618,17 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		}
 	}
 
-	public GalaSoft.MvvmLight.Command.RelayCommand ScanBarcodeCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand ScanBarcodeCommand { get; private set; }
 
-	public GalaSoft.MvvmLight.Command.RelayCommand CloseCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand CloseCommand { get; private set; }
 
-	public GalaSoft.MvvmLight.Command.RelayCommand ClearCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand ClearCommand { get; private set; }
 
-	public GalaSoft.MvvmLight.Command.RelayCommand DeleteItemCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand DeleteItemCommand { get; private set; }
 
-	public GalaSoft.MvvmLight.Command.RelayCommand NextCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand NextCommand { get; private set; }
 
-	public GalaSoft.MvvmLight.Command.RelayCommand HelpCommand { get; private set; }
+	public GalaSoft.MvvmLight.CommandWpf.RelayCommand HelpCommand { get; private set; }
 
 	/// <summary>
 	/// Each token joins this class's full name with a suffix, so the dialogs of this view get

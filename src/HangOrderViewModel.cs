@@ -6,7 +6,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using App.Customers;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using MahApps.Metro.Controls.Dialogs;
 

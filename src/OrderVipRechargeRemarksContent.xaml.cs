@@ -1,5 +1,5 @@
 using MahApps.Metro.Controls.Dialogs;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 
 #region ProductRequestConfirmViewModel
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System.Windows.Input;
 using MahApps.Metro.Controls.Dialogs;
 using GalaSoft.MvvmLight.Messaging;

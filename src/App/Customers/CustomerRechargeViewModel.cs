@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Data.SQLite;
 using System.Linq;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using MahApps.Metro.Controls.Dialogs;
 using ToastNotifications.Messages;
 using Dortetia.Pos.App.Sdk.Response.RechargeLog;

@@ -1,7 +1,7 @@
 using Localizer = StringTable;
 namespace App.Customers
 {
-    using GalaSoft.MvvmLight.Command;
+    using GalaSoft.MvvmLight.CommandWpf;
     using GalaSoft.MvvmLight.Messaging;
     using MahApps.Metro.Controls.Dialogs;
     using System;
