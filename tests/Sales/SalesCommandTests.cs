@@ -1,5 +1,9 @@
+using System;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Xml.Linq;
 using App.Customers;
 using Xunit;
 
@@ -33,5 +37,33 @@ public class SalesCommandTests
 
         FileNotFoundException wpf = Assert.Throws<FileNotFoundException>(() => sales.EditItemCommand.CanExecuteChanged += (s, e) => { });
         Assert.StartsWith("PresentationCore,", wpf.FileName);
+    }
+
+    /// <summary>
+    /// The member button and Enter in the customer box pass SelectCustomerCommand the
+    /// CommandParameter their XAML writes: an attribute reaches the command as its text (the
+    /// property's type is object), an element inside &lt;X.CommandParameter&gt; as that type's value.
+    /// </summary>
+    [Theory]
+    [InlineData("FrontendView.xaml")]
+    [InlineData("FrontendTableView.xaml")]
+    [InlineData("FrontendReturnView.xaml")]
+    public void TheCustomerCommandAcceptsTheParametersOfTheSalesScreens(string view)
+    {
+        SalesViewModel sales = Sales();
+        XDocument xaml = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Frontends", view));
+        XElement[] senders = xaml.Descendants().Where(o => (string)o.Attribute("Command") == "{Binding SelectCustomerCommand}").ToArray();
+        Assert.Equal(2, senders.Length);
+        foreach (XElement sender in senders)
+        {
+            object parameter = sender.Attribute("CommandParameter")?.Value;
+            XElement value = sender.Element(sender.Name + ".CommandParameter")?.Elements().Single();
+            if (value != null)
+            {
+                string clrNamespace = value.Name.NamespaceName.Split(';')[0].Substring("clr-namespace:".Length);
+                parameter = TypeDescriptor.GetConverter(Type.GetType(clrNamespace + "." + value.Name.LocalName)).ConvertFromInvariantString(value.Value);
+            }
+            Assert.True(sales.SelectCustomerCommand.CanExecute(parameter));
+        }
     }
 }
