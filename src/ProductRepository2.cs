@@ -158,6 +158,29 @@ internal sealed class ProductRepository2
     }
 
     /// <summary>
+    /// 条码以输入开头的启用商品
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+    public List<Product2> GetEnabledByBarcodePrefix(string barcode, SQLiteConnection dbConnect)
+    {
+        List<Product2> productList = new List<Product2>();
+        StringBuilder TSqlBuilder = getProductSelect();
+        TSqlBuilder.Append(" WHERE products.enable=1 AND products.barcode LIKE @barcode");
+        using (SQLiteCommand dbCommand = dbConnect.CreateCommand())
+        {
+            dbCommand.CommandText = TSqlBuilder.ToString();
+            dbCommand.Parameters.Add(new SQLiteParameter("@barcode", barcode + "%"));
+            SQLiteDataReader dataReader = dbCommand.ExecuteReader();
+            while (dataReader.Read())
+            {
+                productList.Add(getProductFromReader(dataReader));
+            }
+            dataReader.Close();
+        }
+        return productList;
+    }
+
+    /// <summary>
     /// 获取商品数量
     /// </summary>
     /// <param name="dbConnect"></param>

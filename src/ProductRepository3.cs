@@ -68,17 +68,12 @@ internal sealed class ProductRepository3 : ServiceBase
     }
 
     /// <summary>
-    /// 条码对应的启用商品列表（没有时为空列表）
+    /// 条码以输入开头的启用商品列表（没有时为空列表），扫码处按条数加入商品或打开商品搜索
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public List<Product2> FindProductEnableByBarcode(string barcode)
     {
-        List<Product2> products = new List<Product2>();
-        Product2 product = FindEnableProductByBarcode(barcode);
-        if (product != null)
-        {
-            products.Add(product);
-        }
-        return products;
+        return Read(conn => repository.GetEnabledByBarcodePrefix(barcode, conn));
     }
 
     public List<Product2> jyf(string barcode) { return FindProductEnableByBarcode(barcode); }
@@ -88,7 +83,7 @@ internal sealed class ProductRepository3 : ServiceBase
     public List<Product2> FindBy(string barcode) { return FindProductEnableByBarcode(barcode); }
 
     /// <summary>
-    /// 条码对应的启用商品的条码列表（没有时为空列表）
+    /// 条码以输入开头的启用商品的条码列表（没有时为空列表）
     /// </summary>
     public List<string> FindBarcodes(string barcode)
     {

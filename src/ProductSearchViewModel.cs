@@ -112,11 +112,12 @@ internal sealed partial class ProductSearchViewModel : SettingsViewModelBase
     }
 
     /// <summary>
-    /// 按名称关键字查启用商品，结果在界面线程放入列表
+    /// 按名称关键字或条码开头查启用商品，结果在界面线程放入列表
     /// </summary>
     private void LoadProducts(String keyword)
     {
         List<Product2> products = _productRepository.fda(EntityBase.ID_NONE, keyword);
+        products.AddRange(_productRepository.FindProductEnableByBarcode(keyword).FindAll(p => !products.Exists(o => o.Id == p.Id)));
         DispatcherHelper.CheckBeginInvokeOnUI(() =>
         {
             this.Products.Clear();

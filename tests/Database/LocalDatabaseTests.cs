@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -159,16 +160,7 @@ public sealed class LocalDatabaseTests : TempDatabase
     [Fact]
     public void ProductRepository2_StockListSearchKeepsEnabledProductsOfTheCategoryMatchingTheKeywordHighestIdFirst()
     {
-        ProductRepository2 repository = ProductRepository2.GetInstance();
-        repository.CreateTable(conn);
-        // The category, supplier and unit tables are made from hidden SQL: the test makes the
-        // columns the product query joins.
-        using (SQLiteCommand command = conn.CreateCommand())
-        {
-            command.CommandText = "CREATE TABLE categories (id INTEGER, name TEXT); CREATE TABLE suppliers (id INTEGER, name TEXT);"
-                + " CREATE TABLE units (id INTEGER, name TEXT); INSERT INTO categories VALUES (2, 'Drinks');";
-            command.ExecuteNonQuery();
-        }
+        ProductRepository2 repository = ProductTables();
         repository.Insert(NewProduct(1, "Soy milk", 2, 1), conn);
         repository.Insert(NewProduct(2, "Milk tea", 3, 1), conn);
         repository.Insert(NewProduct(3, "Milk powder", 2, 0), conn);
@@ -181,6 +173,35 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.Equal(new long[] { 2, 1 }, milk.ConvertAll(p => p.Id));
         Assert.Equal(new long[] { 4, 1 }, drinks.ConvertAll(p => p.Id));
         Assert.Equal("Drinks", drinks[0].Category.Name);
+    }
+
+    [Fact]
+    public void ProductRepository2_APartOfABarcodeFindsTheEnabledProductsWhoseBarcodeStartsWithIt()
+    {
+        ProductRepository2 repository = ProductTables();
+        repository.Insert(NewProduct(11, "Soy milk", 2, 1), conn);
+        repository.Insert(NewProduct(12, "Milk tea", 2, 1), conn);
+        repository.Insert(NewProduct(13, "Milk powder", 2, 0), conn);
+        repository.Insert(NewProduct(2, "Bread", 2, 1), conn);
+
+        // Barcodes 69011, 69012, 69013 (disabled) and 6902: the sales screen's several-matches
+        // branch opens the search with the first two.
+        Assert.Equal(new long[] { 11, 12 }, repository.GetEnabledByBarcodePrefix("6901", conn).ConvertAll(p => p.Id).OrderBy(id => id));
+    }
+
+    private ProductRepository2 ProductTables()
+    {
+        ProductRepository2 repository = ProductRepository2.GetInstance();
+        repository.CreateTable(conn);
+        // The category, supplier and unit tables are made from hidden SQL: the test makes the
+        // columns the product query joins.
+        using (SQLiteCommand command = conn.CreateCommand())
+        {
+            command.CommandText = "CREATE TABLE categories (id INTEGER, name TEXT); CREATE TABLE suppliers (id INTEGER, name TEXT);"
+                + " CREATE TABLE units (id INTEGER, name TEXT); INSERT INTO categories VALUES (2, 'Drinks');";
+            command.ExecuteNonQuery();
+        }
+        return repository;
     }
 
     private static Product2 NewProduct(long id, string name, long categoryId, int enable)
