@@ -143,7 +143,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     /// Static, so every SalesViewModel, including a refund window opened from this one, shares one
     /// pipeline. The static RecalculateCart helpers rely on it.
     /// </summary>
-    private static OrderPipeline orderPipeline;
+    private static OrderPipeline orderPipeline = OrderPipeline.GetInstance();
 
     private string balanceButtonText;
 
@@ -2971,12 +2971,12 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     #region CalculateWholeDiscount
 
     /// <summary>
-    /// Rebuilds the lines from the promotion result. Every quantity is zeroed, each draft that
-    /// matches a product writes back that line's quantity and amounts, so does each item no
+    /// Rebuilds the lines from the promotion result. Every quantity is zeroed, each draft writes
+    /// its quantity and amounts back to the line it was built from, so does each item no
     /// promotion took, and any line neither touched is removed. A DataAccessException is
     /// swallowed, which leaves the quantities as they were at that point.
     /// </summary>
-    private static void CalculateWholeDiscount(Cart cart)
+    internal static void CalculateWholeDiscount(Cart cart)
     {
         if (cart.CartItems.ToList().Count <= 0)
         {
@@ -2992,8 +2992,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             for (int i = cart.CartItems.Count - 1; i >= 0; i--)
             {
                 cart.CartItems[i].UpdateByLib = false;
-                // From here on the draft supplies the quantity: ApplyPromotion sets it to 0 plus
-                // the draft's value.
+                // From here on the drafts supply the quantity: ApplyPromotion adds each draft's
+                // value to 0.
                 cart.CartItems[i].Quantity = decimal.Zero;
             }
 
@@ -3026,6 +3026,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     {
         CouponOrderBuilder order = new CouponOrderBuilder();
         order.orderId = AppSession.GetInstance().UserId;
+        // The sale's time, which the rules' date and time windows are matched against.
+        order.createdAt = DateTime.Now;
 
         CustomerInfo customerInfo;
         if (cart.Customer != null && cart.Customer.Id > EntityBase.ID_NONE)
@@ -3091,9 +3093,9 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     #region AddUniquePricedItem
 
     /// <summary>
-    /// Combines lines of the same product at the same list price into one item by adding their
-    /// weights. For example, lines of 2 and 3 at 5.00 become one item of 5. Items whose Id is
-    /// ID_NONE are never combined.
+    /// Combines lines of the same product at the same list price and discount into one item by
+    /// adding their weights. For example, lines of 2 and 3 at 5.00 become one item of 5. Items
+    /// whose Id is ID_NONE are never combined.
     /// </summary>
     private static void AddUniquePricedItem(List<PricedItem> libItems, PricedItem inputItem)
     {
@@ -3102,7 +3104,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         {
             foreach (PricedItem libItem in libItems)
             {
-                if (libItem.Id == inputItem.Id && libItem.BasePrice == inputItem.BasePrice)
+                if (libItem.Id == inputItem.Id && libItem.BasePrice == inputItem.BasePrice && libItem.MaxPrice == inputItem.MaxPrice)
                 {
                     libItem.Weight = libItem.Weight + inputItem.Weight;
 
@@ -3173,43 +3175,45 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     private static bool ApplyPromotion(Cart cart, OrderDraft draft)
     {
         bool applied = false;
-        // Matches the first cart line whose product id equals the draft's value; a value of
-        // ID_NONE matches nothing. Since lines are matched by product, a second line of the same
-        // product is never updated and is removed afterward.
-        CartLineViewModel cartItem = cart.CartItems.FirstOrDefault(o => EntityBase.ID_NONE != draft.GetCustomerId() && o.Product.Id == draft.GetCustomerId());
+        // The draft's item was built from a line, or from the lines AddUniquePricedItem combined:
+        // the first line not yet taken with its product, list price and discount gets the draft.
+        // A further draft of that product (a second-item rule's half-price unit) adds to the line
+        // an earlier draft took.
+        PricedItem line = draft.items[0];
+        CartLineViewModel cartItem = cart.CartItems.FirstOrDefault(o => !o.UpdateByLib && o.Product.Id == line.Id && o.OriginalPrice == line.BasePrice && o.Discount == line.MaxPrice)
+            ?? cart.CartItems.FirstOrDefault(o => o.UpdateByLib && o.Product.Id == line.Id && o.OriginalPrice == line.BasePrice);
 
-        if (cartItem != null && !cartItem.UpdateByLib)
+        if (cartItem != null)
         {
-            decimal currentDiscount = cartItem.Discount;
-            decimal discountPercent = draft.discountPercent.Value;
-            // A draft applies when it reduces quantity, when the line has no discount of its own
-            // (a promotion's price), or when it keeps the line's own discount (DiscountAllocator
-            // hands a discounted line back at its discount). Otherwise the line is dropped.
-            if (draft.GetPaymentMethods().Contains(DiscountType.ReduceQuantity) || currentDiscount == 100m || currentDiscount == discountPercent)
+            decimal originalPrice = draft.GetDiscount();
+            decimal quantity = cartItem.Quantity + draft.taxRate.Value;
+            decimal discount = draft.discountPercent.Value;
+            // For example, a draft price of 4.00 and a resulting quantity of 3 give a
+            // SubOriginalAmount of 12.00, while SubAmount comes from the draft's own total.
+            decimal subOriginalAmount = originalPrice * quantity;
+            decimal subAmount = draft.CalculateTotal();
+            if (cartItem.UpdateByLib)
             {
-                decimal originalPrice = draft.GetDiscount();
-                decimal quantity = cartItem.Quantity + draft.taxRate.Value;
-                decimal discount = draft.discountPercent.Value;
-                // For example, a draft price of 4.00 and a resulting quantity of 3 give a
-                // SubOriginalAmount of 12.00, while SubAmount comes from the draft's own total.
-                decimal subOriginalAmount = originalPrice * quantity;
-                decimal subAmount = draft.CalculateTotal();
-
-                cartItem.OriginalPrice = originalPrice;
-                cartItem.Discount = discount;
-                cartItem.Price = cartItem.OriginalPrice * cartItem.Discount / 100;
-                cartItem.Quantity = quantity;
-                cartItem.SubOriginalAmount = subOriginalAmount;
-                cartItem.SubAmount = subAmount;
-
-                cartItem.PromotionRule = draft.GetReferenceId().HasValue ? new PromotionCampaign(draft.GetReferenceId().Value) : new PromotionCampaign(EntityBase.ID_NONE);
-
-                // Marks the line as kept for the removal pass in CalculateWholeDiscount, and stops
-                // a later draft from updating it again.
-                cartItem.UpdateByLib = true;
-
-                applied = true;
+                // The line shows its drafts' discount together: one unit at 50 and one at 100
+                // give 75.
+                discount = (cartItem.Discount * cartItem.Quantity + discount * draft.taxRate.Value) / quantity;
+                subAmount += cartItem.SubAmount;
             }
+
+            cartItem.OriginalPrice = originalPrice;
+            cartItem.Discount = discount;
+            cartItem.Price = cartItem.OriginalPrice * cartItem.Discount / 100;
+            cartItem.Quantity = quantity;
+            cartItem.SubOriginalAmount = subOriginalAmount;
+            cartItem.SubAmount = subAmount;
+
+            // A draft without a promotion keeps the one an earlier draft gave the line.
+            cartItem.PromotionRule = draft.GetReferenceId().HasValue ? new PromotionCampaign(draft.GetReferenceId().Value) : cartItem.UpdateByLib ? cartItem.PromotionRule : new PromotionCampaign(EntityBase.ID_NONE);
+
+            // Marks the line as kept for the removal pass in CalculateWholeDiscount.
+            cartItem.UpdateByLib = true;
+
+            applied = true;
         }
         return applied;
     }

@@ -4,6 +4,9 @@ using Xunit;
 /// <summary>
 /// The price of a cart under each kind of rule, through OrderPipeline.Process.
 /// </summary>
+// The pipeline has one calculator for the process: the classes that publish their rules to it run
+// in one collection, one after the other.
+[Collection("OrderPipeline")]
 public class OrderPipelineTests
 {
     private static PromotionContext Run(RuleSource rules, CouponOrderBuilder order)

@@ -15,6 +15,7 @@ internal sealed class RuleSource : ICalculator
     public List<LazyItemCatalog> Gifts = new List<LazyItemCatalog>();
     public List<TicketSummary> CashBacks = new List<TicketSummary>();
     public List<Bill> Bills = new List<Bill>();
+    public List<ListItem> Plans = new List<ListItem>();
 
     public string Describe(object obj) { return null; }
     public List<RecordStamp> LoadServiceItems(long orderId) { return new List<RecordStamp>(); }
@@ -32,5 +33,5 @@ internal sealed class RuleSource : ICalculator
     public List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId) { return new List<ExportBundle>(); }
     public PriceSnapshot GetPriceSnapshot(long orderId, long id) { return null; }
     public PaymentInfo GetWeekdayRule(long orderId) { return null; }
-    public List<ListItem> GetPromotionPlans(long orderId) { return new List<ListItem>(); }
+    public List<ListItem> GetPromotionPlans(long orderId) { return Plans; }
 }

@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using App.Customers;
+using Xunit;
+
+/// <summary>
+/// The sales screen's cart through the pipeline and back, SalesViewModel.CalculateWholeDiscount.
+/// CalculateCartItem and the totals round through a hidden number format, so the lines start as
+/// CalculateCartItem leaves them and the total is the sum of their amounts.
+/// </summary>
+[Collection("OrderPipeline")]
+public sealed class SalesCartTests
+{
+    private static CartLineViewModel Line(long productId, decimal price, decimal quantity, decimal discount = 100m)
+    {
+        return new CartLineViewModel() { Uid = Guid.NewGuid().ToString(), Product = new Product2(productId), OriginalPrice = price, Price = price * discount / 100m, Discount = discount, Quantity = quantity };
+    }
+
+    private static Cart Cart(Customer2 customer, decimal wholeDiscount, params CartLineViewModel[] lines)
+    {
+        Cart cart = new Cart() { Customer = customer, WholeDiscount = wholeDiscount };
+        lines.ToList().ForEach(cart.CartItems.Add);
+        return cart;
+    }
+
+    private static decimal Total(RuleSource rules, Cart cart)
+    {
+        StockTakingMessenger.Publish(rules);
+        SalesViewModel.CalculateWholeDiscount(cart);
+        return cart.CartItems.Sum(o => o.SubAmount);
+    }
+
+    private static Customer2 Member()
+    {
+        return new Customer2() { Id = 5, CustomerCategory = new CustomerCategory2() { Id = 3, IsPoint = true } };
+    }
+
+    [Fact]
+    public void EveryDraftLandsOnTheLineItWasBuiltFrom()
+    {
+        // Member at 85 on product 1 (product 2 takes no member price), then 90 on the whole order.
+        Assert.Equal(19.8m, Total(new RuleSource(), Cart(Member(), 90m, Line(1, 10m, 2m, 85m), Line(2, 5m, 1m))));
+
+        RuleSource secondItem = new RuleSource();
+        StockQuery rule = new StockQuery() { ProductId = 7, MaxPrice = 50m, WarehouseId = 70 };
+        rule.Items.Add(new RecordStamp() { Identifier = 1 });
+        secondItem.SecondItems.Add(rule);
+        Cart half = Cart(null, 100m, Line(1, 20m, 2m), Line(2, 5m, 1m));
+        Assert.Equal(35m, Total(secondItem, half));
+        Assert.Equal(7, half.CartItems[0].PromotionRule.Id);
+
+        // The same product at list price and at a manual 80 stays two lines.
+        Cart manual = Cart(null, 100m, Line(1, 10m, 1m), Line(1, 10m, 1m, 80m));
+        Assert.Equal(18m, Total(new RuleSource(), manual));
+        Assert.Equal(2, manual.CartItems.Count);
+
+        // The no-barcode line, product id 0.
+        Assert.Equal(2.5m, Total(new RuleSource(), Cart(null, 100m, Line(0, 5m, 1m, 50m))));
+        Assert.Equal(4.5m, Total(new RuleSource(), Cart(null, 90m, Line(0, 5m, 1m))));
+    }
+
+    [Fact]
+    public void APlanForTheseHoursDoublesThePointsOfASaleMadeNow()
+    {
+        RuleSource rules = new RuleSource();
+        rules.SalesRule = new SalesRecord2() { Quantity = 1, Priority = 1, UnitPrice = 10m };
+        rules.Plans.Add(new ListItem() { fdo = 3, fdp = DateTime.Now.AddHours(-1), fdq = DateTime.Now.AddHours(1), fdr = 2m });
+        Cart cart = Cart(Member(), 100m, Line(1, 25m, 1m));
+        Total(rules, cart);
+        Assert.Equal(6m, cart.CustomerRewardPoint);
+    }
+}
