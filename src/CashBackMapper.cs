@@ -24,6 +24,22 @@ internal sealed class CashBackMapper
     }
 
     /// <summary>
+    /// The rules as the cash-back step reads them: spending RequireAmount on the products of the
+    /// selection rule gives BackAmount back, under the rule's promotion.
+    /// </summary>
+    public static List<TicketSummary> ToTickets(List<ProductRecord> records)
+    {
+        return records.ConvertAll(record => new TicketSummary
+        {
+            orderId = record.PromotionRuleId.Value,
+            storeId = record.PromotionRuleId.Value,
+            ticketId = record.PromotionProductSelectionRuleId.Value,
+            amount = record.RequireAmount.Value,
+            discount = record.BackAmount.Value,
+        });
+    }
+
+    /// <summary>
     /// Field-by-field copy. The source ProductSelectionRuleId goes to
     /// PromotionProductSelectionRuleId.
     /// </summary>

@@ -93,11 +93,11 @@ internal sealed class ReportDataGateway : DataAccessBase, ICalculator
     }
 
     /// <summary>
-    /// The local database keeps no cash-back rules, so none apply.
+    /// The enabled cash-back rules the sync keeps. Their rows carry no dates of their own.
     /// </summary>
     public List<TicketSummary> FindCashBacks(DateTime date, List<long> couponIds, long customerId, long orderId)
     {
-        return null;
+        return CashBackMapper.ToTickets(RecordRepository3.GetInstance().FindAllEnabled());
     }
 
     public List<Bill> QueryRules(DateTime date, List<long> couponIds, long customerId, long orderId)

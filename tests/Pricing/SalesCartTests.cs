@@ -9,7 +9,7 @@ using Xunit;
 /// CalculateCartItem leaves them and the total is the sum of their amounts.
 /// </summary>
 [Collection("OrderPipeline")]
-public sealed class SalesCartTests
+public sealed class SalesCartTests : TempDatabase
 {
     private static CartLineViewModel Line(long productId, decimal price, decimal quantity, decimal discount = 100m)
     {
@@ -68,5 +68,18 @@ public sealed class SalesCartTests
         Cart cart = Cart(Member(), 100m, Line(1, 25m, 1m));
         Total(rules, cart);
         Assert.Equal(6m, cart.CustomerRewardPoint);
+    }
+
+    [Fact]
+    public void AnEnabledCashBackRuleTheSyncKeptTakesItsAmountOff()
+    {
+        CashBackRepository repository = CashBackRepository.GetInstance();
+        repository.CreateTable(conn);
+        repository.Insert(new ProductRecord() { Uid = "a", Id = 1, Enable = 1, PromotionRuleId = 7, PromotionProductSelectionRuleId = 0, RequireAmount = 30m, BackAmount = 5m }, conn);
+        repository.Insert(new ProductRecord() { Uid = "b", Id = 2, Enable = 0, PromotionRuleId = 8, PromotionProductSelectionRuleId = 0, RequireAmount = 10m, BackAmount = 9m }, conn);
+        RuleSource rules = new RuleSource();
+        // What ReportDataGateway.FindCashBacks reads through RecordRepository3.FindAllEnabled.
+        rules.CashBacks = CashBackMapper.ToTickets(repository.FindAllByEnable(1, conn));
+        Assert.Equal(30m, Math.Round(Total(rules, Cart(null, 100m, Line(1, 20m, 1m), Line(2, 15m, 1m))), 2));
     }
 }
