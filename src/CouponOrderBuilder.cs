@@ -31,6 +31,18 @@ internal sealed class CouponOrderBuilder {
     public long orderId;
     public int PriceMode;
 
+    /// <summary>
+    /// The names CouponSelector reads: the member, the store, the time the coupons are asked for
+    /// (the sale's), and what the order saved, its lines' list amount less the pipeline's total.
+    /// </summary>
+    public CustomerInfo Member { get { return customerInfo; } }
+    public long StoreSubjectId { get { return orderId; } }
+    public DateTime BirthdayDate { get { return createdAt; } }
+
+    public decimal GetSavedDiscountPrice() {
+        return LineItemHelper.GetTotalWithTax(chargeInfo.Items) - discountInfo.GetTotalAmount();
+    }
+
     public CouponOrderBuilder AddCoupon(long couponId, string code) {
         CouponCodeInfo coupon = new CouponCodeInfo();
         coupon.Code = code;

@@ -47,6 +47,14 @@ internal sealed partial class CouponSelector
     }
 
     /// <summary>
+    /// The coupon that asks the most spent comes first; those that ask nothing come last.
+    /// </summary>
+    private static int Sort(CouponDefinition item1, CouponDefinition item2)
+    {
+        return CalculateAmountDeduction(item1).CompareTo(CalculateAmountDeduction(item2));
+    }
+
+    /// <summary>
     /// Sets context.PromotionCoupon only when the order got no discount and a printable coupon
     /// exists; otherwise the context is left unchanged.
     /// </summary>

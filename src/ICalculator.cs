@@ -68,6 +68,11 @@ internal interface ICalculator
     /// </summary>
     List<Bill> QueryRules(DateTime date, List<long> couponIds, long customerId, long orderId);
 
+    /// <summary>
+    /// 可打印赠送的优惠券
+    /// </summary>
+    List<CouponDefinition> FindCoupons(long orderId, long? configId, long customerId, DateTime date);
+
     List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId);
 
     PriceSnapshot GetPriceSnapshot(long orderId, long id);

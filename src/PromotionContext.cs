@@ -57,6 +57,7 @@ internal sealed class PromotionContext
     public PromotionContext(CouponOrderBuilder order)
     {
         this.order = order;
+        order.discountInfo = this;
         // The lines are copied, so the steps never change the order's own items.
         items = order.chargeInfo == null || order.chargeInfo.Items == null ? new List<PricedItem>() : LineItemHelper.CloneLines(order.chargeInfo.Items);
     }
@@ -64,6 +65,22 @@ internal sealed class PromotionContext
     public CouponOrderBuilder GetCouponOrder()
     {
         return order;
+    }
+
+    /// <summary>
+    /// CouponSelector 读取的当前订单
+    /// </summary>
+    public CouponOrderBuilder GetCurrent()
+    {
+        return order;
+    }
+
+    /// <summary>
+    /// 优惠券配置：门店不保存品牌，null 查全部可用优惠券
+    /// </summary>
+    public long? GetEnableBrandId()
+    {
+        return null;
     }
 
     /// <summary>

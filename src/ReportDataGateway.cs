@@ -105,6 +105,14 @@ internal sealed class ReportDataGateway : DataAccessBase, ICalculator
         return new OrderRepository3().FindBills(customerId, date, couponIds);
     }
 
+    /// <summary>
+    /// The order's amount is not handed over, so the coupons are asked for with none required.
+    /// </summary>
+    public List<CouponDefinition> FindCoupons(long orderId, long? configId, long customerId, DateTime date)
+    {
+        return new CouponRepository().FindCoupons(configId, date, decimal.Zero);
+    }
+
     public List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId)
     {
         return new PassProductQuery().FindPassProductsByIds(ids);

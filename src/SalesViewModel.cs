@@ -3126,11 +3126,13 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
     /// <summary>
     /// Copies the engine's coupon and point results to the cart, then applies each product draft in
-    /// turn.
+    /// turn. The coupon is the printable one CouponSelector picks for an order without discount.
     /// </summary>
     private static void ApplyPromotions(Cart cart, CouponOrderBuilder order)
     {
         PromotionContext purchaseResult = orderPipeline.Process(order);
+
+        new CouponSelector(purchaseResult).SelectPrintableCoupon();
 
         cart.Coupon = purchaseResult.GetCoupon();
 

@@ -16,6 +16,7 @@ internal sealed class RuleSource : ICalculator
     public List<TicketSummary> CashBacks = new List<TicketSummary>();
     public List<Bill> Bills = new List<Bill>();
     public List<ListItem> Plans = new List<ListItem>();
+    public List<CouponDefinition> Coupons = new List<CouponDefinition>();
 
     public string Describe(object obj) { return null; }
     public List<RecordStamp> LoadServiceItems(long orderId) { return new List<RecordStamp>(); }
@@ -30,6 +31,7 @@ internal sealed class RuleSource : ICalculator
     public List<LazyItemCatalog> FindGiftRules(DateTime date, List<long> couponIds, long customerId, long orderId) { return Gifts; }
     public List<TicketSummary> FindCashBacks(DateTime date, List<long> couponIds, long customerId, long orderId) { return CashBacks; }
     public List<Bill> QueryRules(DateTime date, List<long> couponIds, long customerId, long orderId) { return Bills; }
+    public List<CouponDefinition> FindCoupons(long orderId, long? configId, long customerId, DateTime date) { return Coupons; }
     public List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId) { return new List<ExportBundle>(); }
     public PriceSnapshot GetPriceSnapshot(long orderId, long id) { return null; }
     public PaymentInfo GetWeekdayRule(long orderId) { return null; }

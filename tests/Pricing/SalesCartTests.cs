@@ -71,6 +71,22 @@ public sealed class SalesCartTests : TempDatabase
     }
 
     [Fact]
+    public void AnOrderWithoutDiscountGetsThePrintableCoupon()
+    {
+        RuleSource rules = new RuleSource();
+        rules.Coupons.Add(new CouponDefinition() { Id = 3, CodeLength = 6 });
+        rules.Coupons.Add(new CouponDefinition() { Id = 4, CodeLength = 6, Printable = 1 });
+        Cart cart = Cart(null, 100m, Line(1, 10m, 1m));
+        Total(rules, cart);
+        Assert.Equal(4, cart.Coupon.PromotionCouponId);
+        Assert.Matches("^[0-9]{6}$", cart.Coupon.Code);
+
+        cart = Cart(null, 90m, Line(1, 10m, 1m));
+        Total(rules, cart);
+        Assert.Null(cart.Coupon);
+    }
+
+    [Fact]
     public void AnEnabledCashBackRuleTheSyncKeptTakesItsAmountOff()
     {
         CashBackRepository repository = CashBackRepository.GetInstance();
