@@ -93,16 +93,24 @@ internal sealed class ReportDataGateway : DataAccessBase, ICalculator
     }
 
     /// <summary>
-    /// The local database keeps no cash-back rules, so none apply.
+    /// The enabled cash-back rules the sync keeps. Their rows carry no dates of their own.
     /// </summary>
     public List<TicketSummary> FindCashBacks(DateTime date, List<long> couponIds, long customerId, long orderId)
     {
-        return null;
+        return CashBackMapper.ToTickets(RecordRepository3.GetInstance().FindAllEnabled());
     }
 
     public List<Bill> QueryRules(DateTime date, List<long> couponIds, long customerId, long orderId)
     {
         return new OrderRepository3().FindBills(customerId, date, couponIds);
+    }
+
+    /// <summary>
+    /// The order's amount is not handed over, so the coupons are asked for with none required.
+    /// </summary>
+    public List<CouponDefinition> FindCoupons(long orderId, long? configId, long customerId, DateTime date)
+    {
+        return new CouponRepository().FindCoupons(configId, date, decimal.Zero);
     }
 
     public List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId)
