@@ -39,9 +39,9 @@ internal sealed class PriceRateCalculator
         var currencyCode = _pr.GetNote() == null ? string.Empty : _pr.GetNote().ToString();
         if (currencyCode == string.Empty) return decimal.One;
         var result = decimal.One;
-        var currentCurrencyCode = DateTimeHelper.FormatDateTime(_dc.GetCouponOrder().createdAt).Substring(5);
-        // The note and the current date are compared from the 6th character onward. Both strings
-        // must be at least 5 characters long, or Substring throws.
+        var currentCurrencyCode = DateTimeHelper.FormatDateTime(_dc.GetCouponOrder().createdAt).Substring(5, 5);
+        // The note (the member's birthday) and the sale's date are compared by month and day, from
+        // the 6th character onward. The note must be at least 5 characters long, or Substring throws.
         if (currencyCode.Substring(5).Equals(currentCurrencyCode))
         {
             var exchangeRateId = _pr.GetParentId();

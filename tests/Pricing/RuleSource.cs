@@ -17,6 +17,7 @@ internal sealed class RuleSource : ICalculator
     public List<Bill> Bills = new List<Bill>();
     public List<ListItem> Plans = new List<ListItem>();
     public List<CouponDefinition> Coupons = new List<CouponDefinition>();
+    public PriceSnapshot BirthdayRate;
 
     public string Describe(object obj) { return null; }
     public List<RecordStamp> LoadServiceItems(long orderId) { return new List<RecordStamp>(); }
@@ -33,7 +34,7 @@ internal sealed class RuleSource : ICalculator
     public List<Bill> QueryRules(DateTime date, List<long> couponIds, long customerId, long orderId) { return Bills; }
     public List<CouponDefinition> FindCoupons(long orderId, long? configId, long customerId, DateTime date) { return Coupons; }
     public List<ExportBundle> GetPromotionStocks(List<long> ids, long orderId) { return new List<ExportBundle>(); }
-    public PriceSnapshot GetPriceSnapshot(long orderId, long id) { return null; }
+    public PriceSnapshot GetPriceSnapshot(long orderId, long id) { return BirthdayRate; }
     public PaymentInfo GetWeekdayRule(long orderId) { return null; }
     public List<ListItem> GetPromotionPlans(long orderId) { return Plans; }
 }

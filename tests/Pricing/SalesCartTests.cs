@@ -68,6 +68,15 @@ public sealed class SalesCartTests : TempDatabase
         Cart cart = Cart(Member(), 100m, Line(1, 25m, 1m));
         Total(rules, cart);
         Assert.Equal(6m, cart.CustomerRewardPoint);
+
+        // The member's birthday is today: the category's birthday rate triples the points.
+        rules.Plans.Clear();
+        rules.BirthdayRate = new PriceSnapshot() { cost = 3m };
+        Customer2 member = Member();
+        member.Birthday = "1990-" + DateTime.Now.ToString("MM-dd");
+        cart = Cart(member, 100m, Line(1, 25m, 1m));
+        Total(rules, cart);
+        Assert.Equal(9m, cart.CustomerRewardPoint);
     }
 
     [Fact]
