@@ -101,9 +101,12 @@ internal sealed class SyncManager : ServiceBase
         SqliteStore.Instance().SaveAll(CashierRoleMapper.ToEntities(data.SdkCashierRoles));
         CartItemService.GetInstance().SaveBatch(RoleAuthMapper.MapList(data.SdkCashierRoleAuths));
         StoreInfoService.GetInstance().SaveBatch(StorePrinterMapper.MapPrinters(data.SdkStorePrinters));
+        PromotionService2.GetInstance().Save(PayMethodMapper.ToPaymentTypes(data.SdkPayMethods));
         UserService.GetInstance().UpsertAll(CashierMapper.ToOperators(data.SdkCashiers));
         AgentRepository2.GetInstance().SaveAll(GuideConvert.MapGuiders(data.SdkGuiders));
         SdkModelMapper.ConvertProducts(data.SdkProducts).ForEach(ProductRepository3.GetInstance().fdb);
+        TableRecordService.GetInstance().SaveAll(ProductUnitMapper.ToUnits(data.SdkProductUnits));
+        ProductService2.GetInstance().TrySaveProducts(ProductUnitMapper.ToConversions(data.SdkProductUnitExchanges));
         EntityRepository.GetInstance().SaveAll(SupplierMapper.ConvertSuppliers(data.SdkSuppliers));
         RecordStore2.GetInstance().SaveAll(ProductVariantMapper.ToVariantList(data.SdkProductColorOrSizes));
         PromotionRuleService2.GetInstance().SaveAll(ProductCommonConverter.ConvertAll(data.SdkProductCommonAttributes));

@@ -55,4 +55,41 @@ public sealed class FirstSyncSaveTests : TempDatabase
         ProductVariantMapper.ToVariantList(data.SdkProductColorOrSizes).ForEach(s => sizes.InsertEntry(s, conn));
         Assert.Equal("XL", Assert.Single(sizes.FindAll(conn)).Name);
     }
+
+    [Fact]
+    public void FirstSync_PayMethodsAndUnitExchangesReachTheirTables()
+    {
+        SdkFirstSync data = new SdkFirstSync
+        {
+            SdkPayMethods = new List<SdkPayMethod>
+            {
+                new SdkPayMethod(7) { Uid = "m7", CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", Code = 3, Name = "Card", ShowInClient = 1, Surcharge = 0.6m, Reorder = 2 },
+                new SdkPayMethod(1) { Uid = "m1", CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", Code = PaymentType.CODE_CASH, Name = "Cash", ShowInClient = 1, UseForRecharge = 1, Reorder = 1, IsSystem = 1 }
+            },
+            SdkProductUnitExchanges = new List<SdkProductUnitExchange>
+            {
+                new SdkProductUnitExchange(4) { Uid = "x4", ProductId = 9, IsRequest = 1, BaseUnitQuantity = 12m, ProductUnitId = 2, UnitQuantity = 1m, ExchangeQuantity = 12m }
+            }
+        };
+
+        // The checkout's pay method list (PromotionService2.GetAll), through the store's own upsert.
+        PaymentTypeRepository payMethods = PaymentTypeRepository.GetInstance();
+        payMethods.CreateSchema(conn);
+        PayMethodMapper.ToPaymentTypes(data.SdkPayMethods).ForEach(p => payMethods.Insert(p, conn));
+        List<PaymentType> offered = payMethods.GetAll(conn);
+        Assert.Equal(new[] { "Cash", "Card" }, offered.ConvertAll(p => p.Name));
+        Assert.True(offered[0].UseForRecharge && offered[0].IsSystem && !offered[0].IsOnline);
+        Assert.True(offered[1].ShowInClient && !offered[1].UseForRecharge && offered[1].IsOnline);
+        Assert.Equal(0.6m, offered[1].Surcharge);
+
+        // The units stock-in offers for product 9 (ProductService2.LoadProductsWithUnitNames, whose
+        // unit names TagStore reads with hidden SQL).
+        ProductRepository exchanges = ProductRepository.GetInstance();
+        exchanges.CreateTable(conn);
+        ProductUnitMapper.ToConversions(data.SdkProductUnitExchanges).ForEach(x => exchanges.Insert(x, conn));
+        ProductUnitConversion box = Assert.Single(exchanges.LoadByProductId(9, conn));
+        Assert.True(box.IsRequest && !box.IsBase);
+        Assert.Equal(2, box.ProductUnitId);
+        Assert.Equal(12m, box.BaseUnitQuantity);
+    }
 }
