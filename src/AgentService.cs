@@ -203,9 +203,9 @@ internal sealed class AgentService : ServiceBase
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, so the caller cannot tell whether the save
-                // succeeded.
+                // Errors are logged and then wrapped and rethrown to the caller.
                 Logger.Error(ex);
+                throw new DataAccessException(ex.Message, ex);
             }
         }
     }
