@@ -91,6 +91,7 @@ namespace App.Customers
                 Close();
                 return;
             }
+            Successed = false;
         }
 
         string FetchCategories()
@@ -205,7 +206,7 @@ namespace App.Customers
         {
             // Re-checks the permission even though the constructor already closed the dialog
             // without it.
-            return Customer.IsValidated && !HasDisableNewCustomerAuth;
+            return Customer != null && Customer.IsValidated && !HasDisableNewCustomerAuth;
         }
 
         void ExecuteClose()
