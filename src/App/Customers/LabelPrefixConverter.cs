@@ -12,8 +12,9 @@ namespace App.Customers
             String strBilly = values[0].ToString();
 
             // The second value selects the caption only when present, non-null and its text parses
-            // as true; text that is not "true" or "false" throws.
-            if (values.Count() > 1 && values[1] != null && bool.Parse(values[1].ToString()))
+            // as true; text that is not "true" or "false" counts as false.
+            bool blnFlag;
+            if (values.Count() > 1 && values[1] != null && bool.TryParse(values[1].ToString(), out blnFlag) && blnFlag)
             {
                 return "ถอมิสก แตฬลฬ " + strBilly;
             }
