@@ -255,6 +255,11 @@ namespace App.Customers {
 
         private void Close() {
             IsOpen = false;
+
+            PassProducts.CollectionChanged -= OnPassProductsCollectionChanged;
+            foreach (var item in PassProducts) {
+                ((INotifyPropertyChanged)item).PropertyChanged -= OnPassProductPropertyChanged;
+            }
         }
 
         /// <summary>
