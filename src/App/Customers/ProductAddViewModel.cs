@@ -155,7 +155,7 @@ namespace App.Customers
         {
             // Rights are checked again here as well as in the constructor, so the command stays
             // disabled whenever HasEditProductAuth is false.
-            return this.Product.IsValidated && base.HasEditProductAuth;
+            return this.Product != null && this.Product.IsValidated && base.HasEditProductAuth;
         }
 
         private void OnClose()
