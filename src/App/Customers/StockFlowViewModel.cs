@@ -73,7 +73,7 @@ namespace App.Customers
             if (!base.HasFrontendPurchaseAuth)
             {
                 MessageBox.Show("当前进货POS机登录的账号没有进货权限\n如果需要进行进货操作\n请登录1号账号再进行操作", "比比赢POS", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                this.Close();
+                this.IsOpen = false;
             }
             else
             {
@@ -94,10 +94,13 @@ namespace App.Customers
                 // This must run before the handler below is attached: InitStockFlowItem changes
                 // item properties, and those changes should not trigger removal or unit rescaling.
                 this.InitStockFlow();
-                // Only the collection is watched here. Items that were already in the draft get no
-                // PropertyChanged handler, because that handler is attached only when items are
-                // added later.
+                // The collection is watched here, and items that were already in the draft get
+                // the same PropertyChanged handler that items added later receive.
                 this.StockFlow.StockFlowItems.CollectionChanged += new NotifyCollectionChangedEventHandler(this.StockFlowItems_CollectionChanged);
+                foreach (StockFlowItem existingItem in this.StockFlow.StockFlowItems)
+                {
+                    ((INotifyPropertyChanged) existingItem).PropertyChanged += new PropertyChangedEventHandler(this.StockFlowItem_PropertyChanged);
+                }
                 this.SelectedItem = (this.StockFlow.StockFlowItems.Count > 0) ? this.StockFlow.StockFlowItems[0] : null;
             }
         }
