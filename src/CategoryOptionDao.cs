@@ -61,7 +61,7 @@ sealed class CategoryOptionDao
 		// so new columns are never added to an old table.
 		StringBuilder sql = new StringBuilder("CREATE TABLE IF NOT EXISTS `categories` (");
 		sql.Append("`uid` varchar(36) NOT NULL,");
-		sql.Append("`id` bigint(11) NOT NULL AUTO_INCREMENT,");
+		sql.Append("`id` bigint(11) NOT NULL,");
 		sql.Append("`enable` int(1) NOT NULL, ");
 		sql.Append("`created` datetime DEFAULT CURRENT_TIMESTAMP,");
 		sql.Append("`updated` datetime DEFAULT CURRENT_TIMESTAMP,");
