@@ -68,7 +68,7 @@ internal sealed class ComboRepository
         sqlCreateTable.Append(",`promotion_rule_id` BIGINT NULL DEFAULT NULL");
         sqlCreateTable.Append(",`combo_name` VARCHAR(100) NULL DEFAULT NULL");
         // The price is stored as text. getItem reads it back with decimal.Parse, so a stored value
-        // must parse in the current culture.
+        // must parse in the invariant culture.
         sqlCreateTable.Append(",`combo_price` VARCHAR(100) NULL DEFAULT NULL");
         sqlCreateTable.Append(",`show_in_category` INT NULL DEFAULT NULL");
         sqlCreateTable.Append(",`default_image_path` VARCHAR(256) NULL DEFAULT NULL");
@@ -203,7 +203,7 @@ internal sealed class ComboRepository
             UpdatedDate = rdr["updated_date"].ToString(),
             PromotionRuleId = long.Parse(rdr["promotion_rule_id"].ToString()),
             ComboName = rdr["combo_name"].ToString(),
-            ComboPrice = decimal.Parse(rdr["combo_price"].ToString()),
+            ComboPrice = decimal.Parse(rdr["combo_price"].ToString(), System.Globalization.CultureInfo.InvariantCulture),
             ShowInCategory = int.Parse(rdr["show_in_category"].ToString()),
             DefaultImagePath = rdr["default_image_path"].ToString()
         };
