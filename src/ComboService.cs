@@ -67,8 +67,7 @@ internal sealed class ComboService : ServiceBase
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
-            // The connection is opened here. The list and uid lookups below pass it on without
-            // calling Open.
+            // The connection is opened here, as in the other methods below.
             conn.Open();
 
             gift = this._gift.grw(promotionGiftId, conn);
@@ -112,6 +111,8 @@ internal sealed class ComboService : ServiceBase
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
+            conn.Open();
+
             items = this._gift.kfw(conn);
         }
 
@@ -157,6 +158,8 @@ internal sealed class ComboService : ServiceBase
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
+            conn.Open();
+
             isExist = this._gift.kfz(combSkuUid, conn);
         }
         return isExist;
