@@ -100,19 +100,18 @@ sealed class CouponRepository : DataAccessBase
                     var reader = command.ExecuteReader();
                     while (reader.Read())
                     {
-                        // An indexer value of null becomes 0, but a database NULL arrives as
-                        // DBNull, whose text is empty, and int.Parse of that throws. The catch
-                        // below then ends the read and returns only the rows gathered so far.
+                        // An indexer value of null, or a database NULL arriving as DBNull,
+                        // becomes 0.
                         var justInTimeValue = reader[StringTable.Get(-923214505)];
                         // These flags and amounts are parsed from text, so a non-numeric stored
                         // value stops the loop at that row.
-                        int canUseJustInTime = justInTimeValue == null ? 0 : int.Parse(justInTimeValue.ToString());
+                        int canUseJustInTime = justInTimeValue == null || justInTimeValue is DBNull ? 0 : int.Parse(justInTimeValue.ToString());
                         var printingRequireValue = reader[StringTable.Get(-923214461)];
-                        int printingRequireAmount = printingRequireValue == null ? 0 : int.Parse(printingRequireValue.ToString());
+                        int printingRequireAmount = printingRequireValue == null || printingRequireValue is DBNull ? 0 : int.Parse(printingRequireValue.ToString());
                         var requiredAmountValue = reader[StringTable.Get(-923214403)];
-                        decimal amount = requiredAmountValue == null ? 0 : decimal.Parse(requiredAmountValue.ToString());
+                        decimal amount = requiredAmountValue == null || requiredAmountValue is DBNull ? 0 : decimal.Parse(requiredAmountValue.ToString());
                         var printableValue = reader[StringTable.Get(-923214478)];
-                        int printable = printableValue == null ? 0 : int.Parse(printableValue.ToString());
+                        int printable = printableValue == null || printableValue is DBNull ? 0 : int.Parse(printableValue.ToString());
                         coupon = new CouponDefinition
                         {
                             Id = long.Parse(reader[StringTable.Get(-923099226)].ToString()),
