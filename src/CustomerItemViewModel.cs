@@ -150,7 +150,7 @@ internal sealed partial class CustomerItemViewModel : SettingsViewModelBase
 
     /// <summary>
     /// Loads the customer on a worker task, then sets IsDisplaySelect on the awaiting context. On
-    /// failure it shows the message and closes, but the cart comparison below still runs.
+    /// failure it shows the message and closes without running the cart comparison below.
     /// </summary>
     public async Task CheckSelectionAsync()
     {
@@ -164,6 +164,7 @@ internal sealed partial class CustomerItemViewModel : SettingsViewModelBase
         {
             MessageBox.Show(string.Concat(StringTable.Get(-922830875), message), StringTable.Get(-922830950), MessageBoxButton.OK, MessageBoxImage.Hand);
             Close();
+            return;
         }
         // Customer is set by a dispatcher post from LoadCustomer, so it may not yet be set here. A
         // null Customer would throw when the cart holds a customer.
