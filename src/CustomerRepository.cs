@@ -117,7 +117,7 @@ internal sealed class CustomerRepository
         // The base query already left joins JQL_NUMBER, so this second join produces more rows per
         // member. The filter on note and categoryId 0 keeps only rows whose number matches, and
         // Read takes just the first of them.
-        builder.Append(" LEFT JOIN JQL_NUMBER ON JQL_NUMBER.uid = CRM_MEMBER.id ");
+        builder.Append(" LEFT JOIN JQL_NUMBER AS NUMBER_MATCH ON NUMBER_MATCH.uid = CRM_MEMBER.id ");
         builder.Append(" WHERE JQL_NUMBER.note = @number and JQL_NUMBER.categoryId = 0 ");
         using (SQLiteCommand cmd = connection.CreateCommand())
         {
@@ -146,9 +146,9 @@ internal sealed class CustomerRepository
     {
         List<Customer2> list = new List<Customer2>();
         StringBuilder builder = getQueryColumn();
-        // This compares the constant 1 with the parameter, not with the enable column. Passing 1
-        // matches every row whatever its enable value, and any other value matches no row.
-        builder.Append(" WHERE 1 = @enable ");
+        // This compares the enable column with the parameter, so only rows with the given enable
+        // value match.
+        builder.Append(" WHERE CRM_MEMBER.enable = @enable ");
         if (!string.IsNullOrEmpty(keyword))
         {
             builder.Append("AND ( CRM_MEMBER.name like @keyword or CRM_MEMBER.tel like @keyword )");
@@ -182,7 +182,7 @@ internal sealed class CustomerRepository
         SQLiteCommand cmd = null;
         List<Customer2> list = new List<Customer2>();
         StringBuilder builder = getQueryColumn();
-        builder.Append(" WHERE 1 = @enable ");
+        builder.Append(" WHERE CRM_MEMBER.enable = @enable ");
 
         // EndTicks is read as the category filter here. A null or non-positive value leaves out
         // the category clause, so every category is searched. The same test is repeated when
@@ -261,7 +261,7 @@ internal sealed class CustomerRepository
         // The filters below must match those in SearchCustomers so the totals describe the same
         // rows, only without paging.
         StringBuilder stringBuilder = new StringBuilder("SELECT count(*) as count, sum(point) as totalpoint, sum(money) as totalmoney from CRM_MEMBER");
-        stringBuilder.Append(" WHERE 1 = @enable ");
+        stringBuilder.Append(" WHERE CRM_MEMBER.enable = @enable ");
         if (filter.EndTicks().HasValue && filter.EndTicks() > 0L)
             stringBuilder.Append(" AND CRM_MEMBER.customer_category_id = @categoryId ");
         if (!string.IsNullOrEmpty(filter.Keyword))
