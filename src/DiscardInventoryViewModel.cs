@@ -57,7 +57,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		if (HasDisableReportedLossAuth)
 		{
 			MessageBox.Show(StringTable.edr(-922821146), StringTable.edr(-922827548), MessageBoxButton.OK, MessageBoxImage.Exclamation);
-			Close();
+			IsOpen = false;
 		}
 		else
 		{
@@ -71,9 +71,13 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 			// This must run before the handler below is attached, so that reloading units on
 			// existing rows does not trigger any collection handling.
 			InitializeDiscardInventory();
-			// Only this collection event is hooked here; rows already in the record get no
-			// PropertyChanged handler until the collection changes.
+			// The collection event is hooked here, and rows already in the record get their
+			// PropertyChanged handler directly.
 			DiscardInventory.DiscardInventoryItems.CollectionChanged += new NotifyCollectionChangedEventHandler(OnItemsCollectionChanged);
+			foreach (INotifyPropertyChanged existingItem in DiscardInventory.DiscardInventoryItems)
+			{
+				existingItem.PropertyChanged += OnItemPropertyChanged;
+			}
 			SelectedItem = ((DiscardInventory.DiscardInventoryItems.Count <= 0) ? null : DiscardInventory.DiscardInventoryItems[0]);
 		}
 	}
@@ -530,7 +534,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 
 	private bool CanClear()
 	{
-		return DiscardInventory.DiscardInventoryItems.Count > 0;
+		return DiscardInventory?.DiscardInventoryItems.Count > 0;
 	}
 
 	private void ExecuteDeleteItem()
@@ -550,7 +554,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 
 	private bool CanNext()
 	{
-		if (DiscardInventory.DiscardInventoryItems.Count > 0)
+		if (DiscardInventory?.DiscardInventoryItems.Count > 0)
 		{
 			return !HasDisableReportedLossAuth;
 		}
