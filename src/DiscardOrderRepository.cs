@@ -182,8 +182,12 @@ internal sealed class DiscardOrderRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            // Returns whether the uid exists; nothing is deleted here.
+            // Returns whether the uid existed; a matching order header is deleted.
             flag = _discardInventoryDao.Exists(uid, conn);
+            if (flag)
+            {
+                _discardInventoryDao.Delete(uid, conn);
+            }
         }
         return flag;
     }
