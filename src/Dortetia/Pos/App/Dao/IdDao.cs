@@ -64,8 +64,8 @@ namespace Dortetia.Pos.App.Dao
         [MethodImpl(MethodImplOptions.Synchronized)]
         public long? SelectIdForUpdate(string tableName, SQLiteConnection conn)
         {
-            // Lookups use the lower-cased name, but Insert stores the name as given; a mixed-case
-            // name is never found again and its second Insert hits the primary key.
+            // Lookups use the lower-cased name; GenerateId lower-cases the name before Insert and
+            // Update so stored rows are found again.
             tableName = tableName.ToLower();
             long? id = null;
             StringBuilder sb = new StringBuilder(@" Select ID from SELTAVEL_TABLE_INFO where Table_Name = @tableName ");
@@ -111,16 +111,18 @@ namespace Dortetia.Pos.App.Dao
         }
 
         /// <summary>
-        /// Each method locks on this instance, but read and write are separate calls, so two
-        /// threads can read the same ID before either updates it.
+        /// Each method locks on this instance, and GenerateId holds the lock across read and
+        /// write, so two threads cannot read the same ID.
         /// </summary>
         public long GenerateId(string tableName, SQLiteConnection conn)
         {
             return GenerateId(tableName, 1, conn);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public long GenerateId(string tableName, int n, SQLiteConnection conn)
         {
+            tableName = tableName.Trim().ToLower();
             long? id = SelectIdForUpdate(tableName, conn);
             if (id != null)
             {
@@ -131,9 +133,9 @@ namespace Dortetia.Pos.App.Dao
             }
             else
             {
-                // The first ID is always 1, whatever n is.
-                id = 1L;
-                Insert(tableName.Trim(), 1L, conn);
+                // The first block is 1 to n, so n is stored and returned.
+                id = n;
+                Insert(tableName.Trim(), id.Value, conn);
             }
             return id.Value;
         }
