@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Win32;
 
 namespace Dortetia.Pos.App.Util
@@ -155,8 +156,12 @@ namespace Dortetia.Pos.App.Util
                         {
                             foreach (string full in key.OpenSubKey(name).GetValueNames())
                             {
-                                // A value name that is not numeric makes the Version constructor
-                                // throw, which ends the whole listing.
+                                // Only plain numeric value names under a major.minor folder are
+                                // build numbers; other value names are settings and are skipped.
+                                int build;
+                                if (name.Split('.').Length != 2 ||
+                                    !int.TryParse(full, NumberStyles.None, CultureInfo.InvariantCulture, out build))
+                                    continue;
                                 frameworks.Add(new RuntimeFramework(rt, new Version(name.Substring(1) + '.' + full)));
                             }
                         }
