@@ -39,10 +39,13 @@ namespace Dortetia.Pos.App.View.Customers
             {
                 this.PayMethodList.ScrollIntoView(this.PayMethodList.SelectedItem);
                 // The container exists only after ScrollIntoView has generated it; if it is still
-                // null, setting Focusable throws.
+                // null, focusing is skipped.
                 ListBoxItem container = this.PayMethodList.ItemContainerGenerator.ContainerFromIndex(this.PayMethodList.SelectedIndex) as ListBoxItem;
-                container.Focusable = true;
-                container.Focus();
+                if (container != null)
+                {
+                    container.Focusable = true;
+                    container.Focus();
+                }
             }
         }
 
