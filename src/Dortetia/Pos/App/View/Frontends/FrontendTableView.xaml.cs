@@ -86,6 +86,10 @@ namespace Dortetia.Pos.App.View.Frontends
         {
             //初始化收银界面加载执行动作方法
             BarcodeTextBox.Focus();
+            // Registers again after an unload; dropping any existing registration first avoids
+            // duplicate delivery.
+            Messenger.Default.Unregister<NotificationMessage<object>>(this);
+            Messenger.Default.Register<NotificationMessage<object>>(this, FrontendTableView_Recieved);
             // Categories load on Loaded, not in the constructor; Loaded can fire again when the
             // control is re-added to the tree, running it again each time.
             _viewModel.LoadCategories();
@@ -93,9 +97,8 @@ namespace Dortetia.Pos.App.View.Frontends
 
         private void FrontendTableView_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Unloaded drops every NotificationMessage registration for this control, but the
-            // constructor does not register again, so a control that is unloaded and then shown
-            // again stops getting hotkey messages.
+            // Unloaded drops every NotificationMessage registration for this control; Loaded
+            // registers again when the control is shown again.
             Messenger.Default.Unregister<NotificationMessage<object>>(this);
         }
 
