@@ -79,6 +79,8 @@ namespace Dortetia.Pos.App.View.Frontends
         {
             // The barcode box gets focus on load so that scanner input goes straight into it
             // without a click.
+            Messenger.Default.Unregister<NotificationMessage<object>>(this);
+            Messenger.Default.Register<NotificationMessage<object>>(this, OnNotificationMessage);
             this.BarcodeBox.Focus();
         }
 
