@@ -43,8 +43,11 @@ namespace Dortetia.Pos.App.View.HangOrders
             {
                  tableListBox.ScrollIntoView(tableListBox.SelectedItem); 
                 ListBoxItem item = tableListBox.ItemContainerGenerator.ContainerFromIndex(tableListBox.SelectedIndex) as ListBoxItem;
-                item.Focusable = true;
-                item.Focus();
+                if (item != null)
+                {
+                    item.Focusable = true;
+                    item.Focus();
+                }
             }
         }
 
