@@ -196,11 +196,14 @@ namespace Dortetia.Pos.App.View.HangOrders
                 {
                     tableListBox.SelectedItem = this._viewModel.SelectedRestaurantTable;
                     tableListBox.ScrollIntoView(tableListBox.SelectedItem);
-                    // The container is null if the item has not been generated yet, which would
-                    // make the next line throw; ScrollIntoView above is what usually realizes it.
+                    // The container is null if the item has not been generated yet, in which case
+                    // focusing is skipped; ScrollIntoView above is what usually realizes it.
                     ListBoxItem lbi = tableListBox.ItemContainerGenerator.ContainerFromIndex(tableListBox.SelectedIndex) as ListBoxItem;
-                    lbi.Focusable = true;
-                    lbi.Focus();
+                    if (lbi != null)
+                    {
+                        lbi.Focusable = true;
+                        lbi.Focus();
+                    }
                     e.Handled = true;
                     return;
                 }
