@@ -46,13 +46,14 @@ namespace Dortetia.Pos.App.View.StockFlows
         {
             viewModel.OnKeyDown(sender, e);
 
-            // Scrolling only happens when the notice grid has a selection; otherwise the arrow key
-            // keeps its default grid navigation.
+            // The view model moves the selected notice, which itemsGrid shows; scrolling only
+            // happens when it has a selection, otherwise the arrow key keeps its default grid
+            // navigation.
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                if (this.noticeGrid.SelectedItem != null)
+                if (this.itemsGrid.SelectedItem != null)
                 {
-                    this.itemsGrid.ScrollIntoView(this.noticeGrid.SelectedItem);
+                    this.itemsGrid.ScrollIntoView(this.itemsGrid.SelectedItem);
                     e.Handled = true;
                 }
             }
