@@ -91,7 +91,10 @@ namespace Dortetia.Pos.App.View.StockFlows
 
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                this.itemsGrid.ScrollIntoView(this.itemsGrid.SelectedItem);
+                if (this.itemsGrid.SelectedItem != null)
+                {
+                    this.itemsGrid.ScrollIntoView(this.itemsGrid.SelectedItem);
+                }
                 e.Handled = true;
             }
         }
