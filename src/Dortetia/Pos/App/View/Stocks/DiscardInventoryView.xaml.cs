@@ -125,7 +125,10 @@ namespace Dortetia.Pos.App.View.Stocks
             {
                 // Up and Down are marked handled after scrolling so the text box does not also
                 // move its caret.
-                ItemsGrid.ScrollIntoView(ItemsGrid.SelectedItem);
+                if (ItemsGrid.SelectedItem != null)
+                {
+                    ItemsGrid.ScrollIntoView(ItemsGrid.SelectedItem);
+                }
                 e.Handled = true;
             }
         }
