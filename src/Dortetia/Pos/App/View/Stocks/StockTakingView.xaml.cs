@@ -121,7 +121,10 @@ namespace Dortetia.Pos.App.View.Stocks
             {
                 // Arrow keys are marked handled after scrolling so the count box does not consume
                 // them.
-                ItemsGrid.ScrollIntoView(ItemsGrid.SelectedItem);
+                if (ItemsGrid.SelectedItem != null)
+                {
+                    ItemsGrid.ScrollIntoView(ItemsGrid.SelectedItem);
+                }
                 e.Handled = true;
             }
         }
