@@ -47,7 +47,7 @@ internal sealed class EntryCollection
                             }
                         }
                         // Lines that match add their weight to the existing line; the others are
-                        // appended. The draft may merge into more than one matching entry.
+                        // appended. The draft merges into the first matching entry only.
                         if (notExists)
                         {
                             foreach (var newItem in sales.items)
@@ -64,6 +64,7 @@ internal sealed class EntryCollection
                                 item.taxRate += newItem.Weight;
                                 flag = true;
                             }
+                            if (flag) break;
                         }
                     }
 
