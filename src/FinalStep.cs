@@ -16,8 +16,8 @@ sealed class FinalStep : IProcessStep
             discountPercent = discount,
             taxRate = item.Weight
         };
-        // For example, BasePrice 50 with discount 90 gives (5000 - 90) / 100 = 49.10.
-        decimal amount = (item.BasePrice * 100m - discount) / 100m;
+        // For example, BasePrice 50 with discount 90 gives 50 * (100 - 90) / 100 = 5.00.
+        decimal amount = item.BasePrice * (100m - discount) / 100m;
         order.AddPayment(DiscountType.Coupon, discount, amount);
         order.SetDiscount(item.BasePrice);
         PricedItem line = LineItemHelper.CloneLine(item);
