@@ -90,9 +90,19 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
         string curentDate = DateHelper.FormatToday();
         Operator session;
         session = AppSession.GetInstance().Cashier;
-        // The totals below are added onto the stored settlement for this cashier rather than onto
-        // zeroed fields. A second build from the same store would count the same tickets twice.
+        // The stored settlement for this cashier is loaded and its accumulated totals are zeroed
+        // before the tickets and recharges below are added onto it.
         handover = settlementStore.GetSettlementById(session.Id);
+        handover.StoreOddNum = 0;
+        handover.BackOddNum = 0;
+        handover.BackAmount = 0;
+        handover.SaleAmount = 0;
+        handover.ServiceAmount = 0;
+        handover.TaxAmount = 0;
+        handover.ChargeAmount = 0;
+        handover.GiftAmount = 0;
+        handover.CashierTicketPayments.Clear();
+        handover.RechargePayments.Clear();
         handover.UpdatedDate = curentDate;
         handover.Cashier = session;
         handover.EndDatetime = curentDate;
@@ -129,8 +139,8 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
                     {
                         TicketPayment cashierTicketPayment2 = enumerator2.Current;
                         // Payment lines are merged by method code, so each code appears at most
-                        // once in CashierTicketPayments. Lines already in the loaded settlement
-                        // are added to, not replaced.
+                        // once in CashierTicketPayments. Lines already built from earlier
+                        // tickets are added to, not replaced.
                         cashierTicketPayment = handover.CashierTicketPayments.FirstOrDefault((HandoverSummary x) => x.Code == cashierTicketPayment2.PayMethod.Code);
                         if (cashierTicketPayment == null)
                         {
