@@ -429,8 +429,8 @@ internal sealed class HandoverViewModel2 : global::App.Customers.EntityBase
     }
 
     /// <summary>
-    /// A plain List with no change notification, so replacing it or adding to it does not refresh
-    /// bindings on HandoverPaymentsName.
+    /// A plain List; replacing it refreshes bindings on HandoverPaymentsName, but adding to it does
+    /// not.
     /// </summary>
     public System.Collections.Generic.List<HandoverSummary> handoverPayments
     {
@@ -441,6 +441,7 @@ internal sealed class HandoverViewModel2 : global::App.Customers.EntityBase
         set
         {
             this.handoverPaymentItems = value;
+            this.RaisePropertyChanged(() => HandoverPaymentsName);
         }
     }
 
@@ -453,9 +454,9 @@ internal sealed class HandoverViewModel2 : global::App.Customers.EntityBase
         get
         {
             string paymentNames = "";
-            // Throws if handoverPayments has not been assigned, because the list is never
+            // An unassigned handoverPayments is treated as an empty list, because the list is never
             // initialised by this class.
-            var payments = from item in handoverPayments
+            var payments = from item in handoverPayments ?? new System.Collections.Generic.List<HandoverSummary>()
                            group item by item.Id into newGroup
                            select newGroup;
             foreach (var item in payments)
@@ -474,9 +475,8 @@ internal sealed class HandoverViewModel2 : global::App.Customers.EntityBase
                 }
                 paymentNames = paymentNames + paymentName + ":" + amount + "\r\n";
             }                
-            // Drops only the final character of the text. An empty payment list gives Length 0
-            // here, so Substring(0, -1) throws ArgumentOutOfRangeException.
-            return paymentNames.Substring(0, paymentNames.Length - 1);
+            // Drops the trailing line separator. An empty payment list gives an empty string.
+            return paymentNames.TrimEnd('\r', '\n');
         }
     }
 }
