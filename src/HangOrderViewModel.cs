@@ -553,9 +553,9 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
 
     private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-        // Only a property named exactly "RestaurantArea" triggers a re-search, and only while an
+        // Only a property named exactly "SelectedRestaurantArea" triggers a re-search, and only while an
         // area is selected.
-        if (e.PropertyName == "RestaurantArea" && SelectedRestaurantArea != null)
+        if (e.PropertyName == "SelectedRestaurantArea" && SelectedRestaurantArea != null)
         {
             RefreshSelectedRestaurantTable_ByTableCommand();
         }
@@ -1190,7 +1190,7 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
             var restaurantTable = restaurantTableTemp;
             // Orders are collected from every selected table in selection order. The close is
             // skipped when nothing was gathered.
-            OperateHangOrders.AddRange(AllHangOrders.Where(hr => hr.RestaurantTable.Uid == restaurantTable.Uid).ToList());
+            OperateHangOrders.AddRange(AllHangOrders.Where(hr => hr.RestaurantTable != null && hr.RestaurantTable.Uid == restaurantTable.Uid).ToList());
         }
         if (OperateHangOrders.Count <= 0) return;
 
