@@ -84,6 +84,7 @@ sealed class HistoryRepository : ServiceBase
         {
             sqliteConnection.Open();
             result = discountPlanDao.Exists(e, sqliteConnection);
+            discountPlanDao.DeleteById(e, sqliteConnection);
         }
         return result;
     }
@@ -94,6 +95,7 @@ sealed class HistoryRepository : ServiceBase
         bool result = true;
         using (SQLiteConnection sqliteConnection = DatabaseSetup.OpenConnection(false))
         {
+            sqliteConnection.Open();
             result = discountPlanDao.DeleteByUid(e, sqliteConnection);
         }
         return result;
