@@ -54,7 +54,7 @@ sealed class KeyGestureFormatter
         {
             result = "Shift+" + FormatKey(e.Key);
         }
-        else if ((e.KeyboardDevice.Modifiers & ModifierKeys.None) == 0)
+        else if ((e.KeyboardDevice.Modifiers & (ModifierKeys.Alt | ModifierKeys.Control)) == 0)
         {
             if ((e.Key >= Key.F1 && e.Key <= Key.F12) // Key.F1 ~ Key.F12
                 || (e.Key >= Key.Space && e.Key <= Key.Down) // Key.Space ~ Key.Down
