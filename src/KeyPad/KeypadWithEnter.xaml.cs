@@ -49,6 +49,8 @@ namespace KeyPad
             switch (b.CommandParameter.ToString())
             {
                 case "C":
+                    txt = "";
+                    Result = string.Empty;
                     break;
 
                 // Enter only sends an empty string, which keeps the focus on the target and
