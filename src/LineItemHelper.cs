@@ -596,9 +596,8 @@ internal sealed class LineItemHelper
                 {
                     amount = decimal.Round(amount / (item.TaxRate.Value / 100m + decimal.One), 10, MidpointRounding.ToEven);
                 }
-                // Divides by the rate and then by 100, rather than multiplying by rate/100 as
-                // SumCompoundRates does.
-                total += amount / item.TaxRate.Value / 100m;
+                // Multiplies by rate/100, as SumCompoundRates does.
+                total += amount * item.TaxRate.Value / 100m;
             }
         }
         return total;
