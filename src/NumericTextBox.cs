@@ -9,7 +9,20 @@ internal sealed class NumericTextBox : TextBox
     /// <summary>
     /// Two-way binding by default, so typing updates the bound source without setting Mode.
     /// </summary>
-    public static readonly DependencyProperty NumberProperty = DependencyProperty.Register(StringTable.edr(-923103169), typeof(decimal), typeof(NumericTextBox), new FrameworkPropertyMetadata(0m, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+    public static readonly DependencyProperty NumberProperty = DependencyProperty.Register(StringTable.edr(-923103169), typeof(decimal), typeof(NumericTextBox), new FrameworkPropertyMetadata(0m, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnNumberChanged));
+
+    private static void OnNumberChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+        NumericTextBox box = (NumericTextBox)d;
+        decimal value = (decimal)e.NewValue;
+        decimal current;
+        if (string.IsNullOrWhiteSpace(box.Text) ? value == decimal.Zero : (decimal.TryParse(box.Text, out current) && current == value))
+        {
+            return;
+        }
+
+        box.Text = value.ToString();
+    }
 
     public NumericTextBox()
     {
