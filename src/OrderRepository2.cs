@@ -59,9 +59,9 @@ class OrderRepository2 : DataAccessBase
         // An empty promotionIds list yields "IN ()". Callers are expected to pass at least one id.
         sql.Append(string.Join(",", promotionIds));
         sql.Append(") ");
-        // Grouping by transaction leaves one detail row per transaction. Only that row's promotion
-        // is collected below.
-        sql.Append("GROUP BY t.id");
+        // Grouping by transaction and detail row keeps every detail line once per transaction.
+        // Each line's promotion is collected below.
+        sql.Append("GROUP BY t.id, d.rowid");
         List<HandoverSummaryData> transactions = new List<HandoverSummaryData>();
         SQLiteConnection sqCon = OpenConnection();
         try
