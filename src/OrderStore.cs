@@ -239,7 +239,9 @@ sealed class OrderStore {
             comm.CommandText = SQL.ToString();
             SQLiteDataReader reader = comm.ExecuteReader();
             while (reader.Read()) {
-                list.Add(reader.GetString(0));
+                if (!reader.IsDBNull(0)) {
+                    list.Add(reader.GetString(0));
+                }
             }
             reader.Close();
         }
@@ -265,12 +267,13 @@ sealed class OrderStore {
             comm.Parameters.Add(new SQLiteParameter("@endDate", endDate));
             SQLiteDataReader reader = comm.ExecuteReader();
             if (reader.Read()) {
-                // The values are parsed from text with Parse, so each column must come back
-                // holding a number.
+                // The count always holds a number. The sums are NULL when nothing matches and read
+                // as empty text, so TryParse fails and they fall back to zero.
                 model.SetTradesOfAll(int.Parse(reader["count"].ToString()));
-                model.SetTotalAmountOfAll(decimal.Parse(reader["totalAmount"].ToString()));
-                model.TotalAmountOfReversed = decimal.Parse(reader["reversedTotalAmount"].ToString());
-                model.SetTotalProfit(decimal.Parse(reader["totalProfit"].ToString()));
+                decimal totalAmount, reversedTotalAmount, totalProfit;
+                model.SetTotalAmountOfAll(decimal.TryParse(reader["totalAmount"].ToString(), out totalAmount) ? totalAmount : decimal.Zero);
+                model.TotalAmountOfReversed = decimal.TryParse(reader["reversedTotalAmount"].ToString(), out reversedTotalAmount) ? reversedTotalAmount : decimal.Zero;
+                model.SetTotalProfit(decimal.TryParse(reader["totalProfit"].ToString(), out totalProfit) ? totalProfit : decimal.Zero);
             }
             reader.Close();
         }
@@ -701,7 +704,7 @@ sealed class OrderStore {
     public void DeleteOrder(long id, SQLiteConnection SQLiteConn) {
         StringBuilder SQL = new StringBuilder(@"DELETE FROM `w_ordered_goods`");
         SQL.Append(@" ");
-        SQL.Append(@"WHERE `id` < " + id);
+        SQL.Append(@"WHERE `cashierId` = " + id);
         SQL.Append(@"");
         using (var comm = SQLiteConn.CreateCommand()) {
             comm.CommandText = SQL.ToString();
