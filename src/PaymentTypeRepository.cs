@@ -227,15 +227,15 @@ sealed class PaymentTypeRepository
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool ExistsById(long id, SQLiteConnection conn)
     {
-        // The query returns the id itself, or null when no row matches. The check then compares
-        // that id value with zero.
+        // The query returns the id itself, or null when no row matches. The check then treats
+        // any returned value as a match.
         StringBuilder sql = new StringBuilder("SELECT id FROM t_guide_rule WHERE id=@id;");
         using (SQLiteCommand comm = conn.CreateCommand())
         {
             comm.CommandText = sql.ToString();
             comm.Parameters.Add(new SQLiteParameter("@id", id));
             Object result = comm.ExecuteScalar();
-            return result != null && Int32.Parse(result.ToString()) > 0;
+            return result != null && !(result is DBNull);
         }
     }
 
