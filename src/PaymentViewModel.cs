@@ -449,7 +449,11 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 		// the await.
 		Task task = new Task(delegate
 		{
-			customerCouponCheckResponse = CheckCouponCode(Cart.Customer.Id, couponCode);
+			customerCouponCheckResponse = (Cart.Customer == null) ? new CustomerCouponCheckResponse
+			{
+				Successed = false,
+				Msg = string.Empty
+			} : CheckCouponCode(Cart.Customer.Id, couponCode);
 		});
 		task.Start();
 		await task;
@@ -632,10 +636,10 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 				if (selectCustomerViewModel.Successed && selectCustomerViewModel.SelectedItem != null)
 				{
 					Cart.Customer = selectCustomerViewModel.SelectedItem;
-					// ReloadTicket replaces Ticket and rebuilds its payment list. The checks below
-					// therefore read the new ticket, while ticketPayments still refers to the list
-					// held before the reload.
+					// ReloadTicket replaces Ticket and rebuilds its payment list, which already tries
+					// code 2 first, so nothing more is added here.
 					ReloadTicket(false);
+					return;
 				}
 			}
 			// Code 2 needs a customer. In sale modes with an even value it also needs a positive
@@ -801,21 +805,20 @@ internal sealed class PaymentViewModel : SettingsViewModelBase
 			case 3:
 				item.Amount = num;
 				break;
-			// The row is set to the total, but the loop that follows sets every row to 0, this one
-			// included.
+			// Every row is set to 0, and then this row is set to the total.
 			case 11:
-				item.Amount = ticket.TotalAmount;
 				foreach (TicketPayment item2 in ticketPayments)
 				{
 					item2.Amount = 0m;
 				}
+				item.Amount = ticket.TotalAmount;
 				break;
 			case 12:
-				item.Amount = ticket.TotalAmount;
 				foreach (TicketPayment item3 in ticketPayments)
 				{
 					item3.Amount = 0m;
 				}
+				item.Amount = ticket.TotalAmount;
 				break;
 			default:
 				item.Amount = num;
