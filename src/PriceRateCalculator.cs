@@ -72,9 +72,9 @@ internal sealed class PriceRateCalculator
 
         if (weekday.HasCodeOne())
         {
-            // DayOfWeek counts Sunday as 0. After subtracting 1, Monday becomes 0 and is mapped to
-            // 7; Sunday becomes -1.
-            var dayOfWeek = (int)date.DayOfWeek - 1;
+            // DayOfWeek counts Sunday as 0, which is mapped to 7, so Monday is 1 and Sunday is
+            // 7.
+            var dayOfWeek = (int)date.DayOfWeek;
             triggerValue = (dayOfWeek == 0) ? 7 : dayOfWeek;
         }
         else if (weekday.HasCodeTwo())
