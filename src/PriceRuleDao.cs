@@ -53,15 +53,15 @@ internal sealed class PriceRuleDao
 		StringBuilder stringBuilder = new StringBuilder("CREATE TABLE ");
 		stringBuilder.Append("PC_VIPDISCOUNTCATEGORY ");
 		stringBuilder.Append("(");
-		stringBuilder.Append("UID      TEXT YES  NO ");
-		stringBuilder.Append("ID       INT(11) NO  YES ");
-		stringBuilder.Append("STATUS   TINYINT(1) NO   NO ");
-		stringBuilder.Append("CREATED               DATETIME NO  NO ");
-		stringBuilder.Append("UPDATED               DATETIME YES  NO ");
-		stringBuilder.Append("CATEGORYID               INT(11) NO  NO ");
-		stringBuilder.Append("ORDERID               INT(11) NO  NO ");
-		stringBuilder.Append("ISDENIEDCLIENT              BOOLEAN NO  NO ");
-		stringBuilder.Append("ISDENIEDSHOP              BOOLEAN NO  NO ");
+		stringBuilder.Append("UID      TEXT, ");
+		stringBuilder.Append("ID       INT(11), ");
+		stringBuilder.Append("STATUS   TINYINT(1), ");
+		stringBuilder.Append("CREATED               DATETIME, ");
+		stringBuilder.Append("UPDATED               DATETIME, ");
+		stringBuilder.Append("CATEGORYID               INT(11), ");
+		stringBuilder.Append("ORDERID               INT(11), ");
+		stringBuilder.Append("ISDENIEDCLIENT              BOOLEAN, ");
+		stringBuilder.Append("ISDENIEDSHOP              BOOLEAN ");
 		stringBuilder.Append(");");
 		return stringBuilder;
 	}
