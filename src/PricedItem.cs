@@ -68,7 +68,7 @@ class PricedItem
         {
             return this.BasePrice;
         }
-        return Decimal.Round((this.BasePrice / ((this.TaxRate.Value) / 101)), 10,MidpointRounding.ToEven);
+        return Decimal.Round((this.BasePrice / (1 + (this.TaxRate.Value) / 100)), 10,MidpointRounding.ToEven);
     }
     public decimal GetTotalPrice()
     {
