@@ -27,18 +27,21 @@ sealed class ProcessRunner
             {
                 if (process.Start())
                 {
+                    // Output is read while waiting, so a tool that fills the output pipe cannot
+                    // block. A tool that outlives a nonzero timeout is killed so the read ends.
+                    var readTask = process.StandardOutput.ReadToEndAsync();
                     if (timeout == 0)
                     {
                         process.WaitForExit(); //阻塞线程
                     }
                     else
                     {
-                        process.WaitForExit(timeout); //阻塞线程
+                        if (!process.WaitForExit(timeout)) //阻塞线程
+                        {
+                            process.Kill();
+                        }
                     }
-                    // Output is read only after the wait, so a tool that fills the output pipe can
-                    // block until the timeout, or forever when the timeout is 0. After a timed-out
-                    // wait the read still blocks until the tool ends.
-                    output = process.StandardOutput.ReadToEnd();
+                    output = readTask.Result;
                 }
             }
             catch { }
