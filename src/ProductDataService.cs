@@ -201,6 +201,10 @@ internal sealed class ProductDataService : ServiceBase
         {
             connection.Open();
             result = this.repository.Exists(id, connection);
+            if (result)
+            {
+                this.repository.DeleteAll(new System.Collections.Generic.List<long> { id }, connection);
+            }
         }
         return result;
     }
