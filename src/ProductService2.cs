@@ -78,12 +78,12 @@ internal sealed partial class ProductService2 : ServiceBase
             ProductUnit unit;
             foreach (ProductUnitConversion conversion in conversions)
             {
-                // The first unit that cannot be found stops the loop, so every later conversion
-                // keeps its name unset even when its unit exists.
+                // A conversion whose unit cannot be found keeps its name unset; the loop goes on
+                // with the later conversions.
                 unit = tagStore.FindById(conversion.ProductUnitId, conn);
                 if (unit == null)
                 {
-                    break;
+                    continue;
                 }
                 conversion.ProductUnitName = unit.Name;
             }
