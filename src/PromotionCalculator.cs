@@ -37,7 +37,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
                     decimal required = criteria.Amount.Value * count;
                     if (remainPoint.CompareTo(required) >= 0)
                     {
-                        // A match created but never affordable keeps zero amounts and can still be
+                        // A match created but never affordable keeps zero amounts and is not
                         // returned.
                         match.CashAmount = item.BasePrice * count;
                         match.CardAmount = count;
@@ -50,7 +50,9 @@ internal sealed partial class PromotionCalculator : IProcessStep
         if (matches.Count <= 0)
             return null;
 
-        List<CashierTotals> sortedMatches = matches.Values.ToList();
+        List<CashierTotals> sortedMatches = matches.Values.Where(m => m.CardAmount > decimal.Zero).ToList();
+        if (sortedMatches.Count <= 0)
+            return null;
         SortMatches(sortedMatches);
         return sortedMatches[0];
     }
