@@ -64,9 +64,8 @@ sealed class PromotionRuleLoader : DataAccessBase
 					while (reader.Read())
 					{
 						long GdsId = Int64.Parse(reader["GdsId"].ToString());
-						// A null PromotionRuleId from the left join becomes an empty string, and
-						// Parse then throws.
-						long PromotionRuleId = Int64.Parse(reader["PromotionRuleId"].ToString());
+						// A null PromotionRuleId from the left join is read as 0.
+						long PromotionRuleId = reader["PromotionRuleId"] == DBNull.Value ? 0 : Int64.Parse(reader["PromotionRuleId"].ToString());
 						String GdsName = reader["GdsName"].ToString();
 						// The barcode is parsed as a long, so a barcode holding letters throws,
 						// and leading zeros are lost.
