@@ -172,7 +172,7 @@ internal sealed class ReceiptPrintViewModel : LocalizedTextBase
 
         // The greedy (.*) runs from the first opening tag to the last closing tag, and "." does
         // not cross newlines, so the block must sit on one line.
-        Regex regex = new Regex(@"<line-item name=""[[^>]*"">(.*)</line-item>");
+        Regex regex = new Regex(@"<line-item name=""[^>]*"">(.*)</line-item>");
         Match match = regex.Match(text);
 
         if (match.Success)
