@@ -120,6 +120,10 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
     public override void ApplyRule(OrderContext context, SessionContext session)
     {
         List<SearchFilter> rules = GetMatchingRules(context, session);
+        if (rules == null)
+        {
+            return;
+        }
         SortRules(context, rules);
         Dictionary<long, decimal?> limits = GetUsageLimits(context, rules);
         List<PricedItem> allItems = session.GetItems();
@@ -142,9 +146,9 @@ internal sealed partial class RechargeGiftCalculator : RuleMatcherBase
             }
 
             SortItems(items, rule.status);
+            int count = 1;
             foreach (PricedItem item in items)
             {
-                int count = 1;
                 while (item.Weight > 0m && (!remaining.HasValue || remaining.Value > 0m))
                 {
                     OrderDraft draft = BuildDraft(session, item, rule, remaining);
