@@ -58,7 +58,7 @@ internal sealed class RechargeLogService : ServiceBase
     }
 
     /// <summary>
-    /// Unlike the other methods, this one never calls Open on the connection it gets.
+    /// Like the other methods, this one opens the connection it gets before querying.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool Exists(long e)
@@ -66,6 +66,7 @@ internal sealed class RechargeLogService : ServiceBase
         var result = true;
         using (SQLiteConnection sqliteConnection = DatabaseSetup.OpenConnection(false))
         {
+            sqliteConnection.Open();
             result = this.store.ExistsById(e, sqliteConnection);
         }
         return result;
