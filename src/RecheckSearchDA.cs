@@ -155,9 +155,13 @@ internal sealed partial class SqliteDiscardRepository : DataAccessBase
                         Discount = pDiscount,
                         Subtotal = pSubtotal
                     };
-                    // A breakdown id that is not in DetailsById throws; the catch below logs it,
-                    // and every later row is skipped.
-                    lookup.DetailsById[pId].Tickets.Add(breakdown);
+                    // A breakdown id that is not in DetailsById belongs to a ticket the query did
+                    // not return, and that row is skipped.
+                    TicketQuery owner;
+                    if (lookup.DetailsById.TryGetValue(pId, out owner))
+                    {
+                        owner.Tickets.Add(breakdown);
+                    }
                 }
             }
         }
