@@ -291,7 +291,7 @@ class RecordRepository2
   public
   void SetRecordEnable(long id, int enable, SQLiteConnection conn)
   {
-    StringBuilder sql = new StringBuilder("DELETE FROM DbTableScore WHERE Id = @Id");
+    StringBuilder sql = new StringBuilder("UPDATE DbTableScore SET Enable = @Enable WHERE Id = @Id");
     
     using(SQLiteCommand comm = conn.CreateCommand()) 
     {
