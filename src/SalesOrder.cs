@@ -127,14 +127,19 @@ internal sealed class SalesOrder
         {
             return amount;
         }
+        List<OrderDraft> countedEntries = new List<OrderDraft>();
         foreach (PricedItem item in items)
         {
             OrderDraft entry = FindEntry(item);
             if (entry != null)
             {
-                // An item that belongs to an entry adds that entry's whole gross, so one entry
-                // with several matching items is counted once per matching item.
-                amount = amount + entry.CalculateTotalGross();
+                // An item that belongs to an entry adds that entry's whole gross, and each entry
+                // is counted once however many of its items match.
+                if (!countedEntries.Contains(entry))
+                {
+                    countedEntries.Add(entry);
+                    amount = amount + entry.CalculateTotalGross();
+                }
             }
             else
             {
