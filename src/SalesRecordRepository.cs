@@ -118,11 +118,11 @@ internal sealed class SalesRecordRepository : DataAccessBase
                     {
                         object differDValue = dbReader["DiffDValue"];
                         decimal? ddla = null;
-                        if (differDValue != null) { ddla = decimal.Parse(differDValue.ToString()); }
+                        if (differDValue != null && differDValue != DBNull.Value) { ddla = decimal.Parse(differDValue.ToString()); }
 
                         object d = dbReader["DiffPromotionRuleId"];
                         long? differPromotionRuleId = null;
-                        if (d != null) { differPromotionRuleId = long.Parse(d.ToString()); }
+                        if (d != null && d != DBNull.Value) { differPromotionRuleId = long.Parse(d.ToString()); }
 
                         long wtId = long.Parse(dbReader["WorkTransactionId"].ToString());
                         long promotionId = long.Parse(dbReader["PromotionId"].ToString());
