@@ -166,12 +166,14 @@ internal sealed class SdkModelMapper
         int isPoint = product.IsPoint ? 1 : 0;
         int isGift = product.IsGift ? 1 : 0;
         int isCustomerDiscount = product.IsCustomerDiscount ? 1 : 0;
-        // CreatedDate and UpdatedDate are not copied back, so they keep SdkProduct's defaults.
+        // CreatedDate and UpdatedDate are copied back as they are.
         return new SdkProduct
         {
             Uid = product.Uid,
             Id = product.Id,
             Enable = product.Enable,
+            CreatedDate = product.CreatedDate,
+            UpdatedDate = product.UpdatedDate,
             CategoryId = product.Category == null ? EntityBase.ID_NONE : product.Category.Id,
             SupplierId = product.Supplier == null ? EntityBase.ID_NONE : product.Supplier.Id,
             Name = product.Name,
