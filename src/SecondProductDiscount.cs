@@ -268,6 +268,9 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     public override void ApplyRule(OrderContext curSaleTickTemp, SessionContext ctx) {
         //查询当前组织架构下可用的优惠规则
         List<HandoverSummaryData> plist = GetPromotionRules(curSaleTickTemp, ctx);
+        if (plist == null) {
+            return;
+        }
         getOptimalPromo(curSaleTickTemp, plist);
 
         // rdrs is shared by all passes and shrinks as lines are consumed. The loops end once it is
