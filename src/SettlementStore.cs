@@ -53,12 +53,12 @@ sealed class SettlementStore : ServiceBase
         {
             conn.Open();
 
-            // If no handover matches uId, this is null and the first payment of a known type
-            // throws.
+            // If no handover matches uId, this is null and no payments are added.
             rtnHandover = rtHandover.FindByUid(uId, conn);
 
             // Only the three online business types are sorted into lists. Payments of any other
             // type are dropped here.
+            if (rtnHandover != null)
             foreach (HandoverSummary temp in rtTenderPayment.getPaymentsNotUpload(uId, conn))
             {
                 if (temp.BussinessType == ModBussinessType.ONLINE_TICKET)
@@ -334,13 +334,12 @@ sealed class SettlementStore : ServiceBase
             payment = rtTenderPayment.GetTenderPayment(uId, conn);
             foreach (HandoverViewModel2 temp in lstHandovers)
             {
-                // handoverPayments is filtered by handover Uid, but the three typed lists below
-                // are filtered only by type. Every handover gets the same typed lists built from
-                // all loaded payments.
+                // handoverPayments is filtered by handover Uid, and the three typed lists below
+                // are split from it by type.
                 temp.handoverPayments = payment.Where(delegate(HandoverSummary model) { return model.HandoverUid == temp.Uid; }).ToList();
-                temp.CashierTicketPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_TICKET; }).ToList());
-                temp.RechargePayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_RECHARGE; }).ToList());
-                temp.BuyPassProductPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(payment.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_BUYPOSS; }).ToList());
+                temp.CashierTicketPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(temp.handoverPayments.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_TICKET; }).ToList());
+                temp.RechargePayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(temp.handoverPayments.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_RECHARGE; }).ToList());
+                temp.BuyPassProductPayments = new System.Collections.ObjectModel.ObservableCollection<HandoverSummary>(temp.handoverPayments.Where(delegate(HandoverSummary model) { return model.BussinessType == ModBussinessType.ONLINE_BUYPOSS; }).ToList());
             }
         }
 
