@@ -714,8 +714,11 @@ internal sealed class ShellViewModel : ViewModelBase
             }
         }
         //更新同步时间
-        NameValuePair configuration = new NameValuePair(StringTable.Get(-922842888), AppContext.SyncDatetime);
-        configurationManager.Update(configuration);
+        if (!String.IsNullOrEmpty(AppContext.SyncDatetime))
+        {
+            NameValuePair configuration = new NameValuePair(StringTable.Get(-922842888), AppContext.SyncDatetime);
+            configurationManager.Update(configuration);
+        }
     }
 
     private static void LogError(Exception ex)
