@@ -72,6 +72,10 @@ sealed class ShoppingCardService : ServiceBase
         {
             sQLiteConnection.Open();
             result = promotionItemDao.Exists(ticketId, sQLiteConnection);
+            if (result)
+            {
+                promotionItemDao.DeleteByIds(new List<long> { ticketId }, sQLiteConnection);
+            }
         }
 
         return result;
