@@ -59,7 +59,7 @@ sealed class ShortcutHelper
         StreamWriter write = System.IO.File.CreateText(path + @"\" + linkName + @".url");
         // This section header marks the file as an Internet Shortcut, which is needed before the
         // URL= line for Windows to treat it as one.
-        write.WriteLine("[{000214A0-0000-0000-C000-000000000046}]");
+        write.WriteLine("[InternetShortcut]");
         write.WriteLine("URL=" + targetPath);
         write.Close();
 
