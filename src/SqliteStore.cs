@@ -320,14 +320,16 @@ sealed class SqliteStore : ServiceBase
         {
             // Open database
             conn.Open();
-            // No transaction is used, so every store is written on its own and a failed store does
-            // not undo the ones already written.
+            // Each store is written in its own transaction, so a failed store does not undo the
+            // ones already written.
             foreach (StoreInfo storeItem in p_lstStatus)
             {
                 // An error is logged and marks the batch as failed, but the loop continues with
                 // the next store.
+                SQLiteTransaction trans = null;
                 try
                 {
+                    trans = conn.BeginTransaction();
                     if (storeInfoRepository.ExistsById(storeItem.Id, conn))
                     {
                         // Update status data
@@ -336,8 +338,8 @@ sealed class SqliteStore : ServiceBase
                         // Existing authorizations are deleted before the new Items are inserted,
                         // so the stored set becomes exactly Items and not a merge.
                         operatorStore.DeleteById(storeItem.Id, conn);
-                        // A null Items throws only after Update has run, which leaves that store
-                        // with its authorizations removed.
+                        // A null Items throws only after Update has run, and the rollback then
+                        // restores that store's earlier data.
                         foreach (PrintLabel clientAuthItem in storeItem.Items)
                         {
                             operatorStore.InsertRecord(clientAuthItem, conn);
@@ -353,9 +355,14 @@ sealed class SqliteStore : ServiceBase
                             operatorStore.InsertRecord(clientAuthItem, conn);
                         }
                     }
+                    trans.Commit();
                 }
                 catch (Exception err)
                 {
+                    if (trans != null)
+                    {
+                        trans.Rollback();
+                    }
                     success = false;
                     Logger.Error(err);
                 }
