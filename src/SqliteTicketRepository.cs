@@ -32,7 +32,7 @@ internal sealed class SqliteTicketRepository : DataAccessBase
     //如果指定设备，则进行设备过滤
     if (deviceIds.Count() > 0)
     {
-      deviceIdWhere.Append(" ll1I1l1Il1l1I in (");
+      deviceIdWhere.Append(" AND ll1I1l1Il1l1I in (");
 
       for (Int32 i = 0; i < deviceIds.Count(); i++)
       {
@@ -82,15 +82,15 @@ internal sealed class SqliteTicketRepository : DataAccessBase
         GROUP BY lll1I11l1111.l1Il11I1111I)    AS l1111II11lII
         ON _l1111II11lI1.l1111IIllI1l = lll1I11l1111.l1Il11I1111I
       LEFT JOIN lIll1l1111I1 AS l111llI1lIlI
-        ON l111llI1lIlI.l1Ill1111l1I = l111llI1lIlI.l11l11llII1l,");
+        ON l111llI1lIlI.l1Ill1111l1I = l111llI1lIlI.l11l11llII1l");
 
-    sb.Append(@"l1Il11l111l1      AS iz1I1l1lzIl
+    sb.Append(@" LEFT JOIN l1Il11l111l1      AS iz1I1l1lzIl
         ON iz1I1l1lzIl.l1Ill1111l1I = l1lIIllI11II.l11IlII1l1");
 
-    sb.Append(@"l1l1lI1lIIIl      AS l111Il111111
+    sb.Append(@" LEFT JOIN l1l1lI1lIIIl      AS l111Il111111
         ON l111Il111111.l11IlII1l11 = l1lIIllI1ll1.l11IlII1l1");
 
-    sb.Append(@"l1lIl1l1ll1l     AS llI11Il1111I
+    sb.Append(@" LEFT JOIN l1lIl1l1ll1l     AS llI11Il1111I
         ON creceipt.l11llII1111I = llI11Il1111I.l1Ill1111l1I
       INNER JOIN l1lIl1l1ll1I1  AS _l1llI1lII111
         ON _l1llI1lII111.l1l1I1IIl111 = creceipt.l1Il1l1ll1Il
@@ -105,7 +105,7 @@ internal sealed class SqliteTicketRepository : DataAccessBase
     //如果指定设备，则进行设备过滤
     sb.Append(deviceIdWhere.ToString());
 
-    sb.Append(@" GROUP BY creceipt.ll1Il11I1111I;)");
+    sb.Append(@") GROUP BY creceipt.ll1Il11I1111I;");
 
     using (var connection = OpenConnection())
     {
