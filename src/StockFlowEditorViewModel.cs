@@ -68,9 +68,13 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
         // Runs before the handler is attached, so resetting units on loaded items does not trigger
         // total recalculation per item.
         ResetStockFlow();
-        // Items already loaded get no PropertyChanged handler from this, since only later
-        // additions raise CollectionChanged.
+        // Only later additions raise CollectionChanged, so items already loaded get their
+        // PropertyChanged handler in the loop below.
         this.StockFlow.StockFlowItems.CollectionChanged += ResetStockFlow;
+        foreach (System.ComponentModel.INotifyPropertyChanged item in this.StockFlow.StockFlowItems)
+        {
+            item.PropertyChanged += ResetStockFlow;
+        }
         this.SelectedItem = (this.StockFlow.StockFlowItems.Count > 0 ? this.StockFlow.StockFlowItems[0] : null);
     }
 
