@@ -96,6 +96,7 @@ internal sealed class StockFlowMapper
         // read directly.
         return new SdkStockFlowItem()
         {
+            Uid = item.Uid,
             Id = item.Id,
             Enable = item.Enable,
             CreatedDate = item.CreatedDate,
@@ -105,6 +106,7 @@ internal sealed class StockFlowMapper
             Barcode = item.Product.Barcode,
             ProductName = item.Product.Name,
             SupplierId = item.Supplier.Id,
+            ProductUnitExchangeId = item.ProductUnitExchange.Id,
             ProductUnitName = item.ProductUnitExchange.ProductUnitName == StringTable.Get(-923074964)
                 ? string.Empty
                 : item.ProductUnitExchange.ProductUnitName,
