@@ -34,7 +34,8 @@ internal sealed class StockFlowRepository3 : ServiceBase
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     public bool IsVerified(string no)
     {
-        return "ENABLED_FLAG".Equals(FindByNo(no).Value);
+        NameValuePair setting = FindByNo(no);
+        return setting != null && "ENABLED_FLAG".Equals(setting.Value);
     }
 
     ///  <summary>
@@ -100,6 +101,7 @@ internal sealed class StockFlowRepository3 : ServiceBase
         List<NameValuePair> values = new List<NameValuePair>();
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
+            conn.Open();
             values = SettingsStore.GetAllSettings(conn);
         }
         return values;
@@ -122,6 +124,7 @@ internal sealed class StockFlowRepository3 : ServiceBase
         bool exists = true;
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
+            conn.Open();
             exists = SettingsStore.SettingExists(no, conn);
         }
         return exists;
