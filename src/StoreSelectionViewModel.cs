@@ -155,6 +155,7 @@ sealed class StoreSelectionViewModel : SettingsViewModelBase
             if (response.Successed)
             {
                 List<Store2> dataSource = StoreMapper.ToStoreList(response.SdkStores);
+                dataSource.RemoveAll((source) => source == null);
                 // The current store id comes from the local solution config and must parse as a
                 // long, otherwise the exception path reports failure.
                 long id = long.Parse(this._solutionConfigSqlite.FindByNo(SolutionConfigKey.POS_STORE_ID).Value);
