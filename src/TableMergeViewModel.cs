@@ -782,6 +782,11 @@ internal sealed class TableMergeViewModel : SettingsViewModelBase
 
     private void Close()
     {
+        if (timer != null)
+        {
+            timer.Stop();
+            timer.Dispose();
+        }
         this.IsOpen = false;
     }
 
