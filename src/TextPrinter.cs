@@ -114,8 +114,8 @@ internal sealed class TextPrinter : PrinterBase
             }
             // main is cast to short, so values above short range wrap around.
             printDocument.PrinterSettings.Copies = (short)main;
-                    // A handler is added on every call, so later prints call PrintImages once for
-                    // each call made so far.
+                    // The handler is removed before it is added, so each print calls PrintImages once per page.
+                    printDocument.PrintPage -= new PrintPageEventHandler(PrintImages);
                     printDocument.PrintPage += new PrintPageEventHandler(PrintImages);
                     printDocument.Print();
         }
@@ -136,11 +136,11 @@ internal sealed class TextPrinter : PrinterBase
         float left = e.MarginBounds.Left;
         float lineHeight = GetBodyFont().GetHeight(e.Graphics);
         // Page capacity is counted in body-font lines, e.g. a 1000-unit height at a 14-unit line
-        // holds about 71 lines; image and bold lines still use only one slot each.
+        // holds about 71 lines; extra height from image and bold lines ends the page sooner.
         float linesPerPage = e.MarginBounds.Height / lineHeight;
         float imageWidth = e.PageBounds.Width - 30;
         string line = null;
-        for (int count = 0; count < linesPerPage; count++)
+        for (int count = 0; count < linesPerPage && top + count * lineHeight < e.MarginBounds.Bottom; count++)
         {
             line = stringReader.ReadLine();
             if (line == null)
