@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Globalization;
 using System.Text;
 using App.Customers;
 
@@ -199,7 +200,7 @@ internal sealed class TicketPaymentDao
         ret.PayMethod = new PaymentType { Code = int.Parse(dr["pay_method"].ToString()) };
         decimal amount;
         // An amount that will not parse becomes zero instead of failing the whole read.
-        bool parsed = decimal.TryParse(dr["amount"].ToString(), out amount);
+        bool parsed = decimal.TryParse(dr["amount"].ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out amount);
         ret.Amount = parsed ? amount : decimal.Zero;
         return ret;
     }
