@@ -251,7 +251,9 @@ internal sealed class TicketService : ServiceBase
 
         using (SQLiteConnection cn = DatabaseSetup.OpenConnection(false))
         {
-            // The connection is handed to OrderExists without Open being called here.
+            // The connection is opened here before it is handed to OrderExists.
+            cn.Open();
+
             b = m_bll.OrderExists(uid, cn);
         }
 
