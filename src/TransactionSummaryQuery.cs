@@ -17,9 +17,10 @@ internal sealed class TransactionSummaryQuery : DataAccessBase
     public List<DiscountRule> FindSummaries(long cashierId)
     {
         List<DiscountRule> list = new List<DiscountRule>();
-        StringBuilder sQL_STR = new StringBuilder($"select CASHIERID,OPTYPE,MEMO20,AMOUNT from {TABLE}");
-        // MEMO20 and AMOUNT are not aggregated, so SQLite returns one arbitrary row's values from
-        // each group rather than a total.
+        StringBuilder sQL_STR = new StringBuilder($"select CASHIERID,OPTYPE,MEMO20,sum(AMOUNT) as AMOUNT from {TABLE}");
+        // MEMO20 is not aggregated, so SQLite returns one arbitrary row's value from each group;
+        // AMOUNT is totalled per group.
+        sQL_STR.Append(" where CASHIERID=@cashierId");
         sQL_STR.Append(" group by CASHIERID,OPTYPE");
         using (SQLiteConnection sQLiteConnection = OpenConnection())
         {
@@ -29,6 +30,7 @@ internal sealed class TransactionSummaryQuery : DataAccessBase
                 using (SQLiteCommand sQLiteCommand = sQLiteConnection.CreateCommand())
                 {
                     sQLiteCommand.CommandText = sQL_STR.ToString();
+                    sQLiteCommand.Parameters.AddWithValue("@cashierId", cashierId);
                     SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader();
                     while (sQLiteDataReader.Read())
                     {
