@@ -91,6 +91,7 @@ internal sealed class UsbPrinter : PrinterBase
             if (this.usbOperation.LinkUSB(i))
             {
                 this.SendData(EscPosCommands.OpenCashDrawer());
+                this.usbOperation.CloseUSBPort();
             }
         }
     }
