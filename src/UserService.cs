@@ -312,9 +312,9 @@ internal sealed class UserService : ServiceBase
                 }
                 else if(employee.IsSystem)
                 {
-                    // System users without a role get the inverse of the default: every other key
-                    // is granted, and the default-granted keys are denied.
-                    return !flag;
+                    // System users without a role get every key except the default-granted
+                    // Disable restrictions; the two default-granted discount keys stay granted.
+                    return !flag || S.Get(-923102140) == permission || S.Get(-923102106) == permission;
                 }
             }
         }
