@@ -222,7 +222,7 @@ sealed class RateRecordRepository
             Name = reader[CurrencyExchangeRate.TABLE_FIELD_NAME].ToString()
         };
         decimal rate;
-        bool result = decimal.TryParse(reader[CurrencyExchangeRate.TABLE_FIELD_RATE].ToString(), out rate);
+        bool result = decimal.TryParse(reader[CurrencyExchangeRate.TABLE_FIELD_RATE].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out rate);
         // An empty or unparsable rate falls back to 1, so a bad row converts amounts unchanged
         // rather than failing; for example "abc" gives Rate 1.
         store.Rate = result ? rate : 1;
