@@ -100,8 +100,7 @@ sealed class PaymentService : ServiceBase
         bool exist = true;
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
-            // The connection is not opened here, unlike the other methods; the DAO is relied on to
-            // handle that.
+            conn.Open();
             exist = this.depository.ExistsByUid(customerUid, conn);
         }
 
