@@ -56,7 +56,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         if (!HasFrontendPurchaseAuth)
         {
             MessageBox.Show("无权限", "警告", MessageBoxButton.OK, MessageBoxImage.Warning);
-            Close();
+            IsOpen = false;
             return;
         }
 
@@ -72,6 +72,10 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         InitStockTaking();
         //对集合、集合元素深度订阅
         StockTaking.StockTakingItems.CollectionChanged += InitStockTakingItemDetailInfoAndCalculateTotalInfo;
+        foreach (INotifyPropertyChanged stockTakingItem in StockTaking.StockTakingItems)
+        {
+            stockTakingItem.PropertyChanged += InitStockTakingItemDetailInfoAndCalculateTotalInfo;
+        }
         SelectedItem = StockTaking.StockTakingItems.Count > 0 ? StockTaking.StockTakingItems[0] : null;
     }
 
@@ -686,7 +690,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
     /// <summary>Can Clear. 清空命令是否可执行</summary>
     private bool CanClear()
     {
-        return StockTaking.StockTakingItems.Count > 0;
+        return StockTaking?.StockTakingItems.Count > 0;
     }
 
     /// <summary>On Delete Item. 删除项命令执行</summary>
@@ -710,7 +714,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
     /// <summary>Can Next. 下一步命令是否可执行</summary>
     private bool CanNext()
     {
-        return StockTaking.StockTakingItems.Count > 0 && HasStockTakingAuth;
+        return StockTaking?.StockTakingItems.Count > 0 && HasStockTakingAuth;
     }
 
     /// <summary>On Help. 帮助命令执行</summary>
