@@ -51,16 +51,16 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
         CloseCommand = new RelayCommand(() => Close());
         // Clear is enabled only while the request has at least one item; Next also needs the order
         // goods permission.
-        ClearCommand = new RelayCommand(() => ClearItems(), () => ProductRequest.ProductRequestItems.Count > 0);
+        ClearCommand = new RelayCommand(() => ClearItems(), () => ProductRequest?.ProductRequestItems.Count > 0);
         DeleteItemCommand = new RelayCommand(() => DeleteSelectedItem(), () => SelectedItem != null);
-        NextCommand = new RelayCommand(() => Next(), () => ProductRequest.ProductRequestItems.Count > 0 && HasFrontendOrderGoodsAuth);
+        NextCommand = new RelayCommand(() => Next(), () => ProductRequest?.ProductRequestItems.Count > 0 && HasFrontendOrderGoodsAuth);
         HelpCommand = new RelayCommand(() => ShowHelp());
         // Without the permission the dialog warns and closes before ProductRequest is created, so
         // the request stays null and nothing after this point runs.
         if (!HasFrontendOrderGoodsAuth)
         {
             MessageBox.Show(StringTable.Get(-922823437), StringTable.Get(-922823444), MessageBoxButton.OK, MessageBoxImage.Exclamation);
-            Close();
+            IsOpen = false;
             return;
         }
         Option102 = SettingStore.GetPrintOption();
