@@ -46,7 +46,7 @@ namespace App.Customers
 
         /// <summary>
         /// Static and shared across instances; each constructor adds another CollectionChanged
-        /// handler that is never removed.
+        /// handler, which Close removes again.
         /// </summary>
         public static ObservableCollection<ShoppingCardUsage> HistoryItems= new ObservableCollection<ShoppingCardUsage>();
   
@@ -247,6 +247,12 @@ namespace App.Customers
         private void Close()
         {
             IsOpen = false;
+
+            HistoryItems.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnCollectionChanged);
+            foreach (INotifyPropertyChanged item in HistoryItems)
+            {
+                item.PropertyChanged -= new PropertyChangedEventHandler(OnItemPropertyChanged);
+            }
         }
         #endregion
 
