@@ -20,7 +20,7 @@ namespace App.Customers
     {
         /// <summary>
         /// Static, so one list is shared by every instance; the constructor subscribes to it and
-        /// the view model never unsubscribes, so earlier instances keep reacting to its changes.
+        /// CloseView unsubscribes again.
         /// </summary>
         public static ObservableCollection<PromotionRule> products = new ObservableCollection<PromotionRule>();
         public static ObservableCollection<PaymentType> payMethods = new ObservableCollection<PaymentType>();
@@ -285,6 +285,12 @@ namespace App.Customers
         private void CloseView()
         {
             IsOpen = false;
+
+            products.CollectionChanged -= this.OnItemsChanged;
+            foreach (INotifyPropertyChanged item in products)
+            {
+                item.PropertyChanged -= this.OnItemPropertyChanged;
+            }
         }
         /// <summary>
         /// 产生课程包购买数据
