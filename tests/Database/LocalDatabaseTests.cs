@@ -182,6 +182,18 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.Equal(new long[] { 11, 12 }, repository.GetEnabledByBarcodePrefix("6901", conn).ConvertAll(p => p.Id).OrderBy(id => id));
     }
 
+    [Fact]
+    public void CategoryOptionDao_CreatesItsTableAndReadsBackASavedSetting()
+    {
+        // The first start creates every table in one transaction, so this table must be valid
+        // SQLite.
+        CategoryOptionDao dao = CategoryOptionDao.GetInstance();
+        dao.CreateTable(conn);
+        dao.Insert(new CategoryDisplaySettings(5) { Uid = "c5", Enable = 1, CreatedDate = "2026-08-01 10:00:00", UpdatedDate = "2026-08-01 10:00:00", CategoryId = 2, EShopDisplayName = "Drinks" }, conn);
+
+        Assert.Equal("Drinks", dao.GetById(5, conn).EShopDisplayName);
+    }
+
     private ProductRepository2 ProductTables()
     {
         ProductRepository2 repository = ProductRepository2.GetInstance();
