@@ -107,7 +107,10 @@ namespace Dortetia.Pos.App.View.StockFlows
             // from the view model's key handling.
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                this.itemsGrid.ScrollIntoView(this.itemsGrid.SelectedItem);
+                if (this.itemsGrid.SelectedItem != null)
+                {
+                    this.itemsGrid.ScrollIntoView(this.itemsGrid.SelectedItem);
+                }
                 e.Handled = true;
             }
         }
