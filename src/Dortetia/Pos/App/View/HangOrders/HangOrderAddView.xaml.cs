@@ -51,8 +51,11 @@ namespace Dortetia.Pos.App.View.HangOrders
                 // The container exists only after ScrollIntoView has realized it; focusing it lets
                 // the arrow keys move through tables.
                 ListBoxItem item = tableListBox.ItemContainerGenerator.ContainerFromIndex(tableListBox.SelectedIndex) as ListBoxItem; 
-                item.Focusable = true;
-                item.Focus();
+                if (item != null)
+                {
+                    item.Focusable = true;
+                    item.Focus();
+                }
             }
         }
         void HangOrderAddView_Unloaded(object sender, RoutedEventArgs e)
@@ -171,8 +174,11 @@ namespace Dortetia.Pos.App.View.HangOrders
                     tableListBox.SelectedItem = vm.SelectedRestaurantTable;
                     tableListBox.ScrollIntoView(tableListBox.SelectedItem);
                     ListBoxItem item = tableListBox.ItemContainerGenerator.ContainerFromIndex(tableListBox.SelectedIndex) as ListBoxItem;
-                    item.Focusable = true;
-                    item.Focus();
+                    if (item != null)
+                    {
+                        item.Focusable = true;
+                        item.Focus();
+                    }
                     e.Handled = true;
                     return;
                 }
