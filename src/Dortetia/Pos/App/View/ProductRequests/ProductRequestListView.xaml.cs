@@ -59,12 +59,12 @@ namespace Dortetia.Pos.App.View.ProductRequests
             _dataContext.OnKeyDown(sender, e);
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                // Scrolls the upper grid to the item selected in the lower grid, and marks the key
-                // handled only when there is a selection, so without one the arrow keys keep their
-                // default grid behaviour.
-                if (selectedGrid.SelectedItem != null)
+                // Scrolls the upper grid to the request the view model has just selected, and marks
+                // the key handled only when there is a selection, so without one the arrow keys keep
+                // their default grid behaviour.
+                if (itemsGrid.SelectedItem != null)
                 {
-                    this.itemsGrid.ScrollIntoView(selectedGrid.SelectedItem);
+                    this.itemsGrid.ScrollIntoView(itemsGrid.SelectedItem);
                     e.Handled = true;
                 }
             }
