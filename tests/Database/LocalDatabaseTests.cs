@@ -145,6 +145,16 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.Equal("st2", table.FindLatest(conn).Uid);
     }
 
+    [Fact]
+    public void IdDao_ATableNameWithCapitalsGetsOneIdAfterAnother()
+    {
+        Dortetia.Pos.App.Dao.IdDao dao = Dortetia.Pos.App.Dao.IdDao.GetInstance();
+        dao.CreateTable(conn);
+
+        Assert.Equal(1L, dao.GenerateId("UserInfo", conn));
+        Assert.Equal(2L, dao.GenerateId("UserInfo", conn));
+    }
+
     private static TicketPayment Payment(string uid, string ticketUid, int code, decimal amount)
     {
         return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };
