@@ -323,10 +323,8 @@ internal sealed class StockTakingRepository3
             cmd.CommandText = sql.ToString();
             cmd.Parameters.Add(new SQLiteParameter("uid", uid));
             object id = cmd.ExecuteScalar();
-            // A matching row whose id is NULL, zero or negative counts as not existing. int.Parse
-            // also throws when the stored id is outside the int range, even though the column is
-            // BIGINT.
-            return ((null != id) && (int.Parse(id.ToString()) > 0));
+            // A matching row whose id is NULL, zero or negative counts as not existing.
+            return ((null != id) && (long.Parse(id.ToString()) > 0));
         }
     }
 
