@@ -155,6 +155,18 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.Equal(2L, dao.GenerateId("UserInfo", conn));
     }
 
+    [Fact]
+    public void PriceRuleDao_CreatesTheTableTheSyncWritesItsCategoryRulesTo()
+    {
+        // The first start creates every table in one transaction, this one among them.
+        PriceRuleDao dao = PriceRuleDao.GetInstance();
+        dao.CreateTable(conn);
+        dao.Insert(new CategoryPricingRule { Uid = "r1", Id = 1, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", CategoryId = 2, RuleType = 1, SellPricePercent = 90m }, conn);
+
+        Assert.True(dao.Exists(1, conn));
+        Assert.False(dao.Exists(2, conn));
+    }
+
     private static TicketPayment Payment(string uid, string ticketUid, int code, decimal amount)
     {
         return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };
