@@ -82,6 +82,23 @@ public sealed class HandoverTests : TempDatabase
     }
 
     [Fact]
+    public void TheHandoverDeletesTheCashiersTicketsAndNoOthers()
+    {
+        // SettlementStore hands DeleteOrder the cashier's id once the handover is written.
+        OrderStore store = OrderStore.GetInstance();
+        store.CreateTables(conn);
+        store.InsertOrder(Ticket("t-1", 0, 9, 1, false), conn);
+        store.InsertOrder(Ticket("t-2", 3, 9, 1, false), conn);
+        store.InsertOrder(Ticket("t-3", 4, 8, 1, false), conn);
+        store.InsertOrder(Ticket("t-4", 9, 8, 1, false), conn);
+
+        store.DeleteOrder(9, conn);
+
+        Assert.Empty(store.FindOrdersByIdAndLockState(9, false, conn));
+        Assert.Equal(new[] { "t-3", "t-4" }, store.FindOrdersByIdAndLockState(8, false, conn).Select(t => t.Uid).OrderBy(u => u));
+    }
+
+    [Fact]
     public void TheShiftsRechargesAreTheCashiersOnesCreatedWithinTheShift()
     {
         RechargeRecordStore store = RechargeRecordStore.GetInstance();
