@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
@@ -146,6 +147,23 @@ public class OrderPipelineTests
         Assert.Equal(80m, context.gqy);
         Assert.Equal(2m, context.GetOrderDrafts()[0].taxRate);
         Assert.Equal(1m, context.GetItems()[0].Weight);
+    }
+
+    [Fact]
+    public void PointsStopWhenOnlyPartOfAUnitIsLeft()
+    {
+        RuleSource rules = new RuleSource();
+        rules.SalesRule = new SalesRecord2() { Sequence = 1, Rank = 2, ReferenceId = 4 };
+        rules.Redemptions.Add(new AmountCriteria() { Sequence = 1, Amount = 40m });
+        CustomerInfo member = Member(0);
+        member.Point = 100m;
+        CouponOrderBuilder order = Order(member, Item(1, 15m, 1.5m));
+        order.isPromotionApplied = true;
+        // The half unit left after the first redemption can't be redeemed: the checkout must finish.
+        Task<PromotionContext> run = Task.Run(() => Run(rules, order));
+        Assert.True(run.Wait(10000));
+        Assert.Equal(40m, run.Result.gqy);
+        Assert.Equal(0.5m, run.Result.GetItems()[0].Weight);
     }
 
     [Fact]
