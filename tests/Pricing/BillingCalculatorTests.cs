@@ -44,6 +44,17 @@ public class BillingCalculatorTests
     }
 
     [Fact]
+    public void AnEntryWithTwoLinesOfTheItemCountsItsAmountOnce()
+    {
+        OrderDraft draft = Draft(1m);
+        draft.taxRate = 2m;
+        draft.items.Add(LineItemHelper.CloneLine(draft.items[0]));
+        SalesOrder order = new SalesOrder();
+        order.entries.Add(draft);
+        Assert.Equal(20m, order.GetAmountOf(1));
+    }
+
+    [Fact]
     public void MarginPercentSpreadsAnAmountOverUnevenLines()
     {
         List<PricedItem> lines = new List<PricedItem>() { new PricedItem() { BasePrice = 30m, Weight = 1m }, new PricedItem() { BasePrice = 40m, Weight = 1m } };
