@@ -80,13 +80,16 @@ internal sealed class CashRecordService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool DeleteById(long e)
     {
-        // This only checks whether the record exists and deletes nothing. It returns false when
-        // the id is absent.
+        // Deletes the record when it exists. It returns false when the id is absent.
         bool result = true;
         using (SQLiteConnection con = DatabaseSetup.OpenConnection(false))
         {
             con.Open();
             result = _dlgChargeFeeDetail.Exists(e, con);
+            if (result)
+            {
+                _dlgChargeFeeDetail.DeleteById(e, con);
+            }
         }
         return result;
     }
