@@ -58,7 +58,7 @@ internal sealed class StockFlowDataAccess : ServiceBase
     }
 
     /// <summary>
-    /// Despite its name, this only reports whether the id exists and deletes nothing.
+    /// Deletes the id when it exists and reports whether it existed.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool DeleteById(long id)
@@ -68,6 +68,10 @@ internal sealed class StockFlowDataAccess : ServiceBase
         {
             conn.Open();
             successed = r.Exists(id, conn);
+            if (successed)
+            {
+                r.Delete(id, conn);
+            }
         }
 
         return successed;
