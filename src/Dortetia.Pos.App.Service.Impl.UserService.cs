@@ -74,7 +74,7 @@ internal sealed class EntityRepository : ServiceBase
     }
 
     /// <summary>
-    /// Despite the name, this only reports whether the supplier exists; nothing is deleted.
+    /// Deletes the supplier when it exists and reports whether it existed.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool DeleteById(long id)
@@ -85,12 +85,16 @@ internal sealed class EntityRepository : ServiceBase
         {
             conn.Open();
             result = this.dao.ExistsById(id, conn);
+            if (result)
+            {
+                this.dao.DeleteById(id, conn);
+            }
         }
         return result;
     }
 
     /// <summary>
-    /// Like DeleteById, this returns whether a supplier with this code exists, without removing it.
+    /// This only returns whether a supplier with this code exists, without removing it.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool DeleteByKey(String code)
