@@ -65,7 +65,7 @@ internal sealed class RecordService2 : ServiceBase
     }
 
     /// <summary>
-    /// Reports whether the id exists; no delete statement is issued here.
+    /// Deletes the id when it exists and reports whether it existed.
     /// </summary>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     public bool DeleteRecord(long id)
@@ -77,6 +77,10 @@ internal sealed class RecordService2 : ServiceBase
             connection.Open();
 
             result = store.Exists(id, connection);
+            if (result)
+            {
+                store.DeleteById(id, connection);
+            }
         }
 
         return result;
