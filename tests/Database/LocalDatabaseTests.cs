@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -39,6 +40,29 @@ public sealed class LocalDatabaseTests : TempDatabase
         tran.Rollback();
 
         Assert.Empty(dao.ListAll(conn));
+    }
+
+    [Fact]
+    public void TicketPaymentDao_DisablingAPaymentKeepsItsAmountWhereTheDecimalSeparatorIsAComma()
+    {
+        TicketPaymentDao dao = TicketPaymentDao.GetInstance();
+        dao.CreateSchema(conn);
+        dao.Insert(new List<TicketPayment> { Payment("p1", "t1", 1, 12.5m) }, conn);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            // The amount is stored as the text "12.5", which a German reading takes as 125.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            dao.DisableByUid("p1", conn);
+
+            TicketPayment payment = dao.FindByUid("p1", conn);
+            Assert.Equal(0, payment.Enable);
+            Assert.Equal(12.5m, payment.Amount);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
