@@ -45,6 +45,22 @@ public sealed class StockTests
     }
 
     [Fact]
+    public void StockIn_SentLineCarriesItsUidAndTheUnitExchangeItIsCountedIn()
+    {
+        StockFlowRecord stockFlow = new StockFlowRecord { Uid = "sf2", StockFlowType = 12 };
+        stockFlow.StockFlowItems = new ObservableCollection<StockFlowItem>
+        {
+            new StockFlowItem { Uid = "line1", Product = Product(1, "A"), Supplier = new Supplier { Id = 7 }, Quantity = 2m,
+                ProductUnitExchange = new ProductUnitConversion { Id = 31, ProductUnitName = "箱", ExchangeQuantity = 12m } }
+        };
+
+        SdkStockFlowItem line = Assert.Single(StockFlowMapper.ToSdkStockFlow(stockFlow).SdkStockFlowItems);
+
+        Assert.Equal("line1", line.Uid);
+        Assert.Equal(31, line.ProductUnitExchangeId);
+    }
+
+    [Fact]
     public void Transfer_StoresAreKeyedByTheirUserIdAndThoseWithoutOneAreLeftEmpty()
     {
         List<Store2> stores = StoreMapper.ToStoreList(new List<SdkStore>
