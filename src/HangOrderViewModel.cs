@@ -811,6 +811,8 @@ internal sealed partial class HangOrderViewModel : SettingsViewModelBase
 
     private void OnCloseCommandExecute()
     {
+        _updateTimer.Stop();
+        _updateTimer.Dispose();
         IsOpen = false;
     }
 
