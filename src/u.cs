@@ -123,8 +123,7 @@ internal sealed class RestaurantService : ServiceBase
     }
 
     /// <summary>
-    /// This only reports whether the id exists and does not delete anything. The initial true is
-    /// always overwritten.
+    /// Deletes the area when the id exists and reports whether it existed.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool DeleteById(long id)
@@ -134,6 +133,10 @@ internal sealed class RestaurantService : ServiceBase
         {
             dbConnection.Open();
             result = _areaRepository.ExistsById(id, dbConnection);
+            if (result)
+            {
+                _areaRepository.DeleteById(id, dbConnection);
+            }
         }
 
         return result;
