@@ -126,6 +126,10 @@ internal sealed class StockFlowRepository3 : ServiceBase
         {
             conn.Open();
             exists = SettingsStore.SettingExists(no, conn);
+            if (exists)
+            {
+                SettingsStore.DeleteSetting(no, conn);
+            }
         }
         return exists;
     }
