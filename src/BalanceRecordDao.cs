@@ -188,7 +188,7 @@ internal sealed class BalanceRecordDao
         decimal decimalVar;
         // Money columns never throw. A null or unparsable value loads as zero, so a ledger row
         // with OldMoney null reads back as 0, not as missing.
-        bool boolVar = Decimal.TryParse(reader["OldMoney"].ToString(), out decimalVar);
+        bool boolVar = Decimal.TryParse(reader["OldMoney"].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decimalVar);
         tradeUserTransaction.OldMoney = boolVar ? decimalVar : Decimal.Zero;
 
         decimal rechargeMoney;
@@ -204,7 +204,7 @@ internal sealed class BalanceRecordDao
         tradeUserTransaction.BuyMoney = boolVar ? buyMoney : Decimal.Zero;
 
         decimal newMoney;
-        boolVar = Decimal.TryParse(reader["NewMoney"].ToString(), out newMoney);
+        boolVar = Decimal.TryParse(reader["NewMoney"].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out newMoney);
         tradeUserTransaction.NewMoney = boolVar ? newMoney : Decimal.Zero;
 
         // A null Remarks column reads back as an empty string, not null.
