@@ -4,8 +4,8 @@ using System.Runtime.CompilerServices;
 using App.Customers;
 
 /// <summary>
-/// 商品属性别名表（t_product_attribute_aliases）的数据访问：名称、别名、是否在前台显示。方法名沿用
-/// ComboService 的调用；所有方法都在调用者传入的连接上执行，事务由调用者管理。
+/// 商品属性别名表（t_product_attribute_aliases）的数据访问：名称、别名、是否在前台显示。
+/// 所有方法都在调用者传入的连接上执行，事务由调用者管理。
 /// </summary>
 internal sealed class ComboDataAccess
 {
@@ -38,7 +38,7 @@ internal sealed class ComboDataAccess
     /// 按id查询，没有时返回null
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public NamedEntity2 grw(long id, SQLiteConnection conn)
+    public NamedEntity2 FindById(long id, SQLiteConnection conn)
     {
         List<NamedEntity2> list = Query(SELECT + " WHERE _id = @id", conn, new SQLiteParameter("@id", id));
         return list.Count > 0 ? list[0] : null;
@@ -48,7 +48,7 @@ internal sealed class ComboDataAccess
     /// 按uid查询，没有时返回null
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public NamedEntity2 grw(string uid, SQLiteConnection conn)
+    public NamedEntity2 FindByUid(string uid, SQLiteConnection conn)
     {
         List<NamedEntity2> list = Query(SELECT + " WHERE uid = @uid", conn, new SQLiteParameter("@uid", uid));
         return list.Count > 0 ? list[0] : null;
@@ -58,7 +58,7 @@ internal sealed class ComboDataAccess
     /// 全部启用的记录
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public List<NamedEntity2> kfw(SQLiteConnection conn)
+    public List<NamedEntity2> FindAllEnabled(SQLiteConnection conn)
     {
         return Query(SELECT + " WHERE enable = 1 ORDER BY _id", conn);
     }
@@ -67,7 +67,7 @@ internal sealed class ComboDataAccess
     /// id是否存在
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public bool kfx(long id, SQLiteConnection conn)
+    public bool ExistsById(long id, SQLiteConnection conn)
     {
         return Count("SELECT COUNT(_id) FROM t_product_attribute_aliases WHERE _id = @key", id, conn);
     }
@@ -76,7 +76,7 @@ internal sealed class ComboDataAccess
     /// uid是否存在
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public bool kfz(string uid, SQLiteConnection conn)
+    public bool ExistsByUid(string uid, SQLiteConnection conn)
     {
         return Count("SELECT COUNT(_id) FROM t_product_attribute_aliases WHERE uid = @key", uid, conn);
     }
@@ -85,7 +85,7 @@ internal sealed class ComboDataAccess
     /// 插入
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void grw(NamedEntity2 entity, SQLiteConnection conn)
+    public void Insert(NamedEntity2 entity, SQLiteConnection conn)
     {
         Execute("INSERT INTO t_product_attribute_aliases (uid, _id, enable, createdDate, updatedDate, name, alias, showInFrontend) "
             + "VALUES (@uid, @id, @enable, @createdDate, @updatedDate, @name, @alias, @showInFrontend)", entity, conn);
@@ -95,7 +95,7 @@ internal sealed class ComboDataAccess
     /// 按id更新
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void grx(NamedEntity2 entity, SQLiteConnection conn)
+    public void Update(NamedEntity2 entity, SQLiteConnection conn)
     {
         Execute("UPDATE t_product_attribute_aliases SET uid = @uid, enable = @enable, createdDate = @createdDate, updatedDate = @updatedDate, "
             + "name = @name, alias = @alias, showInFrontend = @showInFrontend WHERE _id = @id", entity, conn);
@@ -105,7 +105,7 @@ internal sealed class ComboDataAccess
     /// 删除列表中的id
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void grw(List<long> ids, SQLiteConnection conn)
+    public void DeleteByIds(List<long> ids, SQLiteConnection conn)
     {
         foreach (long id in ids)
         {
@@ -122,7 +122,7 @@ internal sealed class ComboDataAccess
     /// 清空
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void grx(SQLiteConnection conn)
+    public void DeleteAll(SQLiteConnection conn)
     {
         Execute("DELETE FROM t_product_attribute_aliases", null, conn);
     }

@@ -70,7 +70,7 @@ internal sealed class ComboService : ServiceBase
             // The connection is opened here, as in the other methods below.
             conn.Open();
 
-            gift = this._gift.grw(promotionGiftId, conn);
+            gift = this._gift.FindById(promotionGiftId, conn);
 
         }
 
@@ -89,7 +89,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            gift = this._gift.grw(uid, conn);
+            gift = this._gift.FindByUid(uid, conn);
         }
 
         return gift;
@@ -113,7 +113,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            items = this._gift.kfw(conn);
+            items = this._gift.FindAllEnabled(conn);
         }
 
         return items;
@@ -143,7 +143,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            isExist = this._gift.kfx(combSkuId, conn);
+            isExist = this._gift.ExistsById(combSkuId, conn);
 
         }
         return isExist;
@@ -160,7 +160,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            isExist = this._gift.kfz(combSkuUid, conn);
+            isExist = this._gift.ExistsByUid(combSkuUid, conn);
         }
         return isExist;
     }
@@ -184,13 +184,13 @@ internal sealed class ComboService : ServiceBase
 
                 // Upsert by id: an existing row is updated and a missing one is inserted, both
                 // inside one transaction.
-                if (this._gift.kfx(promotionGift.Id, conn))
+                if (this._gift.ExistsById(promotionGift.Id, conn))
                 {
-                    this._gift.grx(promotionGift, conn);
+                    this._gift.Update(promotionGift, conn);
                 }
                 else
                 {
-                    this._gift.grw(promotionGift, conn);
+                    this._gift.Insert(promotionGift, conn);
                 }
                 tran.Commit();
             }
@@ -230,13 +230,13 @@ internal sealed class ComboService : ServiceBase
                 {
                     try
                     {
-                        if (this._gift.kfx(detail.Id, conn))
+                        if (this._gift.ExistsById(detail.Id, conn))
                         {
-                            this._gift.grx(detail, conn);
+                            this._gift.Update(detail, conn);
                         }
                         else
                         {
-                            this._gift.grw(detail, conn);
+                            this._gift.Insert(detail, conn);
                         }
                     }
                     catch (Exception e)
@@ -271,7 +271,7 @@ internal sealed class ComboService : ServiceBase
 
                 // Every id is removed inside one transaction, so a failure rolls back the whole
                 // batch.
-                this._gift.grw(items, conn);
+                this._gift.DeleteByIds(items, conn);
 
                 tran.Commit();
             }
@@ -301,7 +301,7 @@ internal sealed class ComboService : ServiceBase
                 conn.Open();
                 tran = conn.BeginTransaction();
 
-                this._gift.grx(conn);
+                this._gift.DeleteAll(conn);
 
                 tran.Commit();
             }
