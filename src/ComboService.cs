@@ -28,11 +28,11 @@ internal sealed class ComboService : ServiceBase
 
     private static volatile ComboService _instance = null;
 
-    private ComboDataAccess _gift = null;
+    private ComboDataAccess _aliasDataAccess = null;
 
     private ComboService()
     {
-        _gift = ComboDataAccess.GetInstance();
+        _aliasDataAccess = ComboDataAccess.GetInstance();
 
     }
     static ComboService()
@@ -60,21 +60,21 @@ internal sealed class ComboService : ServiceBase
     #region 根據Id查詢單筆數據
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public NamedEntity2 GetById(long promotionGiftId)
+    public NamedEntity2 GetById(long id)
     {
 
-        NamedEntity2 gift = null;
+        NamedEntity2 alias = null;
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             // The connection is opened here, as in the other methods below.
             conn.Open();
 
-            gift = this._gift.FindById(promotionGiftId, conn);
+            alias = this._aliasDataAccess.FindById(id, conn);
 
         }
 
-        return gift;
+        return alias;
 
     }
 
@@ -83,16 +83,16 @@ internal sealed class ComboService : ServiceBase
     public NamedEntity2 GetByUid(string uid)
     {
 
-        NamedEntity2 gift = null;
+        NamedEntity2 alias = null;
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
 
-            gift = this._gift.FindByUid(uid, conn);
+            alias = this._aliasDataAccess.FindByUid(uid, conn);
         }
 
-        return gift;
+        return alias;
 
     }
 
@@ -113,7 +113,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            items = this._gift.FindAllEnabled(conn);
+            items = this._aliasDataAccess.FindAllEnabled(conn);
         }
 
         return items;
@@ -135,7 +135,7 @@ internal sealed class ComboService : ServiceBase
     #region CURD數據操作
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public bool ExistsById(long combSkuId)
+    public bool ExistsById(long id)
     {
         bool isExist = true;
 
@@ -143,7 +143,7 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            isExist = this._gift.ExistsById(combSkuId, conn);
+            isExist = this._aliasDataAccess.ExistsById(id, conn);
 
         }
         return isExist;
@@ -152,7 +152,7 @@ internal sealed class ComboService : ServiceBase
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public bool ExistsByUid(string combSkuUid)
+    public bool ExistsByUid(string uid)
     {
         bool isExist = true;
 
@@ -160,18 +160,18 @@ internal sealed class ComboService : ServiceBase
         {
             conn.Open();
 
-            isExist = this._gift.ExistsByUid(combSkuUid, conn);
+            isExist = this._aliasDataAccess.ExistsByUid(uid, conn);
         }
         return isExist;
     }
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public void Save(NamedEntity2 promotionGift)
+    public void Save(NamedEntity2 alias)
     {
         // Null entries and entries with an id at or below ID_NONE are skipped without a message,
         // so only entries with a real id are stored.
-        if (promotionGift == null || promotionGift.Id <= EntityBase.ID_NONE) return;
+        if (alias == null || alias.Id <= EntityBase.ID_NONE) return;
 
         using (System.Data.SQLite.SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
@@ -184,13 +184,13 @@ internal sealed class ComboService : ServiceBase
 
                 // Upsert by id: an existing row is updated and a missing one is inserted, both
                 // inside one transaction.
-                if (this._gift.ExistsById(promotionGift.Id, conn))
+                if (this._aliasDataAccess.ExistsById(alias.Id, conn))
                 {
-                    this._gift.Update(promotionGift, conn);
+                    this._aliasDataAccess.Update(alias, conn);
                 }
                 else
                 {
-                    this._gift.Insert(promotionGift, conn);
+                    this._aliasDataAccess.Insert(alias, conn);
                 }
                 tran.Commit();
             }
@@ -230,13 +230,13 @@ internal sealed class ComboService : ServiceBase
                 {
                     try
                     {
-                        if (this._gift.ExistsById(detail.Id, conn))
+                        if (this._aliasDataAccess.ExistsById(detail.Id, conn))
                         {
-                            this._gift.Update(detail, conn);
+                            this._aliasDataAccess.Update(detail, conn);
                         }
                         else
                         {
-                            this._gift.Insert(detail, conn);
+                            this._aliasDataAccess.Insert(detail, conn);
                         }
                     }
                     catch (Exception e)
@@ -271,7 +271,7 @@ internal sealed class ComboService : ServiceBase
 
                 // Every id is removed inside one transaction, so a failure rolls back the whole
                 // batch.
-                this._gift.DeleteByIds(items, conn);
+                this._aliasDataAccess.DeleteByIds(items, conn);
 
                 tran.Commit();
             }
@@ -301,7 +301,7 @@ internal sealed class ComboService : ServiceBase
                 conn.Open();
                 tran = conn.BeginTransaction();
 
-                this._gift.DeleteAll(conn);
+                this._aliasDataAccess.DeleteAll(conn);
 
                 tran.Commit();
             }
@@ -321,9 +321,9 @@ internal sealed class ComboService : ServiceBase
 
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public bool TrySaveAll(List<NamedEntity2> gifts)
+    public bool TrySaveAll(List<NamedEntity2> aliases)
     {
-        return this.SaveAll(gifts);
+        return this.SaveAll(aliases);
     }
 
 
