@@ -4,8 +4,8 @@ using System.Runtime.CompilerServices;
 using App.Customers;
 
 /// <summary>
-/// 充值规则赠品表（t_recharge_rule_gift_items）的数据访问。方法名沿用调用者（ItemService2、
-/// StockTakingService2）的写法；所有方法都在调用者传入的连接上执行，事务由调用者管理。
+/// 充值规则赠品表（t_recharge_rule_gift_items）的数据访问。
+/// 所有方法都在调用者传入的连接上执行，事务由调用者管理。
 /// </summary>
 internal sealed class ItemAttachmentStore
 {
@@ -41,7 +41,7 @@ internal sealed class ItemAttachmentStore
     /// 全部启用的赠品
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public List<RechargeRule> iyj(SQLiteConnection conn)
+    public List<RechargeRule> FindAllEnabled(SQLiteConnection conn)
     {
         return Query(SELECT + " WHERE enable = 1 ORDER BY _id", conn);
     }
@@ -50,7 +50,7 @@ internal sealed class ItemAttachmentStore
     /// 按id查询，没有时返回null
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public RechargeRule apk(long id, SQLiteConnection conn)
+    public RechargeRule FindById(long id, SQLiteConnection conn)
     {
         List<RechargeRule> list = Query(SELECT + " WHERE _id = @id", conn, new SQLiteParameter("@id", id));
         return list.Count > 0 ? list[0] : null;
@@ -60,7 +60,7 @@ internal sealed class ItemAttachmentStore
     /// 按启用状态和充值规则id查询
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public List<RechargeRule> apk(int enable, long rechargeRuleId, SQLiteConnection conn)
+    public List<RechargeRule> FindByEnableAndRechargeRuleId(int enable, long rechargeRuleId, SQLiteConnection conn)
     {
         return Query(SELECT + " WHERE enable = @enable AND rechargeRuleId = @rechargeRuleId ORDER BY _id", conn,
             new SQLiteParameter("@enable", enable), new SQLiteParameter("@rechargeRuleId", rechargeRuleId));
@@ -70,7 +70,7 @@ internal sealed class ItemAttachmentStore
     /// id是否存在
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public bool iyk(long id, SQLiteConnection conn)
+    public bool ExistsById(long id, SQLiteConnection conn)
     {
         using (SQLiteCommand cmd = conn.CreateCommand())
         {
@@ -85,7 +85,7 @@ internal sealed class ItemAttachmentStore
     /// 插入
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void apk(RechargeRule rule, SQLiteConnection conn)
+    public void Insert(RechargeRule rule, SQLiteConnection conn)
     {
         Execute("INSERT INTO t_recharge_rule_gift_items (uid, _id, enable, createdDate, updatedDate, rechargeRuleId, giftType, giftCouponId, "
             + "giftShoppingCardRuleId, rewardType, rewardTimes, rewardCycle, giftPoint, giftAmount, description) VALUES (@uid, @id, @enable, "
@@ -97,7 +97,7 @@ internal sealed class ItemAttachmentStore
     /// 按id更新
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void apl(RechargeRule rule, SQLiteConnection conn)
+    public void Update(RechargeRule rule, SQLiteConnection conn)
     {
         Execute("UPDATE t_recharge_rule_gift_items SET uid = @uid, enable = @enable, createdDate = @createdDate, updatedDate = @updatedDate, "
             + "rechargeRuleId = @rechargeRuleId, giftType = @giftType, giftCouponId = @giftCouponId, giftShoppingCardRuleId = @giftShoppingCardRuleId, "
@@ -109,7 +109,7 @@ internal sealed class ItemAttachmentStore
     /// 删除列表中的id
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void apk(List<long> ids, SQLiteConnection conn)
+    public void DeleteByIds(List<long> ids, SQLiteConnection conn)
     {
         foreach (long id in ids)
         {
@@ -126,7 +126,7 @@ internal sealed class ItemAttachmentStore
     /// 清空
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void apl(SQLiteConnection conn)
+    public void DeleteAll(SQLiteConnection conn)
     {
         Execute("DELETE FROM t_recharge_rule_gift_items", null, conn);
     }

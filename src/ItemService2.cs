@@ -67,7 +67,7 @@ internal sealed partial class ItemService2 : ServiceBase
             if (records.Count > 0)
             {
                 AttachmentLoadContext attachmentContext = new AttachmentLoadContext();
-                attachmentContext.attachments = this.attachmentStore.iyj(context.connection);
+                attachmentContext.attachments = this.attachmentStore.FindAllEnabled(context.connection);
                 if (attachmentContext.attachments.Count > 0)
                 {
                     // Each attachment is handed to the load context first, and only then is every

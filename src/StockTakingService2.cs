@@ -50,7 +50,7 @@ internal sealed class StockTakingService2 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            rule = store.apk(id, connection);
+            rule = store.FindById(id, connection);
         }
         return rule;
     }
@@ -79,7 +79,7 @@ internal sealed class StockTakingService2 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            return store.apk(type, id, connection);
+            return store.FindByEnableAndRechargeRuleId(type, id, connection);
         }
     }
 
@@ -97,7 +97,7 @@ internal sealed class StockTakingService2 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            exists = store.iyk(id, connection);
+            exists = store.ExistsById(id, connection);
         }
         return exists;
     }
@@ -125,13 +125,13 @@ internal sealed class StockTakingService2 : ServiceBase
                 // The existence check and the write share one transaction, so the choice of update
                 // or insert and the write itself either both take effect or neither does.
                 transaction = connection.BeginTransaction();
-                if (store.iyk(rule.Id, connection))
+                if (store.ExistsById(rule.Id, connection))
                 {
-                    store.apl(rule, connection);
+                    store.Update(rule, connection);
                 }
                 else
                 {
-                    store.apk(rule, connection);
+                    store.Insert(rule, connection);
                 }
                 transaction.Commit();
             }
@@ -176,13 +176,13 @@ internal sealed class StockTakingService2 : ServiceBase
                 try
                 {
                     // Unlike Save, a rule with an Id at or below ID_NONE is not filtered out here.
-                    if (store.iyk(rule.Id, connection))
+                    if (store.ExistsById(rule.Id, connection))
                     {
-                        store.apl(rule, connection);
+                        store.Update(rule, connection);
                     }
                     else
                     {
-                        store.apk(rule, connection);
+                        store.Insert(rule, connection);
                     }
                 }
                 catch (Exception ex)
@@ -213,7 +213,7 @@ internal sealed class StockTakingService2 : ServiceBase
                 // The whole delete runs in one transaction, so a failure leaves every listed rule
                 // in place.
                 transaction = connection.BeginTransaction();
-                store.apk(ids, connection);
+                store.DeleteByIds(ids, connection);
                 transaction.Commit();
             }
             catch (Exception ex)
@@ -242,7 +242,7 @@ internal sealed class StockTakingService2 : ServiceBase
                 connection.Open();
                 // All rules are removed in one transaction; on failure none are removed.
                 transaction = connection.BeginTransaction();
-                store.apl(connection);
+                store.DeleteAll(connection);
                 transaction.Commit();
             }
             catch (Exception ex)
