@@ -37,9 +37,4 @@ internal sealed class CategoryService : ServiceBase
             return repository.GetEnabledCategories(conn);
         }
     }
-
-    public List<Category> jqw()
-    {
-        return GetAll();
-    }
 }

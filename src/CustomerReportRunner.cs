@@ -79,8 +79,8 @@ internal sealed class CustomerReportRunner
 		customerInfo.SetParentId(customer.CustomerCategory.Id);
 		customerInfo.Point = customer.Point;
 		customerInfo.SetLevel(customer.CustomerCategory.IsPoint ? 1 : 0);
-		// Passing -1 loads the product list that every order is built from.
-		a_ProductList = productRepository.jyd(-1L);
+		// Passing ID_ALL loads the product list that every order is built from.
+		a_ProductList = productRepository.GetByCategoryId(EntityBase.ID_ALL);
 		StockTakingMessenger.Publish(calculator);
 		pipeline = OrderPipeline.GetInstance();
 	}
@@ -98,7 +98,7 @@ internal sealed class CustomerReportRunner
 		List<PricedItem> list = new List<PricedItem>();
 		foreach (Product2 aProduct in a_ProductList)
 		{
-			var product = productRepository.fda(aProduct.Id);
+			var product = productRepository.FindById(aProduct.Id);
 			PricedItem item = new PricedItem();
 			item.Id = product.Id;
 			item.Unit = product.Barcode;

@@ -194,7 +194,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		}
 		Barcode = Barcode.Trim();
 		List<Product2> list = null;
-		list = productRepository.jyf(Barcode);
+		list = productRepository.FindProductEnableByBarcode(Barcode);
 		// With no match, the input box is cleared, so the next scan starts fresh.
 		if (list.Count() <= 0)
 		{
@@ -238,7 +238,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 	private void AddProductByBarcode(string code)
 	{
 		string barcode = code;
-		var product = productRepository.fda(barcode);
+		var product = productRepository.FindByBarcode(barcode);
 		if (product == null)
 		{
 			return;

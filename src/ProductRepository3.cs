@@ -6,7 +6,7 @@ using App.Customers;
 
 /// <summary>
 /// 商品服务：销售、库存、盘点、报损、要货等界面按id、条码、分类查商品。每次调用打开并释放自己的连接，
-/// 读写都经过 ProductRepository2。方法名沿用各调用者的写法。
+/// 读写都经过 ProductRepository2。同一查询的几个方法名沿用各调用者的写法。
 /// </summary>
 internal sealed class ProductRepository3 : ServiceBase
 {
@@ -39,8 +39,6 @@ internal sealed class ProductRepository3 : ServiceBase
 
     public Product2 FindByProductId(long id) { return FindById(id); }
 
-    public Product2 fda(long id) { return FindById(id); }
-
     public Product2 GetProduct(long id) { return FindById(id); }
 
     /// <summary>
@@ -53,8 +51,6 @@ internal sealed class ProductRepository3 : ServiceBase
     }
 
     public Product2 GetByBarcode(string barcode) { return FindByBarcode(barcode); }
-
-    public Product2 fda(string barcode) { return FindByBarcode(barcode); }
 
     public Product2 GetProduct(string barcode) { return FindByBarcode(barcode); }
 
@@ -75,8 +71,6 @@ internal sealed class ProductRepository3 : ServiceBase
     {
         return Read(conn => repository.GetEnabledByBarcodePrefix(barcode, conn));
     }
-
-    public List<Product2> jyf(string barcode) { return FindProductEnableByBarcode(barcode); }
 
     public List<Product2> SearchByBarcode(string barcode) { return FindProductEnableByBarcode(barcode); }
 
@@ -99,13 +93,11 @@ internal sealed class ProductRepository3 : ServiceBase
         return Read(conn => repository.GetByCategoryId(categoryId, conn));
     }
 
-    public List<Product2> jyd(long categoryId) { return GetByCategoryId(categoryId); }
-
     /// <summary>
     /// 按分类（ID_NONE及以下为全部）和名称关键字查启用商品
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public List<Product2> fda(long categoryId, string keyword)
+    public List<Product2> FindByCategoryAndKeyword(long categoryId, string keyword)
     {
         return Read(conn => repository.GetByCategoryAndKeyword(categoryId, keyword, conn));
     }
@@ -120,7 +112,7 @@ internal sealed class ProductRepository3 : ServiceBase
     /// 保存商品：已有的更新，没有的插入，失败时回滚
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void fdb(Product2 product)
+    public void Save(Product2 product)
     {
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {

@@ -116,7 +116,7 @@ internal sealed partial class ProductSearchViewModel : SettingsViewModelBase
     /// </summary>
     private void LoadProducts(String keyword)
     {
-        List<Product2> products = _productRepository.fda(EntityBase.ID_NONE, keyword);
+        List<Product2> products = _productRepository.FindByCategoryAndKeyword(EntityBase.ID_NONE, keyword);
         products.AddRange(_productRepository.FindProductEnableByBarcode(keyword).FindAll(p => !products.Exists(o => o.Id == p.Id)));
         DispatcherHelper.CheckBeginInvokeOnUI(() =>
         {

@@ -312,7 +312,7 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
 
     private void LoadCategories()
     {
-        List<Category> list = categoryService.jqw();
+        List<Category> list = categoryService.GetAll();
         ObservableCollection<CategoryNode> dataNodes = CategoryNode.BuildTreeFromDtos(list);
         DataNodes = dataNodes;
     }
@@ -322,7 +322,7 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
         // Zero is passed when no node is selected, the same id as the synthetic "all products"
         // root, so both cases reach the repository as one value.
         long num = ((SelectedDataNode != null) ? SelectedDataNode.Id : 0);
-        List<Product2> list = productRepository.fda(num, Keyword);
+        List<Product2> list = productRepository.FindByCategoryAndKeyword(num, Keyword);
         // A new collection is assigned instead of refilling the old one, so the view rebinds once
         // instead of once per item.
         Products = new ObservableCollection<Product2>(list);
@@ -397,7 +397,7 @@ internal sealed class ProductStockViewModel : SettingsViewModelBase
                 // bound collections.
                 DispatcherHelper.CheckBeginInvokeOnUI((Action)delegate
                 {
-                    productRepository.fdb(SdkModelMapper.ConvertProduct(n.SdkProduct));
+                    productRepository.Save(SdkModelMapper.ConvertProduct(n.SdkProduct));
                     Search();
                 });
             }

@@ -104,7 +104,7 @@ internal sealed class SyncManager : ServiceBase
         PromotionService2.GetInstance().Save(PayMethodMapper.ToPaymentTypes(data.SdkPayMethods));
         UserService.GetInstance().UpsertAll(CashierMapper.ToOperators(data.SdkCashiers));
         AgentRepository2.GetInstance().SaveAll(GuideConvert.MapGuiders(data.SdkGuiders));
-        SdkModelMapper.ConvertProducts(data.SdkProducts).ForEach(ProductRepository3.GetInstance().fdb);
+        SdkModelMapper.ConvertProducts(data.SdkProducts).ForEach(ProductRepository3.GetInstance().Save);
         TableRecordService.GetInstance().SaveAll(ProductUnitMapper.ToUnits(data.SdkProductUnits));
         ProductService2.GetInstance().TrySaveProducts(ProductUnitMapper.ToConversions(data.SdkProductUnitExchanges));
         EntityRepository.GetInstance().SaveAll(SupplierMapper.ConvertSuppliers(data.SdkSuppliers));

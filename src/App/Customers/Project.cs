@@ -112,7 +112,7 @@ namespace App.Customers
                 Id = EntityBase.ID_NONE,
                 Name = Localizer.edr(-922822770)
             };
-            List<Category> categories = categoryService.jqw();
+            List<Category> categories = categoryService.GetAll();
             // Clear before filling. Without it, each dialog opening would append another copy of
             // every entry to the shared list.
             Categories.Clear();

@@ -314,7 +314,7 @@ namespace App.Customers
             // The trimmed barcode is written back to the property, so the comparisons below use
             // the cleaned text.
             this.Barcode = this.Barcode.Trim();
-            List<Product2> products = this.productRepository.jyf(this.Barcode);
+            List<Product2> products = this.productRepository.FindProductEnableByBarcode(this.Barcode);
             if (products.Count <= 0)
             {
                 MessageBox.Show(Localizer.edr(-922826964), Localizer.edr(-922823615), MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -357,7 +357,7 @@ namespace App.Customers
 
         private void AddProduct(string barcode)
         {
-            Product2 product = this.productRepository.fda(barcode);
+            Product2 product = this.productRepository.FindByBarcode(barcode);
             if (product == null)
             {
                 return;
