@@ -46,12 +46,12 @@ static partial class CronMatcher
     
     private static bool equalsParseValue(DateTime calendar, CronSchedule result) 
     {
-        if (!result.fuk(calendar.Second))
+        if (!result.MatchesSecond(calendar.Second))
         {
             return false;
         }
 
-        if (!result.ful(calendar.Minute))
+        if (!result.MatchesMinute(calendar.Minute))
         {
             return false;
         }
@@ -64,24 +64,24 @@ static partial class CronMatcher
             // (13*60+45)/30+1 = 28.
             tempHour = ((hour * 60) + calendar.Minute) / 30 + 1;
         }
-        if (!result.fum(tempHour))
+        if (!result.MatchesHour(tempHour))
         {
             return false;
         }
 
-        if (!result.fun(calendar.Day))
+        if (!result.MatchesDay(calendar.Day))
         {
             return false;
         }
 
-        if (!result.fuo(calendar.Month))
+        if (!result.MatchesMonth(calendar.Month))
         {
             return false;
         }
 
         // DayOfWeek is 0 for Sunday, so week days are checked as 1 for Sunday through 7 for
         // Saturday.
-        return result.fup(Convert.ToInt32(calendar.DayOfWeek) + 1);
+        return result.MatchesWeekDay(Convert.ToInt32(calendar.DayOfWeek) + 1);
     }
 
     public static bool IsDateListed(DateTime calendar, String fiteQuantumTime)

@@ -8,32 +8,32 @@ static partial class CronMatcher
     /// </summary>
     private sealed partial class CronSchedule
     {
-        public bool fuk(int second)
+        public bool MatchesSecond(int second)
         {
             return Matches(seconds, second, 0);
         }
 
-        public bool ful(int minute)
+        public bool MatchesMinute(int minute)
         {
             return Matches(minutes, minute, 0);
         }
 
-        public bool fum(int hour)
+        public bool MatchesHour(int hour)
         {
             return Matches(hours, hour, 0);
         }
 
-        public bool fun(int day)
+        public bool MatchesDay(int day)
         {
             return Matches(days, day, 1);
         }
 
-        public bool fuo(int month)
+        public bool MatchesMonth(int month)
         {
             return Matches(months, month, 1);
         }
 
-        public bool fup(int weekDay)
+        public bool MatchesWeekDay(int weekDay)
         {
             return Matches(weekDays, weekDay, 1);
         }
