@@ -275,13 +275,13 @@ internal sealed partial class BillingCalculator
         }
         public int Compare(OrderDraft x, OrderDraft y)
         {
-            return gfh(x) - gfh(y);
+            return IndexOfFirstLine(x) - IndexOfFirstLine(y);
         }
 
         /// <summary>
         /// A draft ranks by where its first line stands among the order's lines.
         /// </summary>
-        private int gfh(OrderDraft draft)
+        private int IndexOfFirstLine(OrderDraft draft)
         {
             if (!slist.ContainsKey(draft))
             {

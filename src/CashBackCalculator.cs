@@ -133,7 +133,7 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
             return;
         }
 
-        sort.Rules.Sort(sort.drq);
+        sort.Rules.Sort(sort.CompareByScope);
     }
 
     private List<TicketSummary> GetTickets(OrderContext context, SessionContext session)
@@ -265,7 +265,7 @@ internal sealed partial class CashBackCalculator : RuleMatcherBase
         /// <summary>
         /// Tickets whose rule stands later in the scope ids come first.
         /// </summary>
-        public int drq(TicketSummary x, TicketSummary y)
+        public int CompareByScope(TicketSummary x, TicketSummary y)
         {
             return ScopeIds.IndexOf(y.orderId) - ScopeIds.IndexOf(x.orderId);
         }

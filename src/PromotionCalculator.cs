@@ -161,7 +161,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
     private void SortMatches(List<CashierTotals> matches)
     {
         // The comparison delegate is built once and cached in a static field.
-        matches.Sort(ComparerHolder.TierComparison ?? (ComparerHolder.TierComparison = new Comparison<CashierTotals>(ComparerHolder.Instance.fax)));
+        matches.Sort(ComparerHolder.TierComparison ?? (ComparerHolder.TierComparison = new Comparison<CashierTotals>(ComparerHolder.Instance.CompareByCashAmountDescending)));
     }
 
     /// <summary>
@@ -226,7 +226,7 @@ internal sealed partial class PromotionCalculator : IProcessStep
         /// <summary>
         /// The match that redeems the most goods value comes first.
         /// </summary>
-        public int fax(CashierTotals x, CashierTotals y)
+        public int CompareByCashAmountDescending(CashierTotals x, CashierTotals y)
         {
             return y.CashAmount.CompareTo(x.CashAmount);
         }
