@@ -5,7 +5,7 @@ internal sealed partial class ItemService2
         /// <summary>
         /// 读取赠品所送的优惠券
         /// </summary>
-        public void fhn(RechargeRule gift)
+        public void LoadGiftCoupon(RechargeRule gift)
         {
             gift.GiftCoupon = service.couponRepository.FindById(gift.GiftCouponId, connection);
         }
@@ -16,7 +16,7 @@ internal sealed partial class ItemService2
         /// <summary>
         /// 充值规则带上属于它的赠品
         /// </summary>
-        public void fhp(ChargeRuleRecord record)
+        public void AttachGifts(ChargeRuleRecord record)
         {
             record.Gifts = attachments.FindAll(gift => gift.RechargeRuleId == record.Id);
         }

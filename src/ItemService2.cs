@@ -72,9 +72,9 @@ internal sealed partial class ItemService2 : ServiceBase
                 {
                     // Each attachment is handed to the load context first, and only then is every
                     // record visited. This order must stay as it is.
-                    attachmentContext.attachments.ForEach(new Action<RechargeRule>(context.fhn));
+                    attachmentContext.attachments.ForEach(new Action<RechargeRule>(context.LoadGiftCoupon));
                 }
-                records.ForEach(new Action<ChargeRuleRecord>(attachmentContext.fhp));
+                records.ForEach(new Action<ChargeRuleRecord>(attachmentContext.AttachGifts));
             }
             return records;
         }

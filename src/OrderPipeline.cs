@@ -85,7 +85,7 @@ internal sealed partial class OrderPipeline
             return;
         }
         // Spreads the coupon amount across every priced item through the context.
-        context.Order.chargeInfo.Items.ForEach(new Action<PricedItem>(context.beq));
+        context.Order.chargeInfo.Items.ForEach(new Action<PricedItem>(context.ApplyCouponShare));
         context.Order.isRefund = true;
     }
 
@@ -180,7 +180,7 @@ internal sealed partial class OrderPipeline
         /// Gives the item its share of the coupon as a percent kept, in proportion to its amount:
         /// a coupon of 10 on an order of 40 keeps 75 percent of every line.
         /// </summary>
-        public void beq(PricedItem item)
+        public void ApplyCouponShare(PricedItem item)
         {
             decimal total = LineItemHelper.GetTotalWithTax(Order.chargeInfo.Items);
             if (total <= decimal.Zero)

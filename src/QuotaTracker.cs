@@ -77,7 +77,7 @@ internal sealed partial class QuotaTracker
 	}
 
 	/// <summary>
-	/// Returns the first stored bundle that BundleFilter.exl accepts for this key, item list and
+	/// Returns the first stored bundle that BundleFilter.Accepts takes for this key, item list and
 	/// bundle list, or null if none does.
 	/// </summary>
 	public ProductBundle FindBundle(long key, List<PricedItem> items, List<ProductBundle> bundles)
@@ -86,7 +86,7 @@ internal sealed partial class QuotaTracker
 		filter.BundleId = key;
 		filter.Bundles = bundles;
 		filter.Items = items;
-		return _CachePassPlanGroupByCardTypeIdData.FirstOrDefault(new Func<ProductBundle, bool>(filter.exl));
+		return _CachePassPlanGroupByCardTypeIdData.FirstOrDefault(new Func<ProductBundle, bool>(filter.Accepts));
 	}
 
 	public void RemoveBundles(long key)
@@ -115,7 +115,7 @@ internal sealed partial class QuotaTracker
 		/// A stored bundle fits when it has this key, is not taken yet, and every one of its
 		/// lines is still among the items.
 		/// </summary>
-		public bool exl(ProductBundle bundle)
+		public bool Accepts(ProductBundle bundle)
 		{
 			if (bundle.eau != BundleId || (Bundles != null && Bundles.Contains(bundle)))
 			{

@@ -128,9 +128,9 @@ internal sealed partial class SqliteDiscardRepository : DataAccessBase
 
         DetailLookup lookup = new DetailLookup();
         lookup.DetailsById = new Dictionary<long, TicketQuery>();
-        // Fills DetailsById from the models via lookup.cbl, so a breakdown can only find models
+        // Fills DetailsById from the models via lookup.Add, so a breakdown can only find models
         // returned by QueryByDate.
-        models.ForEach(new Action<TicketQuery>(lookup.cbl));
+        models.ForEach(new Action<TicketQuery>(lookup.Add));
 
         StringBuilder sql = new StringBuilder(StringTable.edr(-922865666));
 
@@ -188,7 +188,7 @@ internal sealed partial class SqliteDiscardRepository : DataAccessBase
         /// Files a model under its key, the long that QueryByDate reads first (StartTime) and the
         /// breakdown rows carry, with an empty breakdown list to fill.
         /// </summary>
-        public void cbl(TicketQuery model)
+        public void Add(TicketQuery model)
         {
             if (model.Tickets == null)
             {
