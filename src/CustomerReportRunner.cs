@@ -276,7 +276,7 @@ internal sealed class CustomerReportRunner
 	{
 		a_ProductList.Where((Product2 n) => session.ProductSortingMode != 2 || string.IsNullOrEmpty(session.LocalAdditionalCodeString) || n.Barcode == session.LocalAdditionalCodeString).ToList().ForEach(delegate(Product2 n)
 		{
-			item.gkd(n.Id, n.Barcode, n.Name, n.Category.Id, new List<long>(), 1, n.SellPrice, n.IsPoint, n.IsGift, n.ProductCommonAttribute.RewardPointType, n.ProductCommonAttribute.RewardPoint, n.IsCustomerDiscount ? 0 : n.CustomerPrice, 0L, 0L, null, null, null, null, session.UserId, 0L, null, null, true, false, false, 0, 0, false, null, 0L, 0m, 1L, 0m, n.ProductCommonAttribute.DiscountValue, 0, 0L, 0L, null, long.Parse(n.PluCode));
+			item.AddMatchedProduct(n.Id, n.Barcode, n.Name, n.Category.Id, new List<long>(), 1, n.SellPrice, n.IsPoint, n.IsGift, n.ProductCommonAttribute.RewardPointType, n.ProductCommonAttribute.RewardPoint, n.IsCustomerDiscount ? 0 : n.CustomerPrice, 0L, 0L, null, null, null, null, session.UserId, 0L, null, null, true, false, false, 0, 0, false, null, 0L, 0m, 1L, 0m, n.ProductCommonAttribute.DiscountValue, 0, 0L, 0L, null, long.Parse(n.PluCode));
 		});
 	}
 }

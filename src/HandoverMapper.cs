@@ -9,7 +9,7 @@ internal static class HandoverMapper
     /// <summary>
     /// 复制交班的字段，三类支付明细（销售、充值、购买次卡）依次放进 SdkHandoverPayments
     /// </summary>
-    public static SdkHandover gsu(HandoverViewModel2 handover)
+    public static SdkHandover ToSdkHandover(HandoverViewModel2 handover)
     {
         if (handover == null)
         {

@@ -56,7 +56,7 @@ internal sealed class HandoverService : ServiceBase2
             string userName = session.Username;
             string password = session.Password;
 
-            SdkHandover sdkHandover = HandoverMapper.gsu(handover);
+            SdkHandover sdkHandover = HandoverMapper.ToSdkHandover(handover);
             HandoverAddRequest request = new HandoverAddRequest()
             {
                 Username = userName,

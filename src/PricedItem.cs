@@ -120,7 +120,7 @@ class PricedItem
     /// Attaches a product that this item may be matched with; only its id is kept, the product's
     /// other details are the caller's.
     /// </summary>
-    public void gkd(long productId, params object[] details)
+    public void AddMatchedProduct(long productId, params object[] details)
     {
         MatchedProductIds.Add(productId);
     }
