@@ -17,78 +17,78 @@ internal sealed class Product2 : EntityBase
     /// new value differs from the stored one. Public fields such as m_pinyin can be written
     /// directly, and doing so raises no notification.
     /// </summary>
-    private Category dof;
+    private Category category;
     
-    private Supplier dog;
+    private Supplier supplier;
     
-    private string doh;
+    private string name;
     
-    private string doi;
+    private string barcode;
     
-    private decimal doj;
+    private decimal buyPrice;
     
-    private decimal dok;
+    private decimal sellPrice;
     
-    private decimal dol;
+    private decimal stock;
     
-    private Nullable<decimal> dom;
+    private Nullable<decimal> maxStock;
     
-    private Nullable<decimal> don;
+    private Nullable<decimal> minStock;
     
     public string m_pinyin;
     
-    private Nullable<decimal> doo;
+    private Nullable<decimal> sellPrice2;
     
     public Nullable<decimal> m_customerPrice;
     
-    private string dop;
+    private string productionDate;
     
-    private Nullable<int> doq;
+    private Nullable<int> shelfLife;
     
-    private string dor;
+    private string baseUnitName;
     
-    private string dos;
+    private string pluCode;
     
-    private string dot;
+    private string attribute1;
     
     public string m_attribute2;
     
-    private string dou;
+    private string attribute3;
     
-    private string dov;
+    private string attribute4;
     
-    private bool dow;
+    private bool isCustomerDiscount;
     
-    private bool dox;
+    private bool isPoint;
     
-    private bool doy;
+    private bool isGift;
     
-    private string doz;
+    private string description;
     
-    private CommonAttribute dpa;
+    private CommonAttribute productCommonAttribute;
     
-    private ProductSettings dpb;
+    private ProductSettings cateAttribute;
     
-    private System.Collections.Generic.List<CustomerProductOrder> dpc;
+    private System.Collections.Generic.List<CustomerProductOrder> productCustomerPrices;
     
-    private ProductUnit dpd;
+    private ProductUnit productUnit;
     
-    private System.Collections.Generic.List<ProductUnitConversion> dpe;
+    private System.Collections.Generic.List<ProductUnitConversion> productUnitExchanges;
     
     /// <summary>
     /// The image and tag lists start empty rather than null. CoverImagePath filters ProductImages
     /// without a null check, so it depends on this start value.
     /// </summary>
-    private System.Collections.Generic.List<ProductImage> dpf = new System.Collections.Generic.List<ProductImage>();
+    private System.Collections.Generic.List<ProductImage> productImages = new System.Collections.Generic.List<ProductImage>();
     
-    private System.Collections.Generic.List<NamedEntity> dpg = new System.Collections.Generic.List<NamedEntity>();
+    private System.Collections.Generic.List<NamedEntity> productTags = new System.Collections.Generic.List<NamedEntity>();
     
-    private System.Collections.Generic.List<ProductTagLink> dph;
+    private System.Collections.Generic.List<ProductTagLink> productTagRelations;
     
     /// <summary>
     /// Holds UI selection state and has no validation attributes.
     /// </summary>
-    private bool dpi;
+    private bool isSelected;
 
     /// <summary>
     /// Initializes a new instance of the Product2 class.
@@ -114,16 +114,16 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dof;
+            return this.category;
         }
         set
         {
             // Category, Supplier and the other reference-typed properties use reference
             // comparison. Assigning an equal but distinct instance still counts as a change and
             // raises the event.
-            if ((this.dof != value))
+            if ((this.category != value))
             {
-                this.dof = value;
+                this.category = value;
                 // The property name is taken from the lambda, so renaming the property keeps the
                 // notification in step.
                 this.RaisePropertyChanged(() => this.Category);
@@ -138,13 +138,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dog;
+            return this.supplier;
         }
         set
         {
-            if ((this.dog != value))
+            if ((this.supplier != value))
             {
-                this.dog = value;
+                this.supplier = value;
                 this.RaisePropertyChanged(() => this.Supplier);
             }
         }
@@ -159,13 +159,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doh;
+            return this.name;
         }
         set
         {
-            if ((this.doh != value))
+            if ((this.name != value))
             {
-                this.doh = value;
+                this.name = value;
                 this.RaisePropertyChanged(() => this.Name);
             }
         }
@@ -181,13 +181,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doi;
+            return this.barcode;
         }
         set
         {
-            if ((this.doi != value))
+            if ((this.barcode != value))
             {
-                this.doi = value;
+                this.barcode = value;
                 this.RaisePropertyChanged(() => this.Barcode);
             }
         }
@@ -198,11 +198,11 @@ internal sealed class Product2 : EntityBase
     /// </summary>
     private decimal GetBuyPriceValue()
     {
-        return this.doj;
+        return this.buyPrice;
     }
     private void SetBuyPriceValue(decimal value)
     {
-        this.doj = value;
+        this.buyPrice = value;
     }
     /// <summary>
     /// 采购价格
@@ -234,13 +234,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dok;
+            return this.sellPrice;
         }
         set
         {
-            if ((this.dok != value))
+            if ((this.sellPrice != value))
             {
-                this.dok = value;
+                this.sellPrice = value;
                 this.RaisePropertyChanged(() => this.SellPrice);
             }
         }
@@ -254,13 +254,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dol;
+            return this.stock;
         }
         set
         {
-            if ((this.dol != value))
+            if ((this.stock != value))
             {
-                this.dol = value;
+                this.stock = value;
                 this.RaisePropertyChanged(() => this.Stock);
             }
         }
@@ -273,16 +273,16 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dom;
+            return this.maxStock;
         }
         set
         {
             // This compares Nullable<decimal> values with lifted operators. Null against 5 counts
             // as a change and null against null does not, so clearing an already empty value
             // raises nothing.
-            if ((this.dom != value))
+            if ((this.maxStock != value))
             {
-                this.dom = value;
+                this.maxStock = value;
                 this.RaisePropertyChanged(() => this.MaxStock);
             }
         }
@@ -295,13 +295,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.don;
+            return this.minStock;
         }
         set
         {
-            if ((this.don != value))
+            if ((this.minStock != value))
             {
-                this.don = value;
+                this.minStock = value;
                 this.RaisePropertyChanged(() => this.MinStock);
             }
         }
@@ -336,13 +336,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doo;
+            return this.sellPrice2;
         }
         set
         {
-            if ((this.doo != value))
+            if ((this.sellPrice2 != value))
             {
-                this.doo = value;
+                this.sellPrice2 = value;
                 this.RaisePropertyChanged(() => this.SellPrice2);
             }
         }
@@ -376,13 +376,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dop;
+            return this.productionDate;
         }
         set
         {
-            if ((this.dop != value))
+            if ((this.productionDate != value))
             {
-                this.dop = value;
+                this.productionDate = value;
                 this.RaisePropertyChanged(() => this.ProductionDate);
             }
         }
@@ -395,14 +395,14 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doq;
+            return this.shelfLife;
         }
         set
         {
             // ShelfLife is nullable, so null means no value is set; zero is a real value.
-            if ((this.doq != value))
+            if ((this.shelfLife != value))
             {
-                this.doq = value;
+                this.shelfLife = value;
                 this.RaisePropertyChanged(() => this.ShelfLife);
             }
         }
@@ -415,13 +415,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dor;
+            return this.baseUnitName;
         }
         set
         {
-            if ((this.dor != value))
+            if ((this.baseUnitName != value))
             {
-                this.dor = value;
+                this.baseUnitName = value;
                 this.RaisePropertyChanged(() => this.BaseUnitName);
             }
         }
@@ -434,13 +434,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dos;
+            return this.pluCode;
         }
         set
         {
-            if ((this.dos != value))
+            if ((this.pluCode != value))
             {
-                this.dos = value;
+                this.pluCode = value;
                 this.RaisePropertyChanged(() => this.PluCode);
             }
         }
@@ -453,13 +453,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dot;
+            return this.attribute1;
         }
         set
         {
-            if ((this.dot != value))
+            if ((this.attribute1 != value))
             {
-                this.dot = value;
+                this.attribute1 = value;
                 this.RaisePropertyChanged(() => this.Attribute1);
             }
         }
@@ -491,13 +491,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dou;
+            return this.attribute3;
         }
         set
         {
-            if ((this.dou != value))
+            if ((this.attribute3 != value))
             {
-                this.dou = value;
+                this.attribute3 = value;
                 this.RaisePropertyChanged(() => this.Attribute3);
             }
         }
@@ -510,13 +510,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dov;
+            return this.attribute4;
         }
         set
         {
-            if ((this.dov != value))
+            if ((this.attribute4 != value))
             {
-                this.dov = value;
+                this.attribute4 = value;
                 this.RaisePropertyChanged(() => this.Attribute4);
             }
         }
@@ -529,13 +529,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dow;
+            return this.isCustomerDiscount;
         }
         set
         {
-            if ((this.dow != value))
+            if ((this.isCustomerDiscount != value))
             {
-                this.dow = value;
+                this.isCustomerDiscount = value;
                 this.RaisePropertyChanged(() => this.IsCustomerDiscount);
             }
         }
@@ -548,13 +548,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dox;
+            return this.isPoint;
         }
         set
         {
-            if ((this.dox != value))
+            if ((this.isPoint != value))
             {
-                this.dox = value;
+                this.isPoint = value;
                 this.RaisePropertyChanged(() => this.IsPoint);
             }
         }
@@ -567,13 +567,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doy;
+            return this.isGift;
         }
         set
         {
-            if ((this.doy != value))
+            if ((this.isGift != value))
             {
-                this.doy = value;
+                this.isGift = value;
                 this.RaisePropertyChanged(() => this.IsGift);
             }
         }
@@ -616,13 +616,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.doz;
+            return this.description;
         }
         set
         {
-            if ((this.doz != value))
+            if ((this.description != value))
             {
-                this.doz = value;
+                this.description = value;
                 this.RaisePropertyChanged(() => this.Description);
             }
         }
@@ -635,13 +635,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpa;
+            return this.productCommonAttribute;
         }
         set
         {
-            if ((this.dpa != value))
+            if ((this.productCommonAttribute != value))
             {
-                this.dpa = value;
+                this.productCommonAttribute = value;
                 this.RaisePropertyChanged(() => this.ProductCommonAttribute);
             }
         }
@@ -654,13 +654,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpb;
+            return this.cateAttribute;
         }
         set
         {
-            if ((this.dpb != value))
+            if ((this.cateAttribute != value))
             {
-                this.dpb = value;
+                this.cateAttribute = value;
                 this.RaisePropertyChanged(() => this.CateAttribute);
             }
         }
@@ -673,15 +673,15 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpc;
+            return this.productCustomerPrices;
         }
         set
         {
             // Collection properties compare references. Adding to or removing from the current
             // list raises nothing; only assigning a different list instance notifies.
-            if ((this.dpc != value))
+            if ((this.productCustomerPrices != value))
             {
-                this.dpc = value;
+                this.productCustomerPrices = value;
                 this.RaisePropertyChanged(() => this.ProductCustomerPrices);
             }
         }
@@ -691,13 +691,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpd;
+            return this.productUnit;
         }
         set
         {
-            if ((this.dpd != value))
+            if ((this.productUnit != value))
             {
-                this.dpd = value;
+                this.productUnit = value;
                 this.RaisePropertyChanged(() => this.ProductUnit);
             }
         }
@@ -710,13 +710,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpe;
+            return this.productUnitExchanges;
         }
         set
         {
-            if ((this.dpe != value))
+            if ((this.productUnitExchanges != value))
             {
-                this.dpe = value;
+                this.productUnitExchanges = value;
                 this.RaisePropertyChanged(() => this.ProductUnitExchanges);
             }
         }
@@ -729,15 +729,15 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpf;
+            return this.productImages;
         }
         set
         {
-            if ((this.dpf != value))
+            if ((this.productImages != value))
             {
                 // Replacing the list raises ProductImages only. Bindings to CoverImagePath are not
                 // told, because its value is derived from this list.
-                this.dpf = value;
+                this.productImages = value;
                 this.RaisePropertyChanged(() => this.ProductImages);
             }
         }
@@ -789,13 +789,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpg;
+            return this.productTags;
         }
         set
         {
-            if ((this.dpg != value))
+            if ((this.productTags != value))
             {
-                this.dpg = value;
+                this.productTags = value;
                 this.RaisePropertyChanged(() => this.ProductTags);
             }
         }
@@ -808,13 +808,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dph;
+            return this.productTagRelations;
         }
         set
         {
-            if ((this.dph != value))
+            if ((this.productTagRelations != value))
             {
-                this.dph = value;
+                this.productTagRelations = value;
                 this.RaisePropertyChanged(() => this.ProductTags);
             }
         }
@@ -827,13 +827,13 @@ internal sealed class Product2 : EntityBase
     {
         get
         {
-            return this.dpi;
+            return this.isSelected;
         }
         set
         {
-            if ((this.dpi != value))
+            if ((this.isSelected != value))
             {
-                this.dpi = value;
+                this.isSelected = value;
                 this.RaisePropertyChanged(() => this.IsSelected);
             }
         }
