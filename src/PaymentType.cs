@@ -13,19 +13,19 @@ internal sealed class PaymentType : EntityBase
     public const int CODE_CASH = 1;
 
     #region 變數欄位設定
-    private int cdj;
-    private string cdk;
-    private bool cdl;
-    private bool cdm;
+    private int code;
+    private string name;
+    private bool showInClient;
+    private bool useForRecharge;
     /// <summary>
     /// Surcharge is stored as given. No range or sign is enforced.
     /// </summary>
-    private decimal cdn;
+    private decimal surcharge;
     /// <summary>
     /// Reorder is a sort key, and nothing here keeps it unique.
     /// </summary>
-    private int cdo;
-    private bool cdp;
+    private int reorder;
+    private bool isSystem;
 
 
     #endregion
@@ -54,48 +54,48 @@ internal sealed class PaymentType : EntityBase
     /// </summary>
     public int Code
     {
-        get { return cdj; }
-        set { cdj = value; }
+        get { return code; }
+        set { code = value; }
     }
     /// <summary>
     /// 方案名稱
     /// </summary>
     public String Name
     {
-        get { return cdk; }
-        set { cdk = value; }
+        get { return name; }
+        set { name = value; }
     }
     /// <summary>
     /// 是否顯示於前台
     /// </summary>
     public bool ShowInClient
     {
-        get { return cdl; }
-        set { cdl = value; }
+        get { return showInClient; }
+        set { showInClient = value; }
     }
     /// <summary>
     /// 是否用於儲值
     /// </summary>
     public bool UseForRecharge
     {
-        get { return cdm; }
-        set { cdm = value; }
+        get { return useForRecharge; }
+        set { useForRecharge = value; }
     }
     /// <summary>
     /// 附加費
     /// </summary>
     public decimal Surcharge
     {
-        get { return cdn; }
-        set { cdn = value; }
+        get { return surcharge; }
+        set { surcharge = value; }
     }
     /// <summary>
     /// 順序
     /// </summary>
     public int Reorder
     {
-        get { return cdo; }
-        set { cdo = value; }
+        get { return reorder; }
+        set { reorder = value; }
     }
     /// <summary>
     /// 是否獨立支付：代號 11、12 的方案獨自付清整單（PaymentViewModel.AddPayment 加入時清空其他方案），
@@ -120,8 +120,8 @@ internal sealed class PaymentType : EntityBase
     /// </summary>
     public bool IsSystem
     {
-        get { return cdp; }
-        set { cdp = value; }
+        get { return isSystem; }
+        set { isSystem = value; }
     }
     #endregion
 }
