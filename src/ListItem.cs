@@ -5,8 +5,8 @@ using System;
 /// </summary>
 internal sealed class ListItem
 {
-    public long fdo;
-    public DateTime fdp;
-    public DateTime fdq;
-    public decimal fdr;
+    public long ParentId;
+    public DateTime StartTime;
+    public DateTime EndTime;
+    public decimal Rate;
 }

@@ -131,11 +131,11 @@ internal sealed class PriceRateCalculator
         long end;
         foreach (var rp in roomPromotionPlans)
         {
-            if (rp.fdo == rpId)
+            if (rp.ParentId == rpId)
             {
-                var rb = rp.fdp;
-                var re = rp.fdq;
-                data = rp.fdr;
+                var rb = rp.StartTime;
+                var re = rp.EndTime;
+                data = rp.Rate;
 
                 bergin = rb.Ticks;
                 end = re.Ticks;

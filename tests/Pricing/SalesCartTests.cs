@@ -64,7 +64,7 @@ public sealed class SalesCartTests : TempDatabase
     {
         RuleSource rules = new RuleSource();
         rules.SalesRule = new SalesRecord2() { Quantity = 1, Priority = 1, UnitPrice = 10m };
-        rules.Plans.Add(new ListItem() { fdo = 3, fdp = DateTime.Now.AddHours(-1), fdq = DateTime.Now.AddHours(1), fdr = 2m });
+        rules.Plans.Add(new ListItem() { ParentId = 3, StartTime = DateTime.Now.AddHours(-1), EndTime = DateTime.Now.AddHours(1), Rate = 2m });
         Cart cart = Cart(Member(), 100m, Line(1, 25m, 1m));
         Total(rules, cart);
         Assert.Equal(6m, cart.CustomerRewardPoint);
