@@ -5,6 +5,6 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class ProductBundle
 {
-    public List<PricedItem> eat;
-    public long eau;
+    public List<PricedItem> Items;
+    public long BundleId;
 }

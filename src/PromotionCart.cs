@@ -19,13 +19,13 @@ internal sealed class PromotionCart
     public ProductBundle BuildBundle(long ruleId, List<PricedItem> items)
     {
         ProductBundle bundle = new ProductBundle();
-        bundle.eau = ruleId;
-        bundle.eat = new List<PricedItem>();
+        bundle.BundleId = ruleId;
+        bundle.Items = new List<PricedItem>();
         foreach (PricedItem item in items)
         {
             if (LineItemHelper.FindLine(lines, item.Id) != null)
             {
-                bundle.eat.Add(item);
+                bundle.Items.Add(item);
             }
         }
         return bundle;
@@ -33,7 +33,7 @@ internal sealed class PromotionCart
 
     public bool IsApplicable(ProductBundle bundle)
     {
-        return bundle != null && bundle.eat.Count > 0;
+        return bundle != null && bundle.Items.Count > 0;
     }
 
     public void AddBundle(ProductBundle bundle)

@@ -37,8 +37,8 @@ internal sealed partial class QuotaTracker
 	{
 		ProductBundle fac = new ProductBundle
 		{
-			eat = items,
-			eau = key
+			Items = items,
+			BundleId = key
 		};
 		_CachePassPlanGroupByCardTypeIdData.Add(fac);
 	}
@@ -94,7 +94,7 @@ internal sealed partial class QuotaTracker
 		// Walks backwards so RemoveAt does not shift entries that have not yet been checked.
 		for (int i = _CachePassPlanGroupByCardTypeIdData.Count - 1; i >= 0; i--)
 		{
-			if (_CachePassPlanGroupByCardTypeIdData[i].eau == key)
+			if (_CachePassPlanGroupByCardTypeIdData[i].BundleId == key)
 			{
 				_CachePassPlanGroupByCardTypeIdData.RemoveAt(i);
 			}
@@ -117,11 +117,11 @@ internal sealed partial class QuotaTracker
 		/// </summary>
 		public bool Accepts(ProductBundle bundle)
 		{
-			if (bundle.eau != BundleId || (Bundles != null && Bundles.Contains(bundle)))
+			if (bundle.BundleId != BundleId || (Bundles != null && Bundles.Contains(bundle)))
 			{
 				return false;
 			}
-			foreach (PricedItem line in bundle.eat)
+			foreach (PricedItem line in bundle.Items)
 			{
 				if (LineItemHelper.FindLine(Items, line.Id) == null)
 				{

@@ -91,14 +91,14 @@ sealed partial class PromotionEngine : RuleMatcherBase {
     /// an empty list returns the input list itself, not a copy.
     /// </summary>
     private List<RangeFilter> _FilterWithWithoutSetting(List<RangeFilter> plist, ProductBundle querySetting) {
-        if (null == querySetting || querySetting.eat.Count == 0) {
+        if (null == querySetting || querySetting.Items.Count == 0) {
             return plist;
         }
 
         List<RangeFilter> nplist = new List<RangeFilter>();
 
         foreach (RangeFilter p in plist) {
-            foreach (PricedItem wp in querySetting.eat) {
+            foreach (PricedItem wp in querySetting.Items) {
                 if (wp.Id == p.startId) {
                     nplist.Add(p);
                     break;
