@@ -153,7 +153,7 @@ internal sealed partial class OrderPipeline
         ApplyCoupon(order);
         PromotionContext context = new PromotionContext(order);
         // Set even when the order has no items, so callers always receive a flagged context.
-        context.grc = true;
+        context.Processed = true;
         if (order.chargeInfo == null || order.chargeInfo.Items == null || order.chargeInfo.Items.Count <= 0)
         {
             return context;

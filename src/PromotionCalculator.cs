@@ -79,15 +79,15 @@ internal sealed partial class PromotionCalculator : IProcessStep
     }
 
     /// <summary>
-    /// Adds the points spent to context.gqy, then moves up to CardAmount units out of items into
+    /// Adds the points spent to context.ExchangePoints, then moves up to CardAmount units out of items into
     /// coupon drafts, one unit per pass.
     /// </summary>
     private void ApplyMatch(CashierTotals match, List<PricedItem> items, PromotionContext context)
     {
-        if (context.gqy == null)
-            context.gqy = match.OtherAmount;
+        if (context.ExchangePoints == null)
+            context.ExchangePoints = match.OtherAmount;
         else
-            context.gqy = context.gqy + match.OtherAmount;
+            context.ExchangePoints = context.ExchangePoints + match.OtherAmount;
 
         List<OrderDraft> drafts = new List<OrderDraft>();
         AmountCriteria criteria = match.Cashier;

@@ -23,7 +23,7 @@ internal sealed class PromotionContext
     /// <summary>
     /// 第二件优惠单据，按商品编号
     /// </summary>
-    public Dictionary<long, OrderDraft> gqm = new Dictionary<long, OrderDraft>();
+    public Dictionary<long, OrderDraft> SecondItemDrafts = new Dictionary<long, OrderDraft>();
 
     /// <summary>
     /// 本次计算的缓存
@@ -37,7 +37,7 @@ internal sealed class PromotionContext
 
     public SessionContext Session;
     public bool Active;
-    public bool grc;
+    public bool Processed;
     public bool IsPrivileged;
 
     /// <summary>
@@ -48,7 +48,7 @@ internal sealed class PromotionContext
     /// <summary>
     /// 兑换使用的积分
     /// </summary>
-    public decimal? gqy;
+    public decimal? ExchangePoints;
 
     public CouponCodeInfo PromotionCoupon;
     public decimal AlreadyCalculatePointToMoney;

@@ -85,11 +85,11 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
         long productId = item.Id;
         decimal price = item.BasePrice;
         OrderDraft draft = null;
-        // One discounted draft per product id is kept in gqm, so repeated matches for the same
+        // One discounted draft per product id is kept in SecondItemDrafts, so repeated matches for the same
         // product add to one draft instead of creating new ones.
-        if (session.GetSession().gqm.ContainsKey(productId))
+        if (session.GetSession().SecondItemDrafts.ContainsKey(productId))
         {
-            draft = session.GetSession().gqm[productId];
+            draft = session.GetSession().SecondItemDrafts[productId];
         }
 
         if (draft == null)
@@ -103,7 +103,7 @@ internal sealed class PromotionRuleProcessor : RuleMatcherBase
             draft.SetReferenceId(ruleId);
             draft.SetTermsId(ruleId);
             draft.SetDiscount(price);
-            session.GetSession().gqm.Add(productId, draft);
+            session.GetSession().SecondItemDrafts.Add(productId, draft);
             session.GetSession().Entries.MergeEntry(draft);
         }
 

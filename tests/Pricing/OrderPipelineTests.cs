@@ -144,7 +144,7 @@ public class OrderPipelineTests
         CouponOrderBuilder order = Order(member, Item(1, 15m, 3m));
         order.isPromotionApplied = true;
         PromotionContext context = Run(rules, order);
-        Assert.Equal(80m, context.gqy);
+        Assert.Equal(80m, context.ExchangePoints);
         Assert.Equal(2m, context.GetOrderDrafts()[0].taxRate);
         Assert.Equal(1m, context.GetItems()[0].Weight);
     }
@@ -162,7 +162,7 @@ public class OrderPipelineTests
         // The half unit left after the first redemption can't be redeemed: the checkout must finish.
         Task<PromotionContext> run = Task.Run(() => Run(rules, order));
         Assert.True(run.Wait(10000));
-        Assert.Equal(40m, run.Result.gqy);
+        Assert.Equal(40m, run.Result.ExchangePoints);
         Assert.Equal(0.5m, run.Result.GetItems()[0].Weight);
     }
 
