@@ -340,7 +340,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 	/// </summary>
 	private async void ShowProgress()
 	{
-		string task = Operate == OperateKind.gbh ? 
+		string task = Operate == OperateKind.Save ? 
 			StringTable.edr(-922830971) : StringTable.edr(-922824383);
 		string error = string.Empty;
 
@@ -355,7 +355,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 
 		var submitTask = new Task(() =>
 		{
-			error = Operate == OperateKind.gbh ? SaveLocally() : SubmitToServer();
+			error = Operate == OperateKind.Save ? SaveLocally() : SubmitToServer();
 		});
 		submitTask.Start();
 		await submitTask;

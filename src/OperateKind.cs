@@ -11,7 +11,6 @@ internal enum OperateKind
     AllSubmit = SUBMIT,
     ADD = SAVE,
     Save = SAVE,
-    gbh = SAVE,
     Submit = SUBMIT,
     ZeroSubmit = SUBMIT_ZERO,
 }
