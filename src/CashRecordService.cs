@@ -68,7 +68,7 @@ internal sealed class CashRecordService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<PassProductRefundRecord> ListEnabled()
     {
-        return ListByEnable(1);
+        return ListByEnable(EntityBase.ENABLE_ENABLED);
     }
     #endregion
     #region 依id查詢是否有資料

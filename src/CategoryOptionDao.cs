@@ -184,7 +184,7 @@ sealed class CategoryOptionDao
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 	public List<CategoryDisplaySettings> GetEnabled(SQLiteConnection connection)
 	{
-		return GetByEnable(1, connection);
+		return GetByEnable(App.Customers.EntityBase.ENABLE_ENABLED, connection);
 	}
 
 	/// <summary>

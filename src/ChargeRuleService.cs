@@ -48,7 +48,7 @@ sealed class ChargeRuleService  : ServiceBase
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     public List<CouponDefinition2> GetEnabled() {
         // Enabled rows are stored with enable = 1.
-        return this.GetByEnable(1);
+        return this.GetByEnable(EntityBase.ENABLE_ENABLED);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]

@@ -316,7 +316,7 @@ internal sealed class CouponService : ServiceBase
     public List<ContentEntity> GetAll()
     {
         // Treats 1 as enabled, matching the enableVal doc.
-        return this.GetByStatus(1);
+        return this.GetByStatus(EntityBase.ENABLE_ENABLED);
     }
     /// <summary>
     /// 判断优惠券是否存在

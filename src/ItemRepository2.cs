@@ -81,7 +81,7 @@ internal sealed class ItemRepository2 : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<PromotionTarget> GetAllEnabled()
     {
-        return this.GetByEnable(1);
+        return this.GetByEnable(EntityBase.ENABLE_ENABLED);
     }
     /// <summary>
     /// 判断指定促销对象是否存在

@@ -82,7 +82,7 @@ internal sealed class PaymentRepository : ServiceBase
     public List<PromotionCampaign> GetAll()
     {
         // Returns only enabled campaigns, those with enable = 1.
-        return this.GetByEnable(1);
+        return this.GetByEnable(EntityBase.ENABLE_ENABLED);
     }
 
     /// <summary>

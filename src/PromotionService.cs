@@ -63,7 +63,7 @@ internal sealed class PromotionService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<PromotionRuleEntry> GetEnabled()
     {
-        return this.GetByEnable(1);
+        return this.GetByEnable(EntityBase.ENABLE_ENABLED);
     }
 
     /// <summary>

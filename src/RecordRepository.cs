@@ -83,7 +83,7 @@ sealed class RecordRepository : ServiceBase
     public List<PromotionDiscountSettings> GetPending()
     {
         // Pending means enable status 1.
-        return GetByStatus(1);
+        return GetByStatus(EntityBase.ENABLE_ENABLED);
     }
 
     /// <summary>

@@ -76,7 +76,7 @@ internal sealed class RecordRepository3 : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<ProductRecord> FindAllEnabled()
     {
-        return this.FindByEnable(1);
+        return this.FindByEnable(EntityBase.ENABLE_ENABLED);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]

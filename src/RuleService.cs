@@ -61,7 +61,7 @@ sealed class RuleService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<PromotionRuleKey> GetEnabled()
     {
-        return this.GetByStatus(1);
+        return this.GetByStatus(EntityBase.ENABLE_ENABLED);
     }
      
     [MethodImpl(MethodImplOptions.Synchronized)]

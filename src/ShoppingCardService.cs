@@ -61,7 +61,7 @@ sealed class ShoppingCardService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public List<PromotionRuleItem> GetEnabled()
     {
-        return GetAllByStatus(1);
+        return GetAllByStatus(EntityBase.ENABLE_ENABLED);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]

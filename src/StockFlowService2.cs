@@ -62,7 +62,7 @@ sealed class StockFlowService2 : ServiceBase
     public List<PromotionProductSelector> GetAllEnabled()
     {
         // Enabled rows are those whose enable value is 1.
-        return this.GetByEnable(1);
+        return this.GetByEnable(EntityBase.ENABLE_ENABLED);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]

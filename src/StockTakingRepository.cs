@@ -51,7 +51,7 @@ internal sealed class StockTakingRepository : ServiceBase
 		using (SQLiteConnection sqliteConnection = DatabaseSetup.OpenConnection(false))
 		{
 			sqliteConnection.Open();
-			result = this.packageStore.FindAllByEnable(1, sqliteConnection);
+			result = this.packageStore.FindAllByEnable(EntityBase.ENABLE_ENABLED, sqliteConnection);
 		}
 		return result;
 	}

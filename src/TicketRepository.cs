@@ -47,7 +47,7 @@ internal sealed class TicketRepository : ServiceBase
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 	public System.Collections.Generic.List<EmptyEntity> GetEnabled()
 	{
-        return this.GetByEnable(1);
+        return this.GetByEnable(App.Customers.EntityBase.ENABLE_ENABLED);
 	}
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 	public bool Exists(long id)
