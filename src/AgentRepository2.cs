@@ -251,7 +251,7 @@ internal sealed class AgentRepository2 : ServiceBase
                 {
                     guide.Uid = IdDao.GetInstance().GetNewGuid();
                     guide.Id = IdDao.GetInstance().GenerateId(StringTable.edr(-922842575), connection);
-                    guide.Enable = 1;
+                    guide.Enable = EntityBase.ENABLE_ENABLED;
                     guide.CreatedDate = DateHelper.FormatToday();
                     guide.UpdatedDate = DateHelper.FormatToday();
                     repository.Insert(guide, connection);

@@ -95,7 +95,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		{
 			DiscardInventory.Uid = GuidHelper.GenerateGuid();
 		}
-		DiscardInventory.Enable = 1;
+		DiscardInventory.Enable = EntityBase.ENABLE_ENABLED;
 		DiscardInventory.CreatedDate = currentDateTime;
 		DiscardInventory.UpdatedDate = currentDateTime;
 		DiscardInventory.Datetime = currentDateTime;
@@ -243,7 +243,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 		{
 			return;
 		}
-		if (product.Enable != 1)
+		if (product.Enable != EntityBase.ENABLE_ENABLED)
 		{
 			MessageBox.Show(StringTable.edr(-922828605), StringTable.edr(-922823615), MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
 			return;
@@ -389,7 +389,7 @@ internal sealed class DiscardInventoryViewModel : SettingsViewModelBase
 			{
 				currentDiscardInventoryItem.Uid = GuidHelper.GenerateGuid();
 			}
-			currentDiscardInventoryItem.Enable = 1;
+			currentDiscardInventoryItem.Enable = EntityBase.ENABLE_ENABLED;
 			currentDiscardInventoryItem.CreatedDate = DiscardInventory.CreatedDate;
 			currentDiscardInventoryItem.UpdatedDate = DiscardInventory.UpdatedDate;
 			quantity += currentDiscardInventoryItem.Quantity;

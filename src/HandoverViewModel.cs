@@ -148,7 +148,7 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
                             {
                                 Uid = GuidHelper.GenerateGuid(),
                                 HandoverUid = handover.Uid,
-                                Enable = 1,
+                                Enable = EntityBase.ENABLE_ENABLED,
                                 BussinessType = 1,
                                 Code = cashierTicketPayment2.PayMethod.Code,
                                 Name = cashierTicketPayment2.PayMethod.Name,
@@ -184,7 +184,7 @@ internal sealed class HandoverViewModel : SettingsViewModelBase
                     {
                         Uid = GuidHelper.GenerateGuid(),
                         HandoverUid = handover.Uid,
-                        Enable = 1,
+                        Enable = EntityBase.ENABLE_ENABLED,
                         BussinessType = 2,
                         Code = current3.PayMethod.Code,
                         Name = current3.PayMethod.Name,

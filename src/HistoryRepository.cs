@@ -299,7 +299,7 @@ sealed class HistoryRepository : ServiceBase
                         // the call it holds the values that were inserted.
                         e.Uid = IdDao.GetInstance().GetNewGuid();
                         e.Id = IdDao.GetInstance().GenerateId(StringTable.GetString(-922842371), sqliteConnection);
-                        e.Enable = 1;
+                        e.Enable = EntityBase.ENABLE_ENABLED;
                         e.CreatedDate = DateHelper.FormatToday();
                         e.UpdatedDate = DateHelper.FormatToday();
                         discountPlanDao.Insert(e, sqliteConnection);

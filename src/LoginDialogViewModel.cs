@@ -104,7 +104,7 @@ internal sealed class LoginDialogViewModel : SettingsViewModelBase
             {
                 error = StringTable.Get(-923104355);
             }
-            else if (found.Enable != 1)
+            else if (found.Enable != App.Customers.EntityBase.ENABLE_ENABLED)
             {
                 error = StringTable.Get(-923104334);
             }

@@ -221,7 +221,7 @@ internal sealed class LoginViewModel : SettingsViewModelBase
                 var attendance=this.AttendanceDal.GetSettlementById(cashier.Id);
                 if (attendance == null)
                 {
-                    attendance = new HandoverViewModel2() { Uid = GuidHelper.GenerateGuid(), Id = EntityBase.ID_NONE, Enable = 1, CreatedDate = currentDateTimeStr, UpdatedDate = currentDateTimeStr, Cashier = cashier, StartDatetime = currentDateTimeStr, EndDatetime = string.Empty, Action = 0, IsSent = false };
+                    attendance = new HandoverViewModel2() { Uid = GuidHelper.GenerateGuid(), Id = EntityBase.ID_NONE, Enable = EntityBase.ENABLE_ENABLED, CreatedDate = currentDateTimeStr, UpdatedDate = currentDateTimeStr, Cashier = cashier, StartDatetime = currentDateTimeStr, EndDatetime = string.Empty, Action = 0, IsSent = false };
                 }else{
                     attendance.UpdatedDate=currentDateTimeStr;
                 }

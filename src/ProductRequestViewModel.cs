@@ -146,7 +146,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
         Operator cashier = AppSession.GetInstance().Cashier;
         string now = AppSession.GetInstance().CurrentDateTime;
         ProductRequest.Uid = GuidHelper.GenerateGuid();
-        ProductRequest.Enable = 1;
+        ProductRequest.Enable = EntityBase.ENABLE_ENABLED;
         ProductRequest.CreatedDate = now;
         ProductRequest.UpdatedDate = now;
         ProductRequest.Datetime = now;
@@ -294,7 +294,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
         Product2 product = productRepository.GetByBarcode(barcode);
         if (product == null) return;
         // Only products with Enable 1 can be added.
-        if (product.Enable != 1)
+        if (product.Enable != EntityBase.ENABLE_ENABLED)
         {
             MessageBox.Show(StringTable.Get(-922828605), StringTable.Get(-922823615), MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
             return;
@@ -310,7 +310,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
                 Uid = GuidHelper.GenerateGuid(),
                 ProductRequestUid = ProductRequest.Uid,
                 ProductRequestId = ProductRequest.Id,
-                Enable = 1,
+                Enable = EntityBase.ENABLE_ENABLED,
                 Product = product,
                 Quantity = 1,
                 UnitName = unit == null ? StringTable.Get(-923074964) : unit.ProductUnitName
@@ -401,7 +401,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
             {
                 item.Uid = GuidHelper.GenerateGuid();
             }
-            item.Enable = 1;
+            item.Enable = EntityBase.ENABLE_ENABLED;
             item.CreatedDate = ProductRequest.CreatedDate;
             item.UpdatedDate = ProductRequest.UpdatedDate;
         }

@@ -2448,7 +2448,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     public void AddItemByBarcode(string barcode)
     {
         Product2 product = this.productRepository.FindByBarcode(barcode);
-        if (product == null || product.Enable != 1)
+        if (product == null || product.Enable != EntityBase.ENABLE_ENABLED)
         {
             ToastNotifications.Messages.WarningExtensions.ShowWarning(this.notifier, "ProductManage_ProductNotAvailable");
 
@@ -2542,7 +2542,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             return;
         }
 
-        if (product.Enable != 1)
+        if (product.Enable != EntityBase.ENABLE_ENABLED)
         {
             ToastNotifications.Messages.WarningExtensions.ShowWarning(this.notifier, "FrontendMain_ProductNotAvailableTips");
 

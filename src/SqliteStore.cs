@@ -533,7 +533,7 @@ sealed class SqliteStore : ServiceBase
                     p_objStatus.Id = IdDao.GetInstance().GenerateId(StringTable.edr(-922842821), conn);
                     // A new store always starts enabled, with its created and updated dates set to
                     // today.
-                    p_objStatus.Enable = 1;
+                    p_objStatus.Enable = EntityBase.ENABLE_ENABLED;
                     p_objStatus.CreatedDate = DateHelper.FormatToday();
                     p_objStatus.UpdatedDate = DateHelper.FormatToday();
 

@@ -248,7 +248,7 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
         // Id is always reset to none, so the DAO Save path that requires a positive Id would skip
         // this slip; UpsertStockFlow is used instead.
         StockFlow.Id = EntityBase.ID_NONE;
-        StockFlow.Enable = 1;
+        StockFlow.Enable = EntityBase.ENABLE_ENABLED;
         StockFlow.CreatedDate = now;
         StockFlow.UpdatedDate = now;
         StockFlow.Datetime = now;
@@ -439,7 +439,7 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
             return;
         }
         //判定商品如果已下架则不能销售
-        if(product.Enable != 1)
+        if(product.Enable != EntityBase.ENABLE_ENABLED)
         {
             MessageBox.Show("该商品已被下架,禁止出库!", "温馨提醒", MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
             return;
@@ -635,7 +635,7 @@ partial class StockFlowEditorViewModel : SettingsViewModelBase
             {
                 item.Uid = GuidHelper.GenerateGuid();
             }
-            item.Enable = 1;
+            item.Enable = EntityBase.ENABLE_ENABLED;
             item.CreatedDate = StockFlow.CreatedDate;
             item.UpdatedDate = StockFlow.UpdatedDate;
             // The paid quantity always equals the quantity, so the paid total matches the quantity

@@ -228,7 +228,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
             StockTaking.Uid = GuidHelper.GenerateGuid();
         }
 
-        StockTaking.Enable = 1;
+        StockTaking.Enable = EntityBase.ENABLE_ENABLED;
         // The created and updated dates are reset to now on every open, even for a resumed record.
         StockTaking.CreatedDate = now;
         StockTaking.UpdatedDate = now;
@@ -377,7 +377,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         var product = _productDao.GetProduct(barc);
         // Unknown barcodes are ignored silently here; ScanBarcode has already filtered them.
         if (product == null) return;
-        if (product.Enable != 1)
+        if (product.Enable != EntityBase.ENABLE_ENABLED)
         {
             MessageBox.Show("商品已停用，不可操作", "提示", MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
             return;
@@ -538,7 +538,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
             {
                 stockTakingItem.Uid = GuidHelper.GenerateGuid();
             }
-            stockTakingItem.Enable = 1;
+            stockTakingItem.Enable = EntityBase.ENABLE_ENABLED;
             stockTakingItem.CreatedDate = StockTaking.CreatedDate;
             stockTakingItem.UpdatedDate = StockTaking.UpdatedDate;
 

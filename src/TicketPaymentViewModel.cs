@@ -214,7 +214,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
         SaleTicket _ticket = Ticket;
         string datetime = AppSession.GetInstance().CurrentDateTime;
 
-        _ticket.Enable = 1;
+        _ticket.Enable = EntityBase.ENABLE_ENABLED;
         _ticket.CreatedDate = datetime;
         _ticket.UpdatedDate = datetime;
         _ticket.Datetime = datetime;
@@ -224,7 +224,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
 
         int i = 1;
         _ticket.TicketItems.ToList().ForEach(o => {
-            o.Enable = 1;
+            o.Enable = EntityBase.ENABLE_ENABLED;
             o.CreatedDate = datetime;
             o.UpdatedDate = datetime;
             o.ItemIndex = i++;
@@ -232,7 +232,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
 
         i = 1;
         _ticket.TicketPayments.ToList().ForEach(o => {
-            o.Enable = 1;
+            o.Enable = EntityBase.ENABLE_ENABLED;
             o.CreatedDate = datetime;
             o.UpdatedDate = datetime;
             o.ItemIndex = i++;
@@ -264,7 +264,7 @@ internal sealed class TicketPaymentViewModel : SettingsViewModelBase {
             var payment = ticketConvert.TicketPayments.FirstOrDefault(i => i.PayMethod.Code != 1);
             // PayType is 5 for a refund and 4 for a sale.
             var sdkPayLog = new SdkPayLog() {
-                Enable = 1,
+                Enable = BaseSdkVO.ENABLE_ENABLED,
                 PayType = (ticketConvert.IsRefund ? 5 : 4),
                 PayMethodCode = payment.PayMethod.Code,
                 Amount = payment.Amount,

@@ -611,7 +611,7 @@ internal sealed class TicketRefundViewModel : SettingsViewModelBase
         var xPoint = ticket.TicketPayments.FirstOrDefault(t => t.PayMethod.IsOnline);
         payLog = new SdkPayLog()
         {
-          Enable = 1,
+          Enable = BaseSdkVO.ENABLE_ENABLED,
           PayType = ticket.IsRefund ? PAY_TYPE_FOR_REFUND_TICKET : PAY_TYPE_FOR_SALE_TICKET,
           PayMethodCode = xPoint.PayMethod.Code,
           Amount = 0 - xPoint.Amount,

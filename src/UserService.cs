@@ -298,12 +298,12 @@ internal sealed class UserService : ServiceBase
             Operator employee = employeeDao.GetUserById(id, conn);
             // Only enabled staff are looked up further; for a disabled or unknown user the initial
             // default is returned.
-            if (employee != null && employee.Enable == 1)
+            if (employee != null && employee.Enable == EntityBase.ENABLE_ENABLED)
             {
                 if (employee.RoleId > EntityBase.ID_NONE)
                 {
                     StoreInfo role = roleDao.FindById(employee.RoleId, conn);
-                    if (role != null && role.Enable == 1)
+                    if (role != null && role.Enable == EntityBase.ENABLE_ENABLED)
                     {
                         // The role's permission table overrides the default, including for the
                         // default-granted keys.
@@ -382,7 +382,7 @@ internal sealed class UserService : ServiceBase
                     employee.Id = IdDao.GetInstance().GenerateId(S.Get(-922842834), conn);
                     // New staff always start enabled; Enable is never changed for existing staff
                     // here.
-                    employee.Enable = 1;
+                    employee.Enable = EntityBase.ENABLE_ENABLED;
                     employee.CreatedDate = DateHelper.FormatToday();
                     employee.UpdatedDate = DateHelper.FormatToday();
                     employeeDao.InsertUser(employee, conn);

@@ -67,7 +67,7 @@ namespace App.Customers
             this.IncomeExpensesRecord = new CashRecord
             {
                 Uid = GuidHelper.GenerateGuid(),
-                Enable = 1,
+                Enable = EntityBase.ENABLE_ENABLED,
                 CreatedDate = currentDateTime,
                 UpdatedDate = currentDateTime,
                 Datetime = currentDateTime,

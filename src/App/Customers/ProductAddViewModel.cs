@@ -73,7 +73,7 @@ namespace App.Customers
             {
                 Category = category,
                 Supplier = supplier,
-                Enable = 1,
+                Enable = EntityBase.ENABLE_ENABLED,
                 IsCustomerDiscount = true
             };
         }

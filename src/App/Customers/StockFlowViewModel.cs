@@ -212,7 +212,7 @@ namespace App.Customers
                 this.StockFlow.Uid = GuidHelper.GenerateGuid();
             }
             this.StockFlow.Id = EntityBase.ID_NONE;
-            this.StockFlow.Enable = 1;
+            this.StockFlow.Enable = EntityBase.ENABLE_ENABLED;
             this.StockFlow.CreatedDate = now;
             this.StockFlow.UpdatedDate = now;
             this.StockFlow.Datetime = now;
@@ -362,7 +362,7 @@ namespace App.Customers
             {
                 return;
             }
-            if (product.Enable != 1)
+            if (product.Enable != EntityBase.ENABLE_ENABLED)
             {
                 MessageBox.Show(Localizer.edr(-922828605), Localizer.edr(-922823615), MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
                 return;
@@ -491,7 +491,7 @@ namespace App.Customers
                 {
                     detail.Uid = GuidHelper.GenerateGuid();
                 }
-                detail.Enable = 1;
+                detail.Enable = EntityBase.ENABLE_ENABLED;
                 detail.CreatedDate = this.StockFlow.CreatedDate;
                 detail.UpdatedDate = this.StockFlow.UpdatedDate;
                 detail.PaidQuantity = detail.Quantity;
