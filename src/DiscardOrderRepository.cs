@@ -131,7 +131,7 @@ internal sealed class DiscardOrderRepository : ServiceBase
             }
 
             // Ids of zero or below mean the item has no unit conversion, so the lookup is skipped.
-            if (inventoryItem.ProductUnitExchange != null && inventoryItem.ProductUnitExchange.Id > 0)
+            if (inventoryItem.ProductUnitExchange != null && inventoryItem.ProductUnitExchange.Id > EntityBase.ID_NONE)
             {
                 //附属商品
                 ProductUnitConversion AssistancesProduct = UnitExchangeDao.GetById(inventoryItem.ProductUnitExchange.Id, conn);

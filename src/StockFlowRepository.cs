@@ -82,7 +82,7 @@ internal sealed class StockFlowRepository : ServiceBase
             {
                 item.Product = product;
             }
-            if (item.Supplier.Id > 0)
+            if (item.Supplier.Id > EntityBase.ID_NONE)
             {
                 item.Supplier = dbSupplier.FindById(item.Supplier.Id, conn);
             }
@@ -95,7 +95,7 @@ internal sealed class StockFlowRepository : ServiceBase
                 ProductUnitName = StringTable.GetString(-923074964),
                 ExchangeQuantity = 1,
             };
-            if (item.ProductUnitExchange != null && item.ProductUnitExchange.Id > 0)
+            if (item.ProductUnitExchange != null && item.ProductUnitExchange.Id > EntityBase.ID_NONE)
             {
                 // If the conversion row is not found, FindById may return null, and that null is
                 // assigned to the item afterwards.

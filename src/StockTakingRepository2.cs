@@ -128,7 +128,7 @@ internal sealed class StockTakingRepository2 : ServiceBase
                 stockTakingItem.BaseUnitStock = product.Stock;
             }
 
-            if (stockTakingItem.ProductUnitExchange != null && stockTakingItem.ProductUnitExchange.Id > 0L)
+            if (stockTakingItem.ProductUnitExchange != null && stockTakingItem.ProductUnitExchange.Id > EntityBase.ID_NONE)
             {
                 ProductUnitConversion productUnitExchange = this._ProductUnitExchangeService.GetById(stockTakingItem.ProductUnitExchange.Id, conn);
                 if (productUnitExchange != null)

@@ -86,7 +86,7 @@ namespace App.Customers
             int num = 999999999;
             // The placeholder type has ID_NONE, so any id of zero or below means no category was
             // chosen.
-            bool flag = this.IncomeExpensesRecord.IncomeExpensesType.Id <= 0L;
+            bool flag = this.IncomeExpensesRecord.IncomeExpensesType.Id <= EntityBase.ID_NONE;
             if (flag)
             {
                 this.notifier.ShowWarning("请选择收支类型");
