@@ -1,6 +1,6 @@
 /// <summary>
 /// 订单优惠计算流程中排在积分兑换之后、促销规则之前的一步。
-/// The first commit shows nothing of what this step adds, so it leaves the order as it is.
+/// Leaves the order as it is.
 /// </summary>
 internal sealed class DiscountStep : IProcessStep
 {

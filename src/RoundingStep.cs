@@ -1,7 +1,6 @@
 /// <summary>
 /// 订单优惠计算流程中排在分摊之后的舍入一步。
-/// The first commit shows nothing of what this step rounds before promotions, so it leaves the
-/// order as it is; the round-off of a payment is BillingCalculator.RoundRemainder.
+/// Leaves the order as it is; the round-off of a payment is BillingCalculator.RoundRemainder.
 /// </summary>
 internal sealed class RoundingStep : IProcessStep
 {
