@@ -18,8 +18,7 @@ internal sealed class DefaultListProvider : DataAccessBase
     public List<RecordStamp> CreateList()
     {
         // A fresh list every call, so callers may modify it without affecting one another.
-        List<RecordStamp> r0 = new List<RecordStamp>();
-        return r0;
+        return new List<RecordStamp>();
     }
     #endregion
 }

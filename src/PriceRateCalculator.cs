@@ -90,8 +90,7 @@ internal sealed class PriceRateCalculator
         // The rule's Amount applies only when the Sequence matches the computed value. Otherwise
         // the result is 1.
         if (triggerType != triggerValue) { return decimal.One; }
-        var result = weekday.Amount;
-        return result;
+        return weekday.Amount;
     }
 
 
