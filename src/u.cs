@@ -11,7 +11,7 @@ using App.Customers;
 /// </summary>
 internal sealed class IntHolder
 {
-    private int _ConnectionCounter;
+    private int _value;
 
     public IntHolder()
     {
@@ -19,12 +19,12 @@ internal sealed class IntHolder
 
     public int GetValue()
     {
-        return _ConnectionCounter;
+        return _value;
     }
 
     public void SetValue(int value)
     {
-        _ConnectionCounter = value;
+        _value = value;
     }
 }
 
