@@ -5,7 +5,7 @@ using App.Customers;
 /// </summary>
 internal sealed class ContentEntity : EntityBase
 {
-    private string impl;
+    private string content;
     public ContentEntity()
     {
     }
@@ -14,11 +14,11 @@ internal sealed class ContentEntity : EntityBase
     {
         get
         {
-            return impl;
+            return content;
         }
         set
         {
-            impl = value;
+            content = value;
         }
     }
 }
