@@ -63,7 +63,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
             IsOpen = false;
             return;
         }
-        Option102 = SettingStore.GetPrintOption();
+        PrintOption = SettingStore.GetPrintOption();
         ProductRequest = new ProductRequestSummary();
         // Subscribe before LoadRequest so that loaded items get their change handlers and count
         // toward the total.
@@ -122,7 +122,7 @@ sealed class ProductRequestViewModel : SettingsViewModelBase
         }
     }
 
-    public int Option102 { get; set; }
+    public int PrintOption { get; set; }
 
     public OperateKind Operate { get; set; }
 

@@ -30,7 +30,7 @@ namespace App.Customers
         private string barcode;
         private StockFlowRecord stockFlow;
         private StockFlowItem selectedItem;
-        private int option102;
+        private int printOption;
         private OperateKind operate;
         private RelayCommand scanBarcodeCommand;
         private RelayCommand printLabelCommand;
@@ -83,7 +83,7 @@ namespace App.Customers
                 source.Insert(0, new Supplier { Id = EntityBase.ID_NONE, Name = "请选择" });
                 Suppliers.Clear();
                 source.ForEach(s => Suppliers.Add(s));
-                this.Option102 = this.SettingStore.GetPrintOption();
+                this.PrintOption = this.SettingStore.GetPrintOption();
                 // Reloads the saved draft of type 12, if one exists, so an unsent receipt carries
                 // over between sessions.
                 this.StockFlow = this.stockFlowRepository.GetStockFlow(12);
@@ -144,10 +144,10 @@ namespace App.Customers
             }
         }
 
-        public int Option102
+        public int PrintOption
         {
-            get => this.option102;
-            set => this.option102 = value;
+            get => this.printOption;
+            set => this.printOption = value;
         }
 
         public OperateKind Operate
