@@ -24,17 +24,17 @@ internal sealed class ApiClient
 	/// <summary>
 	/// 物流服务器
 	/// </summary>
-	public static string SettingOne = AppConfigHelper.ReadSetting("SettingOne") ?? "";
+	public static string SyncPath = AppConfigHelper.ReadSetting("SettingOne") ?? "";
 
 	/// <summary>
 	/// 电子商城服务器
 	/// </summary>
-	public static string SettingTwo = AppConfigHelper.ReadSetting("SettingTwo") ?? "";
+	public static string SecondSyncPath = AppConfigHelper.ReadSetting("SettingTwo") ?? "";
 
 	/// <summary>
 	/// 平台
 	/// </summary>
-	public static string SettingThree = AppConfigHelper.ReadSetting("SettingThree") ?? "";
+	public static string PayPath = AppConfigHelper.ReadSetting("SettingThree") ?? "";
 
 	/// <summary>
 	/// User-Agent

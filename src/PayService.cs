@@ -39,7 +39,7 @@ sealed class PayService : ServiceBase2
             string username = this.loginInfo.Username;
             string password = this.loginInfo.Password;
             PayRequest request = new PayRequest(username, password, sdkPayLog);
-            response = ApiClient.SendRequest<PayResponse>(ApiClient.SettingThree, request);
+            response = ApiClient.SendRequest<PayResponse>(ApiClient.PayPath, request);
         }
         catch (ApiException e)
         {

@@ -40,7 +40,7 @@ internal sealed class SecondSyncService : ServiceBase2
         try
         {
             SecondSyncRequest request = new SecondSyncRequest(first, second, third);
-            r = ApiClient.SendRequest<SecondSyncResponse>(ApiClient.SettingTwo, request);
+            r = ApiClient.SendRequest<SecondSyncResponse>(ApiClient.SecondSyncPath, request);
         }
         catch (ApiException ex)
         {

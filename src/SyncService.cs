@@ -41,7 +41,7 @@ internal sealed class SyncService : ServiceBase2
         try
         {
             SyncRequest request = new SyncRequest(company, devSerialNumber);
-            ss = ApiClient.SendRequest<SyncResponse>(ApiClient.SettingOne, request);
+            ss = ApiClient.SendRequest<SyncResponse>(ApiClient.SyncPath, request);
 
         }
         catch (ApiException eRr)
