@@ -16,34 +16,34 @@ internal sealed class SqliteTicketRepository : DataAccessBase
   /// <summary>
   /// 执行查询
   /// </summary>
-  /// <param name="m_beginTime">查询日期</param>
-  /// <param name="storeId">门店编号</param>
-  /// <param name="deviceIds">设备编号列表</param>
-  public List<LazyItemCatalog> QueryTickets(DateTime m_beginTime, Int64? storeId, List<Int64> deviceIds)
+  /// <param name="date">查询日期</param>
+  /// <param name="customerId">会员编号</param>
+  /// <param name="couponIds">优惠券编号列表</param>
+  public List<LazyItemCatalog> QueryTickets(DateTime date, Int64? customerId, List<Int64> couponIds)
   {
     // Only the date part is used, formatted as yyyyMMdd, e.g. 20240305; the same value fills both
     // range parameters, so one day is queried.
-    String beginTime = m_beginTime.ToString("yyyyMMdd");
+    String beginTime = date.ToString("yyyyMMdd");
 
     List<LazyItemCatalog> lists = new List<LazyItemCatalog>();
 
-    StringBuilder deviceIdWhere = new StringBuilder();
+    StringBuilder couponIdWhere = new StringBuilder();
 
-    //如果指定设备，则进行设备过滤
-    if (deviceIds.Count() > 0)
+    //如果指定优惠券，则进行优惠券过滤
+    if (couponIds.Count() > 0)
     {
-      deviceIdWhere.Append(" AND ll1I1l1Il1l1I in (");
+      couponIdWhere.Append(" AND ll1I1l1Il1l1I in (");
 
-      for (Int32 i = 0; i < deviceIds.Count(); i++)
+      for (Int32 i = 0; i < couponIds.Count(); i++)
       {
-        deviceIdWhere.Append(deviceIds[i]);
-        deviceIdWhere.Append(',');
+        couponIdWhere.Append(couponIds[i]);
+        couponIdWhere.Append(',');
       }
 
       // Drops the trailing comma left by the loop, e.g. "1,2," becomes "1,2".
-      deviceIdWhere.Remove(deviceIdWhere.Length - 1, 1);
+      couponIdWhere.Remove(couponIdWhere.Length - 1, 1);
 
-      deviceIdWhere.Append(')');
+      couponIdWhere.Append(')');
     }
 
     StringBuilder sb = new StringBuilder(@"SELECT
@@ -102,8 +102,8 @@ internal sealed class SqliteTicketRepository : DataAccessBase
     AND ((_l1llI1lII111.l1l1I1IIl111 IS NULL OR _l1llI1lII111.l1l1I1IIl111 = 0)
     ");
 
-    //如果指定设备，则进行设备过滤
-    sb.Append(deviceIdWhere.ToString());
+    //如果指定优惠券，则进行优惠券过滤
+    sb.Append(couponIdWhere.ToString());
 
     sb.Append(@") GROUP BY creceipt.ll1Il11I1111I;");
 
@@ -119,37 +119,37 @@ internal sealed class SqliteTicketRepository : DataAccessBase
 
           command.Parameters.Add(new SQLiteParameter(":l1l111l11lII", beginTime));
           command.Parameters.Add(new SQLiteParameter(":l1l111l11lI1", beginTime));
-          // A missing store is passed as 0.
-          command.Parameters.Add(new SQLiteParameter(":l1l11l1III1I", storeId.HasValue ? storeId.Value : 0));
+          // A missing customer is passed as 0.
+          command.Parameters.Add(new SQLiteParameter(":l1l11l1III1I", customerId.HasValue ? customerId.Value : 0));
 
           var reader = command.ExecuteReader();
 
           while (reader.Read())
           {
             // 过滤不是该用户的小票
-            String partition = reader["l1Il1lI1ll11"].ToString();
-            String mark = reader["l11111lIl1ll"].ToString();
+            String schedule = reader["l1Il1lI1ll11"].ToString();
+            String excludedDates = reader["l11111lIl1ll"].ToString();
             // Rows are filtered again in code after the query, using the query date and two
             // columns from each row.
-            if (CronMatcher.IsAllowed(m_beginTime, partition, mark))
+            if (CronMatcher.IsAllowed(date, schedule, excludedDates))
             {
-              Int64 xId = Int64.Parse(reader["l1l11ll1lII"].ToString());
-              String identifier = reader["lll11I1lIIlI"].ToString();
-              String deviceName = reader["ll111Il11Ill"].ToString();
+              Int64 id = Int64.Parse(reader["l1l11ll1lII"].ToString());
+              String firstSourceKey = reader["lll11I1lIIlI"].ToString();
+              String secondSourceKey = reader["ll111Il11Ill"].ToString();
               // A null or DBNull flag counts as not set; only the value 1 sets IsActive.
-              Nullable<Int32> xIsReversed = reader["ll11Il1IIIl1"] != null && reader["ll11Il1IIIl1"] != DBNull.Value ?
+              Nullable<Int32> activeFlag = reader["ll11Il1IIIl1"] != null && reader["ll11Il1IIIl1"] != DBNull.Value ?
                 Int32.Parse(reader["ll11Il1IIIl1"].ToString()) : (Int32?)null;
-              // A missing amount becomes 0 in ParentId.
-              Nullable<Int64> lPayAmount_xLong = reader["l11lll1lIII1"] != null && reader["l11lll1lIII1"] != DBNull.Value ?
+              // A missing parent id becomes 0 in ParentId.
+              Nullable<Int64> parentId = reader["l11lll1lIII1"] != null && reader["l11lll1lIII1"] != DBNull.Value ?
                 Int64.Parse(reader["l11lll1lIII1"].ToString()) : (Int64?)null;
 
               lists.Add(new LazyItemCatalog()
               {
-                Id = xId,
-                FirstSourceKey = identifier,
-                SecondSourceKey = deviceName,
-                IsActive = xIsReversed.HasValue && xIsReversed.Value == 1,
-                ParentId = lPayAmount_xLong.HasValue ? lPayAmount_xLong.Value : 0L
+                Id = id,
+                FirstSourceKey = firstSourceKey,
+                SecondSourceKey = secondSourceKey,
+                IsActive = activeFlag.HasValue && activeFlag.Value == 1,
+                ParentId = parentId.HasValue ? parentId.Value : 0L
               });
             }
           }
