@@ -11,7 +11,7 @@ using App.Customers;
 internal sealed class CashRecordService : ServiceBase
 {
     #region 宣告變數
-    private RefundRecordRepository _dlgChargeFeeDetail;
+    private RefundRecordRepository _refundRecordRepository;
     /// <summary>
     /// 單一實體
     /// </summary>
@@ -24,7 +24,7 @@ internal sealed class CashRecordService : ServiceBase
     /// </summary>
     private CashRecordService()
     {
-        _dlgChargeFeeDetail = RefundRecordRepository.GetInstance();
+        _refundRecordRepository = RefundRecordRepository.GetInstance();
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -45,7 +45,7 @@ internal sealed class CashRecordService : ServiceBase
         using (SQLiteConnection con = DatabaseSetup.OpenConnection(false))
         {
             con.Open();
-            result = _dlgChargeFeeDetail.FindById(e, con);
+            result = _refundRecordRepository.FindById(e, con);
         }
         return result;
     }
@@ -58,7 +58,7 @@ internal sealed class CashRecordService : ServiceBase
         using (SQLiteConnection con = DatabaseSetup.OpenConnection(false))
         {
             con.Open();
-            return _dlgChargeFeeDetail.FindByEnable(e, con);
+            return _refundRecordRepository.FindByEnable(e, con);
         }
     }
     /// <summary>
@@ -85,10 +85,10 @@ internal sealed class CashRecordService : ServiceBase
         using (SQLiteConnection con = DatabaseSetup.OpenConnection(false))
         {
             con.Open();
-            result = _dlgChargeFeeDetail.Exists(e, con);
+            result = _refundRecordRepository.Exists(e, con);
             if (result)
             {
-                _dlgChargeFeeDetail.DeleteById(e, con);
+                _refundRecordRepository.DeleteById(e, con);
             }
         }
         return result;
@@ -115,13 +115,13 @@ internal sealed class CashRecordService : ServiceBase
                 // choice and the write commit together.
                 stran = scon.BeginTransaction();
 
-                if (_dlgChargeFeeDetail.Exists(e.Id, scon))
+                if (_refundRecordRepository.Exists(e.Id, scon))
                 {
-                    _dlgChargeFeeDetail.Update(e, scon);
+                    _refundRecordRepository.Update(e, scon);
                 }
                 else
                 {
-                    _dlgChargeFeeDetail.Insert(e, scon);
+                    _refundRecordRepository.Insert(e, scon);
                 }
 
                 stran.Commit();
@@ -155,13 +155,13 @@ internal sealed class CashRecordService : ServiceBase
                 // All items commit or none do. Unlike Save, items here are not filtered by Id.
                 foreach (PassProductRefundRecord p in e)
                 {
-                    if (_dlgChargeFeeDetail.Exists(p.Id, scon))
+                    if (_refundRecordRepository.Exists(p.Id, scon))
                     {
-                        _dlgChargeFeeDetail.Update(p, scon);
+                        _refundRecordRepository.Update(p, scon);
                     }
                     else
                     {
-                        _dlgChargeFeeDetail.Insert(p, scon);
+                        _refundRecordRepository.Insert(p, scon);
                     }
                 }
 
@@ -189,7 +189,7 @@ internal sealed class CashRecordService : ServiceBase
                 scon.Open();
                 stran = scon.BeginTransaction();
 
-                _dlgChargeFeeDetail.DeleteByIds(e, scon);
+                _refundRecordRepository.DeleteByIds(e, scon);
 
                 stran.Commit();
             }
@@ -217,7 +217,7 @@ internal sealed class CashRecordService : ServiceBase
 
                 // The table is dropped, not emptied, so it must be created again before the next
                 // use.
-                _dlgChargeFeeDetail.DropTable(scon);
+                _refundRecordRepository.DropTable(scon);
 
                 stran.Commit();
             }

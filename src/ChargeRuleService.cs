@@ -10,12 +10,12 @@ using App.Customers;
 /// </summary>
 sealed class ChargeRuleService  : ServiceBase
 {
-    private CouponRepository2 ccrDao;
+    private CouponRepository2 couponRepository;
 
     private static ChargeRuleService _Instance = null;
 
     private ChargeRuleService() {
-        this.ccrDao = CouponRepository2.GetInstance();            
+        this.couponRepository = CouponRepository2.GetInstance();            
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -32,7 +32,7 @@ sealed class ChargeRuleService  : ServiceBase
         // The connection is returned unopened here, so Open() is called explicitly before use.
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false)) {
             conn.Open();
-            rule = this.ccrDao.FindById(id, conn);
+            rule = this.couponRepository.FindById(id, conn);
         }
         return rule;
     }
@@ -41,7 +41,7 @@ sealed class ChargeRuleService  : ServiceBase
     public List<CouponDefinition2> GetByEnable(int enable) {
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false)) {
             conn.Open();
-            return this.ccrDao.FindByEnable(enable, conn);
+            return this.couponRepository.FindByEnable(enable, conn);
         }
     }
 
@@ -58,7 +58,7 @@ sealed class ChargeRuleService  : ServiceBase
         bool exists = true;
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false)) {
             conn.Open();
-            exists = this.ccrDao.Exists(id, conn);
+            exists = this.couponRepository.Exists(id, conn);
         }
         return exists;
     }
@@ -77,10 +77,10 @@ sealed class ChargeRuleService  : ServiceBase
                 tranAction = conn.BeginTransaction();
                 // Exists followed by Update or Insert runs inside one transaction, so both steps
                 // commit together or roll back together.
-                if (this.ccrDao.Exists(rule.Id, conn)) {
-                    this.ccrDao.Update(rule, conn);
+                if (this.couponRepository.Exists(rule.Id, conn)) {
+                    this.couponRepository.Update(rule, conn);
                 } else {
-                    this.ccrDao.Insert(rule, conn);
+                    this.couponRepository.Insert(rule, conn);
                 }
                 tranAction.Commit();
             } catch (Exception e) {
@@ -104,10 +104,10 @@ sealed class ChargeRuleService  : ServiceBase
                 conn.Open();
                 foreach (CouponDefinition2 rule in rules) {
                     try {
-                        if (this.ccrDao.Exists(rule.Id, conn)) {
-                            this.ccrDao.Update(rule, conn);
+                        if (this.couponRepository.Exists(rule.Id, conn)) {
+                            this.couponRepository.Update(rule, conn);
                         } else {
-                            this.ccrDao.Insert(rule, conn);
+                            this.couponRepository.Insert(rule, conn);
                         }
                     } catch (Exception e) {
                         result = false;
@@ -134,7 +134,7 @@ sealed class ChargeRuleService  : ServiceBase
                 tranAction = conn.BeginTransaction();
                 // All the ids are deleted in one transaction, so a single failure removes none of
                 // them.
-                this.ccrDao.DeleteAll(ids, conn);
+                this.couponRepository.DeleteAll(ids, conn);
                 tranAction.Commit();
             } catch (Exception e) {
                 if (tranAction != null) {
@@ -152,7 +152,7 @@ sealed class ChargeRuleService  : ServiceBase
             try {
                 conn.Open();
                 tranAction = conn.BeginTransaction();
-                this.ccrDao.DropTable(conn);
+                this.couponRepository.DropTable(conn);
                 tranAction.Commit();
             } catch (Exception e) {
                 if (tranAction != null) {

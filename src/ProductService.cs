@@ -12,12 +12,12 @@ sealed class ProductService : ServiceBase
 {
 
     // 数据存储对象
-    private TicketItemStore oCatPdctServ;
+    private TicketItemStore ticketItemStore;
 
     //必须是私有函数构造函数  
     private ProductService()
     {
-        oCatPdctServ = TicketItemStore.GetInstance();
+        ticketItemStore = TicketItemStore.GetInstance();
     }
 
     /**静态变量引用 */
@@ -47,7 +47,7 @@ sealed class ProductService : ServiceBase
         using (SQLiteConnection oConnect = DatabaseSetup.OpenConnection(false))
         {
             oConnect.Open();
-            oCatPdct = oCatPdctServ.FindByUid(aUid, oConnect);
+            oCatPdct = ticketItemStore.FindByUid(aUid, oConnect);
         }
         return oCatPdct;
     }
@@ -64,7 +64,7 @@ sealed class ProductService : ServiceBase
             oConnect.Open();
             // The argument is passed as a ticket uid even though its name says category, so
             // callers must supply whatever FindAllByTicketUid matches on.
-            oCatPdctList = oCatPdctServ.FindAllByTicketUid(category_id, oConnect);
+            oCatPdctList = ticketItemStore.FindAllByTicketUid(category_id, oConnect);
         }
 
         return oCatPdctList;
@@ -80,7 +80,7 @@ sealed class ProductService : ServiceBase
         using (SQLiteConnection oConnect = DatabaseSetup.OpenConnection(false))
         {
             oConnect.Open();
-            isSuccess = oCatPdctServ.Exists(aUid, oConnect);
+            isSuccess = ticketItemStore.Exists(aUid, oConnect);
         }
 
         return isSuccess;
@@ -109,13 +109,13 @@ sealed class ProductService : ServiceBase
 
                 // The exists check and the write share one transaction, so the choice between
                 // insert and update and the write itself commit or roll back together.
-                if (oCatPdctServ.Exists(aInfo.Uid, oConnect))
+                if (ticketItemStore.Exists(aInfo.Uid, oConnect))
                 {
-                    oCatPdctServ.Update(aInfo, oConnect);
+                    ticketItemStore.Update(aInfo, oConnect);
                 }
                 else
                 {
-                    oCatPdctServ.Insert(aInfo, oConnect);
+                    ticketItemStore.Insert(aInfo, oConnect);
                 }
 
                 oTransaction.Commit();
@@ -160,13 +160,13 @@ sealed class ProductService : ServiceBase
                 {
                     try
                     {
-                        if (oCatPdctServ.Exists(aInfo.Uid, oConnect))
+                        if (ticketItemStore.Exists(aInfo.Uid, oConnect))
                         {
-                            oCatPdctServ.Update(aInfo, oConnect);
+                            ticketItemStore.Update(aInfo, oConnect);
                         }
                         else
                         {
-                            oCatPdctServ.Insert(aInfo, oConnect);
+                            ticketItemStore.Insert(aInfo, oConnect);
                         }
                     }
                     catch (Exception e)
@@ -204,7 +204,7 @@ sealed class ProductService : ServiceBase
                 oConnect.Open();
                 oTransaction = oConnect.BeginTransaction();
                 // Despite the name, the items are disabled through DisableAll rather than deleted.
-                oCatPdctServ.DisableAll(aUids, oConnect);
+                ticketItemStore.DisableAll(aUids, oConnect);
                 oTransaction.Commit();
                 return;
             }
@@ -233,7 +233,7 @@ sealed class ProductService : ServiceBase
             {
                 oConnect.Open();
                 oTransaction = oConnect.BeginTransaction();
-                oCatPdctServ.DeleteAll(oConnect);
+                ticketItemStore.DeleteAll(oConnect);
                 oTransaction.Commit();
                 return;
             }

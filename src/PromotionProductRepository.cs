@@ -669,9 +669,9 @@ internal sealed class PromotionRuleService4 : ServiceBase
     private static PromotionRuleService4 instance_inner = null;
 #pragma warning restore SA1310 // Field names must not contain underscore
     /// <summary>
-    /// The promotionCouponDao.
+    /// The productImageRepository.
     /// </summary>
-    private ProductImageRepository promotionCouponDao;
+    private ProductImageRepository productImageRepository;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="PromotionRuleService4" /> class.
@@ -680,7 +680,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
     {
         // The service shares the repository singleton, so its calls are also serialized on that
         // instance.
-        this.promotionCouponDao = ProductImageRepository.GetInstance();
+        this.productImageRepository = ProductImageRepository.GetInstance();
     }
 
     /// <summary>
@@ -720,7 +720,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            promotionCoupon = this.promotionCouponDao.GetById(id, connection);
+            promotionCoupon = this.productImageRepository.GetById(id, connection);
         }
 
         return promotionCoupon;
@@ -736,7 +736,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            promotionCoupons = this.promotionCouponDao.GetAll(connection);
+            promotionCoupons = this.productImageRepository.GetAll(connection);
         }
 
         return promotionCoupons;
@@ -757,7 +757,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
-            exists = this.promotionCouponDao.Exists(id, connection);
+            exists = this.productImageRepository.Exists(id, connection);
         }
 
         return exists;
@@ -779,7 +779,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
                 // rollback runs only when BeginTransaction succeeded. If Open fails, transaction
                 // is still null and only the logging and rethrow happen.
                 transaction = connection.BeginTransaction();
-                this.promotionCouponDao.DeleteByProductId(id, connection);
+                this.productImageRepository.DeleteByProductId(id, connection);
                 transaction.Commit();
             }
             catch (Exception exception)
@@ -822,13 +822,13 @@ internal sealed class PromotionRuleService4 : ServiceBase
 
                 // The existence check and the write happen in the same transaction, so the choice
                 // between update and insert stays consistent for this connection.
-                if (this.promotionCouponDao.Exists(model.Id, connection))
+                if (this.productImageRepository.Exists(model.Id, connection))
                 {
-                    this.promotionCouponDao.Update(model, connection);
+                    this.productImageRepository.Update(model, connection);
                 }
                 else
                 {
-                    this.promotionCouponDao.Insert(model, connection);
+                    this.productImageRepository.Insert(model, connection);
                 }
 
                 transaction.Commit();
@@ -873,13 +873,13 @@ internal sealed class PromotionRuleService4 : ServiceBase
             {
                 try
                 {
-                    if (this.promotionCouponDao.Exists(model.Id, connection))
+                    if (this.productImageRepository.Exists(model.Id, connection))
                     {
-                        this.promotionCouponDao.Update(model, connection);
+                        this.productImageRepository.Update(model, connection);
                     }
                     else
                     {
-                        this.promotionCouponDao.Insert(model, connection);
+                        this.productImageRepository.Insert(model, connection);
                     }
                 }
                 catch (Exception exception)
@@ -907,7 +907,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
             {
                 connection.Open();
                 transaction = connection.BeginTransaction();
-                this.promotionCouponDao.DisableAllByIds(ids, connection);
+                this.productImageRepository.DisableAllByIds(ids, connection);
                 transaction.Commit();
             }
             catch (Exception exception)
@@ -936,7 +936,7 @@ internal sealed class PromotionRuleService4 : ServiceBase
             {
                 connection.Open();
                 transaction = connection.BeginTransaction();
-                this.promotionCouponDao.DropTable(connection);
+                this.productImageRepository.DropTable(connection);
                 transaction.Commit();
             }
             catch (Exception exception)

@@ -9,7 +9,7 @@ using App.Customers;
 /// </summary>
 sealed class SqliteStockFlowRepository : ServiceBase
 {        
-    private SettingsStore stockFlowDao;
+    private SettingsStore settingsStore;
     private static SqliteStockFlowRepository instance;
     /// <summary>
     /// Every public method is marked Synchronized, so calls on the one shared instance run one at a
@@ -17,7 +17,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
     /// </summary>
     private SqliteStockFlowRepository()
     {
-        stockFlowDao = SettingsStore.GetInstance();
+        settingsStore = SettingsStore.GetInstance();
     }
 
 	/// <summary>
@@ -48,7 +48,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = stockFlowDao.FindById(id, conn);
+            result = settingsStore.FindById(id, conn);
         }
         return result;            
     }
@@ -76,7 +76,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            return stockFlowDao.SearchPackages(status, keyword, conn);
+            return settingsStore.SearchPackages(status, keyword, conn);
         }
     }
 
@@ -102,7 +102,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = stockFlowDao.Exists(id, conn);
+            result = settingsStore.Exists(id, conn);
         }
         return result;
     }
@@ -131,13 +131,13 @@ sealed class SqliteStockFlowRepository : ServiceBase
 
                 // Checking existence and then writing inside one transaction keeps the upsert
                 // atomic, so a failure in either step rolls back both.
-                if (stockFlowDao.Exists(sf.Id, conn))
+                if (settingsStore.Exists(sf.Id, conn))
                 {
-                    stockFlowDao.Update(sf, conn);
+                    settingsStore.Update(sf, conn);
                 }
                 else
                 {
-                    stockFlowDao.Insert(sf, conn);
+                    settingsStore.Insert(sf, conn);
                 }
 
                 transaction.Commit();
@@ -184,13 +184,13 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 {
                     try
                     {
-                        if (stockFlowDao.Exists(sf.Id, conn))
+                        if (settingsStore.Exists(sf.Id, conn))
                         {
-                            stockFlowDao.Update(sf, conn);
+                            settingsStore.Update(sf, conn);
                         }
                         else
                         {
-                            stockFlowDao.Insert(sf, conn);
+                            settingsStore.Insert(sf, conn);
                         }
                     }
                     catch (Exception e)
@@ -228,7 +228,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 
                 // All listed Ids are removed in one transaction, so either every slip goes or none
                 // does.
-                stockFlowDao.DeleteAll(ids, conn);
+                settingsStore.DeleteAll(ids, conn);
 
                 transaction.Commit();
             }
@@ -259,7 +259,7 @@ sealed class SqliteStockFlowRepository : ServiceBase
                 transaction = conn.BeginTransaction();
 
                 // Only the store's unconfirmed-slip deletion runs here, in one transaction.
-                stockFlowDao.DropTables(conn);
+                settingsStore.DropTables(conn);
 
                 transaction.Commit();
             }
