@@ -10,11 +10,11 @@ using System.Runtime.CompilerServices;
 /// </summary>
 sealed class CartItemService : ServiceBase
 {
-    private OperatorStore dp;
+    private OperatorStore operatorStore;
     private static CartItemService instance;
     private CartItemService()
     {
-        this.dp = OperatorStore.GetInstance();
+        this.operatorStore = OperatorStore.GetInstance();
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ sealed class CartItemService : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = dp.FindByIdAndName(id, name, conn);
+            result = operatorStore.FindByIdAndName(id, name, conn);
         }
         return result;
     }
@@ -53,7 +53,7 @@ sealed class CartItemService : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = dp.FindAllById(id, conn);
+            result = operatorStore.FindAllById(id, conn);
         }
         return result;
     }
@@ -69,7 +69,7 @@ sealed class CartItemService : ServiceBase
         using (SQLiteConnection conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            result = dp.Exists(ExecId, name, conn);
+            result = operatorStore.Exists(ExecId, name, conn);
         }
         return result;
     }
@@ -89,9 +89,9 @@ sealed class CartItemService : ServiceBase
             try
             {
                 conn.Open();
-                if (!dp.Exists(entity.GetSequence(), entity.GetLabel(), conn))
+                if (!operatorStore.Exists(entity.GetSequence(), entity.GetLabel(), conn))
                 {
-                    dp.InsertRecord(entity, conn);
+                    operatorStore.InsertRecord(entity, conn);
                 }
             }
             catch (Exception ex)
@@ -122,9 +122,9 @@ sealed class CartItemService : ServiceBase
             {
                 try
                 {
-                    if (!dp.Exists(entity.GetSequence(), entity.GetLabel(), conn1))
+                    if (!operatorStore.Exists(entity.GetSequence(), entity.GetLabel(), conn1))
                     {
-                        dp.InsertRecord(entity, conn1);
+                        operatorStore.InsertRecord(entity, conn1);
                     }
                 }
                 catch (Exception ex)
@@ -172,7 +172,7 @@ sealed class CartItemService : ServiceBase
             {
                 conn.Open();
                 tr = conn.BeginTransaction();
-                dp.DropTables(conn);
+                operatorStore.DropTables(conn);
                 tr.Commit();
             }
             catch (Exception ex)

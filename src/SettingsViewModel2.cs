@@ -15,7 +15,7 @@ using System.Windows;
 class SettingsViewModel2 : SettingsViewModelBase
 {
     StockFlowRepository3 configHelper;
-    PrintService ph;
+    PrintService printService;
 
     #region 属性
 
@@ -243,7 +243,7 @@ class SettingsViewModel2 : SettingsViewModelBase
         : base(instance)
     {
         configHelper = StockFlowRepository3.GetInstance();
-        ph = PrintService.GetInstance();
+        printService = PrintService.GetInstance();
 
         #region 初始化命令
         SaveCommand = new RelayCommand(Save, CanSave);
@@ -269,7 +269,7 @@ class SettingsViewModel2 : SettingsViewModelBase
     {
         // The driver list is filled before TicketPrinterType is set. That way the stored driver
         // name can match an entry when it is bound.
-        List<string> printerNames = ph.GetInstalledPrinters();
+        List<string> printerNames = printService.GetInstalledPrinters();
         PrinterDrivers.Clear();
         foreach (string name in printerNames)
         {
@@ -322,7 +322,7 @@ class SettingsViewModel2 : SettingsViewModelBase
         string printerType = "ticket";
         try
         {
-            ph.SendToConfiguredPrinter(printerType);
+            printService.SendToConfiguredPrinter(printerType);
         }
         catch (Exception ex)
         {

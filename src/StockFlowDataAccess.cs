@@ -10,11 +10,11 @@ using App.Customers;
 /// </summary>
 internal sealed class StockFlowDataAccess : ServiceBase
 {
-    private RuleRepository r;
+    private RuleRepository ruleRepository;
     private static StockFlowDataAccess _instance = null;
     private StockFlowDataAccess()
     {
-        r = RuleRepository.GetInstance();
+        ruleRepository = RuleRepository.GetInstance();
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -35,7 +35,7 @@ internal sealed class StockFlowDataAccess : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            model = r.FindById(id, conn);
+            model = ruleRepository.FindById(id, conn);
         }
 
         return model;
@@ -53,7 +53,7 @@ internal sealed class StockFlowDataAccess : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            return r.FindByStatusAndRuleId(status, ruleId, conn);
+            return ruleRepository.FindByStatusAndRuleId(status, ruleId, conn);
         }
     }
 
@@ -67,10 +67,10 @@ internal sealed class StockFlowDataAccess : ServiceBase
         using (var conn = DatabaseSetup.OpenConnection(false))
         {
             conn.Open();
-            successed = r.Exists(id, conn);
+            successed = ruleRepository.Exists(id, conn);
             if (successed)
             {
-                r.Delete(id, conn);
+                ruleRepository.Delete(id, conn);
             }
         }
 
@@ -92,13 +92,13 @@ internal sealed class StockFlowDataAccess : ServiceBase
                 transaction = conn.BeginTransaction();
                 // Upserts inside one transaction; any failure rolls back and is rethrown as
                 // DataAccessException.
-                if (r.Exists(model.Id, conn))
+                if (ruleRepository.Exists(model.Id, conn))
                 {
-                    r.Update(model, conn);
+                    ruleRepository.Update(model, conn);
                 }
                 else
                 {
-                    r.Insert(model, conn);
+                    ruleRepository.Insert(model, conn);
                 }
 
                 transaction.Commit();
@@ -134,13 +134,13 @@ internal sealed class StockFlowDataAccess : ServiceBase
             {
                 try
                 {
-                    if (r.Exists(item.Id, conn))
+                    if (ruleRepository.Exists(item.Id, conn))
                     {
-                        r.Update(item, conn);
+                        ruleRepository.Update(item, conn);
                     }
                     else
                     {
-                        r.Insert(item, conn);
+                        ruleRepository.Insert(item, conn);
                     }
                 }
                 catch (Exception ex1)
@@ -171,7 +171,7 @@ internal sealed class StockFlowDataAccess : ServiceBase
             {
                 conn.Open();
                 transaction = conn.BeginTransaction();
-                r.DeleteAll(ids, conn);
+                ruleRepository.DeleteAll(ids, conn);
                 transaction.Commit();
             }
             catch (Exception ex)
@@ -198,7 +198,7 @@ internal sealed class StockFlowDataAccess : ServiceBase
                 conn.Open();
                 transaction = conn.BeginTransaction();
                 // Drops the tables in a transaction; a failure rolls back and is rethrown.
-                r.DropTables(conn);
+                ruleRepository.DropTables(conn);
                 transaction.Commit();
             }
             catch (Exception ex)
