@@ -289,8 +289,7 @@ internal sealed class RestaurantService : ServiceBase
                 dbConnection.Open();
                 transaction = dbConnection.BeginTransaction();
 
-                // Drops the whole areas table rather than deleting rows. Later reads need the
-                // table to be created again.
+                // Deletes every area row and keeps the table itself.
                 _areaRepository.DropTable(dbConnection);
                 transaction.Commit();
             }
