@@ -48,7 +48,7 @@ internal sealed class CustomerRepository
 
     private StringBuilder getCreateTableSql()
     {
-        StringBuilder builder = new StringBuilder("CREATE TABLE IF NOT EXISTS 'Member' ( ");
+        StringBuilder builder = new StringBuilder("CREATE TABLE IF NOT EXISTS 'CRM_MEMBER' ( ");
         builder.Append(" 'id' BIGINT NOT NULL , ");
         builder.Append(" 'code' VARCHAR(8) NOT NULL , ");
         builder.Append(" 'enable' INTEGER NOT NULL  DEFAULT 1 , ");

@@ -56,12 +56,16 @@ sealed class DataAccessService : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool Remove(string uid)
     {
-        // The true default is never returned; it is always replaced by the ExistsByUid result.
+        // Disables the line when it exists and reports whether it existed.
         bool bRst=true;
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
             connection.Open();
             bRst = hangOrderLineStore.ExistsByUid(uid, connection);
+            if (bRst)
+            {
+                hangOrderLineStore.DisableByUid(uid, connection);
+            }
         }
         return bRst;
     }

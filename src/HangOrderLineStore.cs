@@ -434,6 +434,7 @@ internal sealed class HangOrderLineStore
             sqlite_cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923022376), model.Product.Attribute2));
             sqlite_cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923022391), model.Product.Attribute3));
             sqlite_cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923022338), model.Product.Attribute4));
+            sqlite_cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923101048), model.Enable));
             sqlite_cmd.Parameters.Add(new SQLiteParameter(StringTable.edr(-923100597), model.Uid));
             sqlite_cmd.ExecuteNonQuery();
         }

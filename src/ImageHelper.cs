@@ -26,9 +26,9 @@ internal sealed class ImageHelper
         global::System.Drawing.Image img = null;
         try
         {
+            // The image reads from its stream for as long as it lives, so the stream stays open.
             MemoryStream ms = new MemoryStream(buff);
             img = global::System.Drawing.Image.FromStream(ms);
-            ms.Close();
         }
         catch (Exception ex)
         {

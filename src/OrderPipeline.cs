@@ -74,7 +74,7 @@ internal sealed partial class OrderPipeline
         {
             return;
         }
-        if (context.Order.chargeInfo.Items.Count == 0)
+        if (context.Order.chargeInfo == null || context.Order.chargeInfo.Items == null || context.Order.chargeInfo.Items.Count == 0)
         {
             return;
         }

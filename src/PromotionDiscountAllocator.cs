@@ -306,7 +306,7 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
 
                     if (line.Weight != matchQuantity)
                     {
-                        matchQuantity = line.Weight - matchQuantity;
+                        matchQuantity = Math.Min(line.Weight - matchQuantity, remainingAmount.Value);
                         remainingAmount -= matchQuantity;
                         PricedItem orderMarkerDiscountOrderItem = LineItemHelper.CloneLine(line);
                         orderMarkerDiscountOrderItem.Weight = matchQuantity;

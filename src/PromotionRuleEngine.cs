@@ -81,7 +81,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
             decimal quantity = item.Weight;
             if (item.Quantity == 0)
             {
-                decimal needed = rule.Amount - total / lineTotal + decimal.One;
+                decimal needed = (rule.Amount - total) / lineTotal + decimal.One;
                 if (needed.CompareTo(quantity) < 0)
                 {
                     quantity = needed;

@@ -36,8 +36,8 @@ sealed class PromotionRuleLoader : DataAccessBase
 			return clsNetMedias;
 		}
 
-		StringBuilder sbSQL = new StringBuilder("select p.GdsId, p.GdsName, p.BarCode, p.Price,c.PromotionRuleId ");
-        sbSQL.Append("from (select a.GdsId,a.GdsName,a.BarCode,a.Price ");
+		StringBuilder sbSQL = new StringBuilder("select p.GdsId, p.GdsName, p.BarCode, p.Price, p.IsCustomerDiscount,c.PromotionRuleId ");
+        sbSQL.Append("from (select a.GdsId,a.GdsName,a.BarCode,a.Price,a.IsCustomerDiscount ");
         sbSQL.Append("from gds a where ");
         sbSQL.Append("exists(select 1 from classification_detail b ");
         // Only products with state 1 whose GdsId appears in classification_detail for this rule
@@ -70,8 +70,6 @@ sealed class PromotionRuleLoader : DataAccessBase
 						// The barcode is parsed as a long, so a barcode holding letters throws,
 						// and leading zeros are lost.
 						long Barcode = Int64.Parse(reader["BarCode"].ToString());
-						// The select list returns no IsCustomerDiscount column, so this read
-						// throws on the first row.
 						Int32 IsMember = Int32.Parse(reader["IsCustomerDiscount"].ToString());
 						
 						AreaInfo clsCustomerProduct = new AreaInfo();

@@ -68,12 +68,16 @@ internal sealed class PromotionRuleService2 : ServiceBase
     [MethodImpl(MethodImplOptions.Synchronized)]
     public bool Remove(long productId)
     {
-        // The result comes from the existence check only; nothing is deleted here.
+        // Disables the product's row when it exists and reports whether it existed.
         var result = true;
         using (var sQLiteConnection = DatabaseSetup.OpenConnection(false))
         {
             sQLiteConnection.Open();
             result = this.repository.ExistsByProductId(productId, sQLiteConnection);
+            if (result)
+            {
+                this.repository.DisableById(this.repository.GetByProductId(productId, sQLiteConnection).Id, sQLiteConnection);
+            }
         }
         return result;
     }

@@ -2571,14 +2571,15 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         }
         else if ("FFF-JJJJJ-KKKKK" == this.scaleBarcodeRule.Value)
         {
-            // Both amount and weight are given. For example, "01250" and "00250" give 12.50 and
-            // 2.50, so the unit price is 5.00; a weight of 0 fails on division.
+            // Both amount and weight are given; the second field is the rest of the code, which
+            // has the rule's length. For example, "01250" and "250" give 12.50 and 2.50, so the
+            // unit price is 5.00; a weight of 0 fails on division.
             if (!decimal.TryParse(barcode.Substring(7, 5), out amount))
             {
                 return;
             }
             amount /= 100;
-            if (!decimal.TryParse(barcode.Substring(12, 5), out weight))
+            if (!decimal.TryParse(barcode.Substring(12), out weight))
             {
                 return;
             }
@@ -2604,7 +2605,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
                 return;
             }
             weight /= 100;
-            if (!decimal.TryParse(barcode.Substring(12, 5), out amount))
+            if (!decimal.TryParse(barcode.Substring(12), out amount))
             {
                 return;
             }

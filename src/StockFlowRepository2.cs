@@ -713,10 +713,10 @@ internal sealed class StockFlowRepository2
     [MethodImpl(MethodImplOptions.Synchronized)]
     public void DropNamedTable(string tableName, SQLiteConnection conn)
     {
-        // Table names cannot be bound as parameters, so the name is checked against an identifier
-        // pattern before being spliced into the SQL; null or any other text makes the call
-        // silently do nothing.
-        if (tableName == null || !Regex.IsMatch(tableName, "^[A-Za-z_][A-Za-z0-9_]*$"))
+        // The uid is spliced into the SQL, so it is checked against the uid pattern (letters,
+        // digits, underscore and hyphen) first; null or any other text makes the call silently do
+        // nothing.
+        if (tableName == null || !Regex.IsMatch(tableName, "^[A-Za-z0-9_-]+$"))
         {
             return;
         }

@@ -191,6 +191,15 @@ public sealed class LocalDatabaseTests : TempDatabase
         Assert.False(dao.Exists(2, conn));
     }
 
+    [Fact]
+    public void CustomerRepository_CreatesTheTableItsMemberQueriesRead()
+    {
+        CustomerRepository repository = CustomerRepository.GetInstance();
+        repository.CreateTable(conn);
+
+        Assert.False(repository.ExistsById(1, conn));
+    }
+
     private static TicketPayment Payment(string uid, string ticketUid, int code, decimal amount)
     {
         return new TicketPayment { Uid = uid, Enable = 1, CreatedDate = "2024-01-02", UpdatedDate = "2024-01-02", TicketUid = ticketUid, PayMethod = new PaymentType { Code = code }, Amount = amount };

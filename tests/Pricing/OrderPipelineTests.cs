@@ -64,6 +64,14 @@ public class OrderPipelineTests
     }
 
     [Fact]
+    public void ACouponOnAnOrderWithoutLinesGivesTheProcessedEmptyContext()
+    {
+        CouponOrderBuilder order = new CouponOrderBuilder();
+        order.couponAmount = 10m;
+        Assert.True(Run(new RuleSource(), order).Processed);
+    }
+
+    [Fact]
     public void WholeOrderDiscountCoversTheRemainingLines()
     {
         CouponOrderBuilder order = Order(null, Item(1, 50m, 1m));
@@ -119,6 +127,16 @@ public class OrderPipelineTests
     }
 
     [Fact]
+    public void AGiftRuleKeepsOnlyTheUnitsItNeedsAtFullPrice()
+    {
+        RuleSource rules = new RuleSource();
+        // Buy three and one of them is free: six units meet two such rules.
+        rules.Gifts.Add(new LazyItemCatalog() { Id = 3, ParentId = 30, FirstSourceKey = "1:1", MinimumAmount = 3m, MaximumAmount = 1m });
+        rules.Gifts.Add(new LazyItemCatalog() { Id = 4, ParentId = 30, FirstSourceKey = "1:1", MinimumAmount = 3m, MaximumAmount = 1m });
+        Assert.Equal(40m, Total(Run(rules, Order(null, Item(1, 10m, 6m)))));
+    }
+
+    [Fact]
     public void GroupPriceAppliesWhenTheRestOfTheOrderMeetsTheThreshold()
     {
         RuleSource rules = new RuleSource();
@@ -131,6 +149,21 @@ public class OrderPipelineTests
         PromotionContext context = Run(rules, Order(null, Item(1, 60m, 1m), Item(2, 40m, 1m), Item(3, 50m, 1m)));
         Assert.Equal(90m, BillingCalculator.SumFirstAmounts(context.GetDrafts(DiscountType.Percentage)));
         Assert.Contains(4L, context.AppliedRuleIds);
+    }
+
+    [Fact]
+    public void GroupPriceKeepsOnlyTheUnitsThatMeetTheThresholdAtFullPrice()
+    {
+        RuleSource rules = new RuleSource();
+        Bill bill = new Bill() { Id = 4, Amount = 30m, Discount = 90m };
+        ExportBundle group = new ExportBundle() { version = 1 };
+        group.SettingItems.Add(new PageQuery() { end = 1 });
+        bill.Lines.Add(group);
+        rules.Bills.Add(bill);
+        PromotionContext context = Run(rules, Order(null, Item(1, 60m, 1m), Item(2, 10m, 5m)));
+        // The threshold of 30 is counted over four units of the 10.00 line; the fifth is left for the
+        // other rules.
+        Assert.Contains(context.GetItems(), item => item.Id == 2 && item.Weight == 1m);
     }
 
     [Fact]
