@@ -128,11 +128,11 @@ sealed class CashierDailySummaryViewModel : ViewModelBase
         if (string.IsNullOrWhiteSpace(startDateStr) || DateTime.Now.Subtract(DateTime.Parse(startDateStr)).Days > 3)
         {
             startDateStr = DateHelper.FormatNow("yyyy-MM-dd") + " 10:00:00";
-            // Before 6 AM the fallback reaches back eight days, so a shift that crossed midnight
+            // Before 6 AM the fallback starts on the previous day, so a shift that crossed midnight
             // still lies inside the range.
             if (DateTime.Now.Hour < 6)
             {
-                startDateStr = DateHelper.FormatDate(DateTime.Now.Subtract(new TimeSpan(8, 0, 0, 0)));
+                startDateStr = DateHelper.FormatDate(DateTime.Now.Subtract(new TimeSpan(1, 0, 0, 0)));
             }
         }
         this.StartDate = DateTime.Parse(startDateStr);

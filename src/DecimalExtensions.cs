@@ -8,12 +8,12 @@ internal static class DecimalExtensions
 	}
 
 	/// <summary>
-	/// The parameter is overwritten with zero on entry, so only the final branch runs: rounding to
-	/// 2 places, e.g. 1.235 gives 1.24 under the banker's rounding of decimal.Round.
+	/// Units 3 and 4 truncate to 1 and 2 places, units 1 and 2 round to 0 and 1 places, and any
+	/// other unit rounds to 2 places, e.g. 1.235 gives 1.24 under the banker's rounding of
+	/// decimal.Round.
 	/// </summary>
 	public static decimal AdjustPrecision(this decimal value, int decimalUnitInt)
 	{
-		decimalUnitInt = 0;
 		if (decimalUnitInt == 3)
 		{
 			return Truncate(value, 1);

@@ -97,11 +97,11 @@ internal sealed class ImageHelper
                     avg = (int)((*p + *(p + 1) + *(p + 2)) / 3.0F);
                     if (greaterThan)
                     {
-                        binary[k] = (avg < value);
+                        binary[k] = (avg > value);
                     }
                     else
                     {
-                        binary[k] = (avg > value);
+                        binary[k] = (avg < value);
                     }
                     k++;
                     p += 3;

@@ -627,8 +627,15 @@ internal sealed class LineItemHelper
         Dictionary<long, PricedItem> result = new Dictionary<long, PricedItem>();
         foreach (PricedItem item in items)
         {
-            // Throws ArgumentException if the first list has a duplicate Id.
-            result.Add(item.Id, CloneLine(item));
+            // A duplicate Id within the first list is summed into its first line.
+            if (result.ContainsKey(item.Id))
+            {
+                result[item.Id].Weight += item.Weight;
+            }
+            else
+            {
+                result.Add(item.Id, CloneLine(item));
+            }
         }
         foreach (PricedItem item in otherItems)
         {
@@ -638,10 +645,9 @@ internal sealed class LineItemHelper
             }
             else
             {
-                // Items that appear only in the second list are added uncloned, so later weight
-                // changes alter the caller's item. A duplicate Id within that list is summed into
-                // it.
-                result.Add(item.Id, item);
+                // Items that appear only in the second list are cloned too, so the sums leave the
+                // caller's items unchanged.
+                result.Add(item.Id, CloneLine(item));
             }
         }
         return result;

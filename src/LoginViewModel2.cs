@@ -24,7 +24,7 @@ internal sealed class LoginViewModel2 : SettingsViewModelBase
     public string IP
     {
         get { return mIP; }
-        set { mIP = value; }
+        set { mIP = value; RaisePropertyChanged(() => IP); }
     }
 
     public RelayCommand LogoutCommand
@@ -99,8 +99,8 @@ internal sealed class LoginViewModel2 : SettingsViewModelBase
     private void InitData()
     {
         Username = mStockFlowRepository.FindByNo("USERNAME").Value;
-        // The IP lookup runs on a background task so the view is not blocked; IP does not raise
-        // change notification when it arrives.
+        // The IP lookup runs on a background task so the view is not blocked; IP raises change
+        // notification when it arrives.
         Task task = new Task(LoadIP);
         task.Start();
     }

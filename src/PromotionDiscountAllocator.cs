@@ -29,17 +29,18 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
                 while (!decided && index < totals.Count)
                 {
                     // When both rules contain the same id, a rule with null MinimumAmount sorts after the
-                    // other rule. When it is set on both, the rules are ordered ascending by Id.
+                    // other rule. When it is set on both, or on neither, the rules are ordered
+                    // ascending by Id.
                     if (left.ItemsById().Keys.Contains(totals[index]))
                     {
                         if (right.ItemsById().Keys.Contains(totals[index]))
                         {
-                            if (left.MinimumAmount == null)
+                            if (left.MinimumAmount == null && right.MinimumAmount != null)
                             {
                                 decided = true;
                                 return 1;
                             }
-                            else if (right.MinimumAmount == null)
+                            else if (right.MinimumAmount == null && left.MinimumAmount != null)
                             {
                                 decided = true;
                                 return -1;

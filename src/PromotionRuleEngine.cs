@@ -194,7 +194,7 @@ internal sealed partial class PromotionRuleEngine : RuleMatcherBase
                 }
                 else
                 {
-                    used = entry.CalculateLineFee(item);
+                    used += entry.CalculateLineFee(item);
                 }
             }
         }

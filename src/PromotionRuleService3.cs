@@ -94,8 +94,8 @@ internal sealed class PromotionRuleService3 : ServiceBase
 
         using (SQLiteConnection connection = DatabaseSetup.OpenConnection(false))
         {
-            // Errors are logged and swallowed, so the caller cannot tell whether the save
-            // happened.
+            // Errors are logged and passed on as DataAccessException, so the caller knows the save
+            // failed.
             try
             {
                 connection.Open();
@@ -112,6 +112,7 @@ internal sealed class PromotionRuleService3 : ServiceBase
             catch (Exception e)
             {
                 Logger.Error(e);
+                throw new DataAccessException(e.Message, e);
             }
         }
     }

@@ -201,7 +201,7 @@ sealed class RechargeRecordStore
             {
                 if (queryOption.GetAmount().Value > 0)
                 {
-                    sQLiteCommand.Parameters.Add(new SQLiteParameter("F_GUIDER_ID", queryOption.GetAmount().Value));
+                    sQLiteCommand.Parameters.Add(new SQLiteParameter("F_CASHIER_ID", queryOption.GetAmount().Value));
                 }
             }
 
@@ -279,7 +279,7 @@ sealed class RechargeRecordStore
             {
                 if (queryOption.GetAmount().Value > 0)
                 {
-                    sQLiteCommand.Parameters.Add(new SQLiteParameter("F_GUIDER_ID", queryOption.GetAmount().Value));
+                    sQLiteCommand.Parameters.Add(new SQLiteParameter("F_CASHIER_ID", queryOption.GetAmount().Value));
                 }
             }
 

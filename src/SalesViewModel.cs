@@ -2037,6 +2037,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             return;
         }
         string result = string.Empty;
+        this.customerSearch = null;
         Task task = new Task(() =>
         {
             try
@@ -2052,9 +2053,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         task.Start();
         await task;
 
-        // When construction threw, customerSearch still holds the previous search (or null), so
-        // its Successed value is read from that.
-        if (this.customerSearch.Successed)
+        // When construction threw, customerSearch is null and the failure is shown.
+        if (this.customerSearch != null && this.customerSearch.Successed)
         {
             this.BarcodeTextFocusCommand.Execute(null);
         }
@@ -2089,7 +2089,7 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
         await this.QueryCustomerAsync(this.CustomerNumber);
 
-        if (!this.customerSearch.Successed)
+        if (this.customerSearch == null || !this.customerSearch.Successed)
         {
             return;
         }
@@ -2515,7 +2515,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
 
     /// <summary>
     /// Prices a code printed by a weighing scale. The first 7 characters are the product barcode;
-    /// the rest are 5-digit fields read as hundredths, laid out by the stored rule.
+    /// the rest are a 5-digit field and the code's remainder, read as hundredths and laid out by
+    /// the stored rule.
     /// </summary>
     public void ScaleBarCode()
     {
@@ -2588,9 +2589,9 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         }
         else if ("FFF-00000-KKKKK" == this.scaleBarcodeRule.Value)
         {
-            // Weight only. For example, "00250" gives 2.50, and at a price of 4.00 the amount is
-            // 10.00.
-            if (!decimal.TryParse(barcode.Substring(7, 5), out weight))
+            // Weight only, in the second field after the zero placeholder. For example, "250"
+            // gives 2.50, and at a price of 4.00 the amount is 10.00.
+            if (!decimal.TryParse(barcode.Substring(12), out weight))
             {
                 return;
             }

@@ -127,6 +127,10 @@ sealed partial class PromotionEngine : RuleMatcherBase {
         ExportBundle rule = rules[ruleNum];
         List<RangeFilter> ccPrd = new List<RangeFilter>();
         List<RangeFilter> plList = _FilterWithWithoutSetting(rule.PrintItems, qsp);
+        // A group none of whose products is left takes nothing, so it does not match.
+        if (plList.Count == 0) {
+            return false;
+        }
 
         foreach (RangeFilter p in plList) {
             // Fails as soon as one product's cart quantity is below its required amount. Entries

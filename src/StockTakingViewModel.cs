@@ -76,6 +76,7 @@ internal sealed class StockTakingViewModel : SettingsViewModelBase
         {
             stockTakingItem.PropertyChanged += InitStockTakingItemDetailInfoAndCalculateTotalInfo;
         }
+        CalculateTotalInfo();
         SelectedItem = StockTaking.StockTakingItems.Count > 0 ? StockTaking.StockTakingItems[0] : null;
     }
 

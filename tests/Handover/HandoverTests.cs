@@ -113,11 +113,26 @@ public sealed class HandoverTests : TempDatabase
         Assert.Equal(new[] { "r2", "r1" }, shift.Select(r => r.Uid));
     }
 
+    [Fact]
+    public void TheRechargeQueryFiltersByTheCashierItIsGiven()
+    {
+        RechargeRecordStore store = RechargeRecordStore.GetInstance();
+        store.CreateTable(conn);
+        store.InsertRecord(Recharge("r1", 9, "2024-01-02 09:00:00"), conn);
+        store.InsertRecord(Recharge("r2", 8, "2024-01-02 10:00:00"), conn);
+        PaymentDetails query = new PaymentDetails();
+        query.SetValidUntilTicks(9);
+        query.SetNote("0");
+        query.SetCode("10");
+
+        Assert.Equal(new[] { "r1" }, store.FindRecordsByQuery(query, conn).Select(r => r.Uid));
+    }
+
     private static RechargeViewModel Recharge(string uid, long cashierId, string created)
     {
         return new RechargeViewModel
         {
-            Uid = uid, Enable = 1, CreatedDate = created, UpdatedDate = created, Datetime = created, RechargeType = "1",
+            Uid = uid, Enable = 1, CreatedDate = created, UpdatedDate = created, Datetime = created, RechargeType = "1", Status = 2,
             PayMethod = new PaymentType { Code = 1 }, Cashier = new Operator { Id = cashierId }, RechargeMoney = 100m
         };
     }

@@ -55,6 +55,25 @@ public class BillingCalculatorTests
     }
 
     [Fact]
+    public void MergeLinesSumsTheWeightsOfEachIdAndLeavesTheListsUnchanged()
+    {
+        PricedItem other = new PricedItem() { Id = 2, Weight = 1m };
+        Dictionary<long, PricedItem> merged = LineItemHelper.MergeLines(
+            new List<PricedItem>() { new PricedItem() { Id = 1, Weight = 1m }, new PricedItem() { Id = 1, Weight = 2m } },
+            new List<PricedItem>() { other, new PricedItem() { Id = 2, Weight = 1m } });
+        Assert.Equal(3m, merged[1].Weight);
+        Assert.Equal(2m, merged[2].Weight);
+        Assert.Equal(1m, other.Weight);
+    }
+
+    [Fact]
+    public void AdjustPrecisionRoundsToThePlacesOfTheUnit()
+    {
+        Assert.Equal(1m, 1.26m.AdjustPrecision(1));
+        Assert.Equal(1.3m, 1.26m.AdjustPrecision(2));
+    }
+
+    [Fact]
     public void MarginPercentSpreadsAnAmountOverUnevenLines()
     {
         List<PricedItem> lines = new List<PricedItem>() { new PricedItem() { BasePrice = 30m, Weight = 1m }, new PricedItem() { BasePrice = 40m, Weight = 1m } };

@@ -105,15 +105,52 @@ public class OrderPipelineTests
     public void ComboSellsItsProductsForTheComboPrice()
     {
         RuleSource rules = new RuleSource();
+        rules.Combos.Add(Combo());
+        // The line the combo doesn't list stays at its price, and must not keep the matching going
+        // forever.
+        Task<PromotionContext> run = Task.Run(() => Run(rules, Order(null, Item(1, 12m, 1m), Item(2, 8m, 1m), Item(3, 50m, 1m))));
+        Assert.True(run.Wait(10000));
+        Assert.Equal(15m, Total(run.Result));
+        Assert.Equal(75m, run.Result.GetOrderDrafts()[0].discountPercent);
+        Assert.Contains(run.Result.GetItems(), item => item.Id == 3 && item.Weight == 1m);
+    }
+
+    [Fact]
+    public void GroupPriceCountsEveryComboLineItTakesAgainstTheThreshold()
+    {
+        RuleSource rules = new RuleSource();
+        rules.Combos.Add(Combo());
+        Bill bill = new Bill() { Id = 5, Amount = 5m, Discount = 90m, IsActive = true };
+        ExportBundle group = new ExportBundle() { version = 2 };
+        group.SettingItems.Add(new PageQuery() { end = 1 });
+        group.SettingItems.Add(new PageQuery() { end = 2 });
+        bill.Lines.Add(group);
+        rules.Bills.Add(bill);
+        // Both combo lines (9 and 6) are taken from the order's 15, which leaves less than 5.
+        Assert.DoesNotContain(5L, Run(rules, Order(null, Item(1, 12m, 1m), Item(2, 8m, 1m))).AppliedRuleIds);
+    }
+
+    private static HandoverSummaryData Combo()
+    {
         ExportBundle group = new ExportBundle();
         group.PrintItems.Add(new RangeFilter() { startId = 1, amount = 1m });
         group.PrintItems.Add(new RangeFilter() { startId = 2, amount = 1m });
         HandoverSummaryData combo = new HandoverSummaryData() { startTicks = 9, total = 15m, count = 90 };
         combo.payments.Add(group);
-        rules.Combos.Add(combo);
-        PromotionContext context = Run(rules, Order(null, Item(1, 12m, 1m), Item(2, 8m, 1m)));
-        Assert.Equal(15m, Total(context));
-        Assert.Equal(75m, context.GetOrderDrafts()[0].discountPercent);
+        return combo;
+    }
+
+    [Fact]
+    public void GiftRulesWithoutAMinimumOnTheSameItemApplyInIdOrder()
+    {
+        RuleSource rules = new RuleSource();
+        rules.Gifts.Add(new LazyItemCatalog() { Id = 3, ParentId = 30, FirstSourceKey = "1:2", SecondSourceKey = "2:1" });
+        rules.Gifts.Add(new LazyItemCatalog() { Id = 4, ParentId = 40, FirstSourceKey = "1:2", SecondSourceKey = "2:1" });
+        CouponOrderBuilder order = Order(null, Item(1, 10m, 2m), Item(2, 4m, 1m));
+        order.orderInfo.AdjustQuota(1, 1);
+        PromotionContext context = Run(rules, order);
+        Assert.Contains(30L, context.AppliedRuleIds);
+        Assert.DoesNotContain(40L, context.AppliedRuleIds);
     }
 
     [Fact]

@@ -102,9 +102,9 @@ namespace Dortetia.Pos.App.View.Products
                 return;
             }
             // ContainerFromIndex returns null for a row not yet generated (virtualised off
-            // screen), in which case reading dgRow.Item throws.
+            // screen), in which case there is no product to edit.
             var dgRow = this.productGrid.ItemContainerGenerator.ContainerFromIndex(this.productGrid.SelectedIndex) as DataGridRow;
-            var product = dgRow.Item as Product2;
+            var product = dgRow?.Item as Product2;
             if (product != null)
             {
                 // The edit command receives the product id, not the row object.
