@@ -120,14 +120,26 @@ public class OrderPipelineTests
     {
         RuleSource rules = new RuleSource();
         rules.Combos.Add(Combo());
-        Bill bill = new Bill() { Id = 5, Amount = 5m, Discount = 90m, IsActive = true };
-        ExportBundle group = new ExportBundle() { version = 2 };
-        group.SettingItems.Add(new PageQuery() { end = 1 });
-        group.SettingItems.Add(new PageQuery() { end = 2 });
-        bill.Lines.Add(group);
+        Bill bill = GroupPrice(5m, 2, 1, 2);
+        bill.IsActive = true;
         rules.Bills.Add(bill);
         // Both combo lines (9 and 6) are taken from the order's 15, which leaves less than 5.
-        Assert.DoesNotContain(5L, Run(rules, Order(null, Item(1, 12m, 1m), Item(2, 8m, 1m))).AppliedRuleIds);
+        Assert.DoesNotContain(4L, Run(rules, Order(null, Item(1, 12m, 1m), Item(2, 8m, 1m))).AppliedRuleIds);
+    }
+
+    /// <summary>
+    /// Group price rule 4: the given number of units from the listed items, when the threshold is met.
+    /// </summary>
+    private static Bill GroupPrice(decimal threshold, int units, params long[] itemIds)
+    {
+        Bill bill = new Bill() { Id = 4, Amount = threshold, Discount = 90m };
+        ExportBundle group = new ExportBundle() { version = units };
+        foreach (long itemId in itemIds)
+        {
+            group.SettingItems.Add(new PageQuery() { end = itemId });
+        }
+        bill.Lines.Add(group);
+        return bill;
     }
 
     private static HandoverSummaryData Combo()
@@ -177,12 +189,7 @@ public class OrderPipelineTests
     public void GroupPriceAppliesWhenTheRestOfTheOrderMeetsTheThreshold()
     {
         RuleSource rules = new RuleSource();
-        Bill bill = new Bill() { Id = 4, Amount = 30m, Discount = 90m };
-        ExportBundle group = new ExportBundle() { version = 2 };
-        group.SettingItems.Add(new PageQuery() { end = 1 });
-        group.SettingItems.Add(new PageQuery() { end = 2 });
-        bill.Lines.Add(group);
-        rules.Bills.Add(bill);
+        rules.Bills.Add(GroupPrice(30m, 2, 1, 2));
         PromotionContext context = Run(rules, Order(null, Item(1, 60m, 1m), Item(2, 40m, 1m), Item(3, 50m, 1m)));
         Assert.Equal(90m, BillingCalculator.SumFirstAmounts(context.GetDrafts(DiscountType.Percentage)));
         Assert.Contains(4L, context.AppliedRuleIds);
@@ -192,11 +199,7 @@ public class OrderPipelineTests
     public void GroupPriceKeepsOnlyTheUnitsThatMeetTheThresholdAtFullPrice()
     {
         RuleSource rules = new RuleSource();
-        Bill bill = new Bill() { Id = 4, Amount = 30m, Discount = 90m };
-        ExportBundle group = new ExportBundle() { version = 1 };
-        group.SettingItems.Add(new PageQuery() { end = 1 });
-        bill.Lines.Add(group);
-        rules.Bills.Add(bill);
+        rules.Bills.Add(GroupPrice(30m, 1, 1));
         PromotionContext context = Run(rules, Order(null, Item(1, 60m, 1m), Item(2, 10m, 5m)));
         // The threshold of 30 is counted over four units of the 10.00 line; the fifth is left for the
         // other rules.
