@@ -259,8 +259,8 @@ internal sealed class EntryStore : ServiceBase {
         }
     }
        /// <summary>
-       /// Inserts every item without an existence check. Any insert that fails rolls back the
-       /// entire batch.
+       /// Updates every item the server returned, which the local store already holds. Any update
+       /// that fails rolls back the entire batch.
        /// </summary>
        internal void RemoveEntries(List<PassProductItem> items) {
         using (var connection = (SQLiteConnection)DatabaseSetup.OpenConnection(false)) {
@@ -269,7 +269,7 @@ internal sealed class EntryStore : ServiceBase {
                 connection.Open();
                 transaction = connection.BeginTransaction();
                 items.ForEach(delegate(PassProductItem item) {
-                    this.passProductStore.InsertCustomerPassProduct(item, connection);
+                    this.passProductStore.UpdateCustomerPassProduct(item, connection);
                 });
                 transaction.Commit();
             } catch (Exception ex) {

@@ -250,8 +250,8 @@ internal sealed class PromotionDiscountAllocator : RuleMatcherBase
     )
     {
         decimal discountAmount = rule.MaximumAmount.Value;
-        // If MinimumAmount is null, this result is null and .Value on the next line throws.
-        decimal? remainingAmount = rule.MinimumAmount - rule.MaximumAmount;
+        // A rule without MinimumAmount keeps no units at full price.
+        decimal? remainingAmount = rule.MinimumAmount.GetValueOrDefault() - rule.MaximumAmount;
         if (remainingAmount.Value < decimal.Zero)
             remainingAmount = decimal.Zero;
         decimal needSearchMatchAmount = discountAmount;

@@ -2032,12 +2032,12 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     /// </summary>
     private async Task QueryCustomerAsync(string query)
     {
+        this.customerSearch = null;
         if (string.IsNullOrWhiteSpace(query))
         {
             return;
         }
         string result = string.Empty;
-        this.customerSearch = null;
         Task task = new Task(() =>
         {
             try
@@ -2975,8 +2975,8 @@ internal sealed class SalesViewModel : SettingsViewModelBase
     /// <summary>
     /// Rebuilds the lines from the promotion result. Every quantity is zeroed, each draft writes
     /// its quantity and amounts back to the line it was built from, so does each item no
-    /// promotion took, and any line neither touched is removed. A DataAccessException is
-    /// swallowed, which leaves the quantities as they were at that point.
+    /// promotion took, and any line neither touched is removed. On a DataAccessException the
+    /// lines get back the quantities they had before.
     /// </summary>
     internal static void CalculateWholeDiscount(Cart cart)
     {
@@ -2986,10 +2986,12 @@ internal sealed class SalesViewModel : SettingsViewModelBase
             return;
         }
 
+        List<decimal> quantities = null;
         try
         {
             // The order is built before quantities are zeroed, because it reads them.
             CouponOrderBuilder order = BuildOrder(cart);
+            quantities = cart.CartItems.Select(o => o.Quantity).ToList();
 
             for (int i = cart.CartItems.Count - 1; i >= 0; i--)
             {
@@ -3012,6 +3014,10 @@ internal sealed class SalesViewModel : SettingsViewModelBase
         }
         catch (DataAccessException)
         {
+            for (int i = 0; quantities != null && i < cart.CartItems.Count; i++)
+            {
+                cart.CartItems[i].Quantity = quantities[i];
+            }
         }
     }
 

@@ -183,6 +183,13 @@ public class OrderPipelineTests
         rules.Gifts.Add(new LazyItemCatalog() { Id = 3, ParentId = 30, FirstSourceKey = "1:1", MinimumAmount = 3m, MaximumAmount = 1m });
         rules.Gifts.Add(new LazyItemCatalog() { Id = 4, ParentId = 30, FirstSourceKey = "1:1", MinimumAmount = 3m, MaximumAmount = 1m });
         Assert.Equal(40m, Total(Run(rules, Order(null, Item(1, 10m, 6m)))));
+
+        // Without a minimum, no unit has to stay at full price.
+        rules.Gifts.Clear();
+        rules.Gifts.Add(new LazyItemCatalog() { Id = 5, ParentId = 50, FirstSourceKey = "1:1", MaximumAmount = 1m });
+        PromotionContext context = Run(rules, Order(null, Item(1, 10m, 1m)));
+        Assert.Equal(0m, Total(context));
+        Assert.Contains(50L, context.AppliedRuleIds);
     }
 
     [Fact]

@@ -18,9 +18,10 @@ internal sealed class RuleSource : ICalculator
     public List<ListItem> Plans = new List<ListItem>();
     public List<CouponDefinition> Coupons = new List<CouponDefinition>();
     public PriceSnapshot BirthdayRate;
+    public DataAccessException Failure;
 
     public string Describe(object obj) { return null; }
-    public List<RecordStamp> LoadServiceItems(long orderId) { return new List<RecordStamp>(); }
+    public List<RecordStamp> LoadServiceItems(long orderId) { if (Failure != null) throw Failure; return new List<RecordStamp>(); }
     public SalesRecord2 GetSalesRule(long shopId) { return SalesRule; }
     public List<DiscountRule> GetDiscountRules(long shopId) { return CategoryRules; }
     public List<AmountCriteria> FindRedemptions(long ruleId, List<long> productIds, long orderId) { return Redemptions; }

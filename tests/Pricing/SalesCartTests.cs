@@ -60,6 +60,15 @@ public sealed class SalesCartTests : TempDatabase
     }
 
     [Fact]
+    public void ARuleLookupThatFailsLeavesTheLinesTheirQuantities()
+    {
+        RuleSource failing = new RuleSource() { Failure = new DataAccessException("locked") };
+        Cart cart = Cart(null, 100m, Line(1, 10m, 2m), Line(2, 5m, 1m));
+        Total(failing, cart);
+        Assert.Equal(new[] { 2m, 1m }, cart.CartItems.Select(o => o.Quantity));
+    }
+
+    [Fact]
     public void APlanForTheseHoursDoublesThePointsOfASaleMadeNow()
     {
         RuleSource rules = new RuleSource();

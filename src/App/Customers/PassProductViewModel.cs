@@ -493,7 +493,7 @@ namespace App.Customers {
         }
 
         /// <summary>
-        /// The server returns the affected cards. They are mapped and removed from the local store
+        /// The server returns the affected cards. They are mapped and updated in the local store
         /// only on success.
         /// </summary>
         private string SubmitDelay(long cashierId, string currentTime, int delayDays, long customerId, List<long> delayIds) {
